@@ -1,0 +1,23 @@
+using Valvara.AI;
+namespace Valvara
+{
+	public class JobTower : PrivateJob
+	{
+		public JobTower()
+		{
+		}
+
+		public JobTower(Model actor, Hovel hovel) : base(actor)
+		{
+			JobMonitor_Tower item = new JobMonitor_Tower(actor as Animal, hovel);
+			AddJobMonitor(item);
+			if (actor.beContainer != null)
+			{
+				actor.beContainer.RemoveModel(actor);
+				actor.beContainer = null;
+				((Animal)(object)actor).inHovel = false;
+			}
+			actor.acceptJobManager.SetJob(this);
+		}
+	}
+}

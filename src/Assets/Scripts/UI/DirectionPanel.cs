@@ -1,0 +1,192 @@
+using UnityEngine;
+using TMPro;
+using Valvara.Manager;
+using UnityEngine.UI;
+using System;
+
+namespace Valvara.UI
+{
+    public class DirectionPanel : UIPanel
+    {
+        public RectTransform grid;
+
+        public TMP_Text text;
+
+        public GameObject backGround;
+
+        public GameObject button;
+
+        public GameObject buttonFrame;
+
+        public GameObject circle;
+
+        public GameObject box;
+
+        public GameObject boxOnlyShow;
+
+        private GameObject curStyle;
+
+        private UIPanel dirPanel;
+
+        private DirectionConfig dir;
+
+        private GameObject targetFarme;
+
+        protected override void Init()
+        {
+            circle.SetActive(false);
+            box.SetActive(false);
+        }
+
+        public void Show(DirectionConfig dir)
+        {
+            this.dir = dir;
+            Show();
+
+            circle.SetActive(false);
+            box.SetActive(false);
+            buttonFrame.SetActive(false);
+            Debug.Log(dir.style);
+            if (string.IsNullOrEmpty(dir.style))
+            {
+                backGround.SetActive(true);
+                dirPanel = null;
+            }
+            else
+            {
+                switch (dir.style)
+                {
+                    case "Style_Circle":
+                        curStyle = circle;
+                        curStyle.SetActive(true);
+                        foreach (UIPanel panel in UIManager.Instance.panels)
+                        {
+                            if (!panel.Equals(this))
+                            {
+                                foreach (Selectable slt in panel.GetComponentsInChildren<Selectable>())
+                                {
+                                    slt.enabled = true;
+                                }
+                            }
+                        }
+                        break;
+                    case "Style_Box":
+                        curStyle = box;
+                        curStyle.SetActive(true);
+                        foreach (UIPanel panel in UIManager.Instance.panels)
+                        {
+                            if (!panel.Equals(this))
+                            {
+                                foreach (Selectable slt in panel.GetComponentsInChildren<Selectable>())
+                                {
+                                    slt.enabled = true;
+                                }
+                            }
+                        }
+                        break;
+                    case "Style_BoxOnlyShow":
+                        curStyle = boxOnlyShow;
+                        curStyle.SetActive(true);
+                        buttonFrame.SetActive(true);
+                        foreach (UIPanel panel in UIManager.Instance.panels)
+                        {
+                            if (!panel.Equals(this))
+                            {
+                                foreach (Selectable slt in panel.GetComponentsInChildren<Selectable>())
+                                {
+                                    slt.enabled = false;
+                                }
+                            }
+                        }
+                        break;
+                    case "Style_Null":
+                        foreach (UIPanel panel in UIManager.Instance.panels)
+                        {
+                            if (!panel.Equals(this))
+                            {
+                                foreach (Selectable slt in panel.GetComponentsInChildren<Selectable>())
+                                {
+                                    slt.enabled = false;
+                                }
+                            }
+                        }
+                        break;
+                    case "Style_Empty":
+                        foreach (UIPanel panel in UIManager.Instance.panels)
+                        {
+                            if (!panel.Equals(this))
+                            {
+                                foreach (Selectable slt in panel.GetComponentsInChildren<Selectable>())
+                                {
+                                    slt.enabled = true;
+                                }
+                            }
+                        }
+                        break;
+                }
+
+
+                if (!string.IsNullOrEmpty(dir.panel))
+                {
+                    var arr = dir.panel.Split(".".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                    dirPanel = UIManager.Instance.GetPanel(arr[0]);
+                    var tmp = dirPanel.GetDir(arr[1]);
+                    if (tmp != null)
+                    {
+                        targetFarme = tmp.GetComponent<DirectionLabel>().Frame;
+                        backGround.SetActive(false);
+                        var rect = curStyle.transform.Find("Area").GetComponent<RectTransform>();
+                        rect.anchoredPosition = UIManager.Instance.GetUIPos(targetFarme.transform.position);
+                        rect.sizeDelta = targetFarme.GetComponent<RectTransform>().sizeDelta;
+                    }
+                }
+                if (!string.IsNullOrEmpty(dir.model))
+                {
+                    backGround.SetActive(false);
+                    return;
+                }
+            }
+            button.SetActive(dir.showButton);
+            text.text = Manager.StringList.Get(dir.info);
+            grid.pivot = dir.pos;
+            grid.gameObject.SetActive(true);
+        }
+
+        public void RefreshCurDir()
+        {
+            if (!DirectionManager.CurrentInstance.CanWeather)
+            {
+                Show(dir);
+            }
+        }
+
+        public override void UpdateFrame(float timeStep)
+        {
+            if (curStyle != null && curStyle.activeInHierarchy && !string.IsNullOrEmpty(dir.panel))
+            {
+                var rect = curStyle.transform.Find("Area").GetComponent<RectTransform>();
+                rect.anchoredPosition = UIManager.Instance.GetUIPos(targetFarme.transform.position);
+                rect.sizeDelta = targetFarme.GetComponent<RectTransform>().sizeDelta;
+            }
+        }
+        /// <summary>
+        /// 设置进行下一步
+        /// </summary>
+        /// <param name="key"></param>
+        public void Next(string key)
+        {
+            if (dir == null) return;
+            if (dir.key.Equals(key))
+            {
+                Next();
+            }
+        }
+
+        public void Next()
+        {
+            Close();
+            DirectionManager.CurrentInstance.Next();
+        }
+
+    }
+}

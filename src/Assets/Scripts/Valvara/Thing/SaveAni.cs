@@ -1,0 +1,36 @@
+using UnityEngine;
+
+namespace Valvara
+{
+    public class SaveAni : MonoBehaviour
+    {
+        public GameObject rotate;
+        float time = 3;
+
+        public void Show()
+        {
+            time = 3;
+
+            gameObject.SetActive(true);
+        }
+        void Update()
+        {
+            if (gameObject.activeInHierarchy)
+            {
+                if (time > 0)
+                {
+                    this.time -= Time.deltaTime;
+                    time %= 1;
+
+                    int angle = (int)(time * 12) * 30;
+
+                    rotate.transform.localRotation = Quaternion.Euler(0, 0, angle);
+                }
+                else
+                {
+                    gameObject.SetActive(false);
+                }
+            }
+        }
+    }
+}

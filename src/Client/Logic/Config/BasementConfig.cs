@@ -1,0 +1,10 @@
+using SuperProject;
+using Valvara.Data;
+
+namespace Valvara
+{
+    public class BasementConfig : Config
+    {
+     
+    }
+}

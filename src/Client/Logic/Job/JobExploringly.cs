@@ -1,0 +1,25 @@
+using SuperProject;
+using UnityEngine;
+using Valvara.AI;
+using Valvara.Manager;
+using Valvara.Util;
+
+namespace Valvara
+{
+    /// <summary>
+    /// 前往探索岛屿
+    /// </summary>
+    public class JobExploringly : Job
+    {
+        public JobExploringly()
+        {
+        }
+
+        public JobExploringly(Model actor, Hovel hovel) : base(actor)
+        {
+            JobMonitor_Exploringly monitor_Move = new JobMonitor_Exploringly(actor as Animal, hovel);
+            AddJobMonitor(monitor_Move);
+        }
+
+    }
+}

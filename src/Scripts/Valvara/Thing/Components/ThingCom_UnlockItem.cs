@@ -1,0 +1,7 @@
+namespace Valvara
+{
+    public class ThingCom_UnlockItem : ThingCom
+    {
+        public int sun;
+    }
+}
