@@ -202,7 +202,7 @@ namespace Valvara.Manager
 
 		public void Unlock(int unlock){
 			for (int i = 0; i < unlock; i++) {
-				if (tardePorts [i].state == TardePortState.Lock) {
+				if (tardePorts [i].state == TardePortState.Locked) {
 					tardePorts [i].state = TardePortState.Unlock;
 				}
 			}

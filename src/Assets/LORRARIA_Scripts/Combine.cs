@@ -4,6 +4,7 @@ using UnityEngine;
 using Valvara.Manager;
 using Valvara.UI;
 using Valvara.AI;
+using Valvara.Util;
 
 namespace Valvara
 {

@@ -5,6 +5,8 @@ using System.Reflection;
 using UnityEngine;
 using Valvara.Util;
 using Object = UnityEngine.Object;
+using Vector2 = UnityEngine.Vector2;
+using Vector3 = UnityEngine.Vector3;
 
 namespace Valvara.Manager;
 

@@ -293,7 +293,7 @@ public class DirectionManager : TransientSingleton<DirectionManager>
         }
 
         var node = TransientSingleton<GlobalMapManager>.CurrentInstance.MainMap.astarPath.GetNode(point);
-        return node.actor && node.actor == actors[list[index].index0];
+        return node.actor != null && node.actor == actors[list[index].index0];
     }
 
     public bool CanMouseUp()
@@ -314,7 +314,7 @@ public class DirectionManager : TransientSingleton<DirectionManager>
         }
 
         var node = TransientSingleton<GlobalMapManager>.CurrentInstance.MainMap.astarPath.GetNode(hit.point);
-        return node.actor && node.actor == actors[list[index].index1];
+        return node.actor != null && node.actor == actors[list[index].index1];
     }
 
     public void Serialize(XmlElement rootNode)

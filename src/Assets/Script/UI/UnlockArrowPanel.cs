@@ -56,7 +56,7 @@ namespace Valvara.UI
 
         void BuildingArrow()
         {
-            StaticBuilding building = TransientSingleton<BuildingManager>.CurrentInstance.StaticBuildings.Where(x => x.buildingState == BuildingState.Idle && x.level == 0 && TransientSingleton<AnimalManager>.CurrentInstance.Point >= x.GetConfig<StaticBuildingConfig>().unlockBuild).FirstOrDefault();
+            StaticBuilding building = TransientSingleton<BuildingManager>.CurrentInstance.StaticBuildings.Where(x => x.buildingState == BuildingState.Normal && x.level == 0 && TransientSingleton<AnimalManager>.CurrentInstance.Point >= x.GetConfig<StaticBuildingConfig>().unlockBuild).FirstOrDefault();
             if (building == null)
             {
                 buildingArrow.gameObject.SetActive(false);

@@ -134,7 +134,7 @@ namespace Valvara.Manager
             for (int i = canvas.transform.childCount - 1; i >= 0; i--)
             {
                 UIPanel p = canvas.transform.GetChild(i).GetComponent<UIPanel>();
-                if (!(p is BlackPanel) && p != null && p.IsShowing && p.black != UIBlack.NULL)
+                if (!(p is BlackPanel) && p != null && p.IsShowing && p.black != UIBlack.Null)
                 {
                     int index = p.transform.GetSiblingIndex();
                     if (index > blackPanel.transform.GetSiblingIndex())
@@ -150,7 +150,7 @@ namespace Valvara.Manager
             for (int i = canvas.transform.childCount - 1; i >= 0; i--)
             {
                 UIPanel p = canvas.transform.GetChild(i).GetComponent<UIPanel>();
-                if (!(p is BlackPanel) && p != null && p.IsShowing && p.black != UIBlack.NULL)
+                if (!(p is BlackPanel) && p != null && p.IsShowing && p.black != UIBlack.Null)
                 {
                     int index = p.transform.GetSiblingIndex();
                     if (index > blackPanel.transform.GetSiblingIndex())

@@ -1,4 +1,3 @@
-using Pathfinding.RVO.Sampled;
 using SuperProject;
 using UnityEngine;
 using Valvara.Manager;

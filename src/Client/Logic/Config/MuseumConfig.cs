@@ -1,5 +1,4 @@
 using SuperProject;
-using Syadeu.ThirdParty.AtlasBrush;
 
 namespace Valvara
 {

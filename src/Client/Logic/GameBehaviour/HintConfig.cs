@@ -1,5 +1,4 @@
 using SuperProject;
-using Syadeu.ThirdParty.AtlasBrush;
 using UnityEngine;
 namespace Valvara
 {

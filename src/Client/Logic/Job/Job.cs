@@ -243,7 +243,7 @@ namespace Valvara
             Scribe.SerializeBool(rootNode, "destory", ref destory);
            
 
-            if (Scribe.mode == LoadSaveMode.Saving)
+            if (Scribe.mode == LoadSaveMode.Save)
             {
 
                 if (creater != null)

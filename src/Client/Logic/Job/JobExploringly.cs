@@ -15,7 +15,7 @@ namespace Valvara
         {
         }
 
-        public JobExploringly(Model actor, Hovel hovel) : base(actor)
+        public JobExploringly(Model actor, Hovel hovel = null) : base(actor)
         {
             JobMonitor_Exploringly monitor_Move = new JobMonitor_Exploringly(actor as Animal, hovel);
             AddJobMonitor(monitor_Move);

@@ -109,7 +109,7 @@ namespace Valvara
         {
             this.rootNode = rootNode;
 
-            if (Scribe.mode == LoadSaveMode.Saving)
+            if (Scribe.mode == LoadSaveMode.Save)
             {
 
                 Scribe.SerializeThing(rootNode, "actor", ref actor);

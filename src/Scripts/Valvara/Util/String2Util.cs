@@ -28,13 +28,13 @@ namespace Valvara.Util
             return value.x.ToString(CultureInfo.InvariantCulture) + "," + value.y.ToString(CultureInfo.InvariantCulture) + "," + value.z.ToString(CultureInfo.InvariantCulture);
         }
 
-        public static Vector2 String2Vector2(string value)
+        public static Vector2 String2Vector2(this string value)
         {
             string[] data = value.Split(",".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
             return new Vector2(float.Parse(data[0], CultureInfo.InvariantCulture), float.Parse(data[1], CultureInfo.InvariantCulture));
         }
 
-        public static Vector2Int String2Vector2Int(string value)
+        public static Vector2Int String2Vector2Int(this string value)
         {
             string[] data = value.Split(",".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
             return new Vector2Int(int.Parse(data[0]), int.Parse(data[1]));
@@ -42,7 +42,7 @@ namespace Valvara.Util
 
 
 
-        public static Vector3 String2Vector3(string value)
+        public static Vector3 String2Vector3(this string value)
         {
             string[] data = value.Split(",".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
             return new Vector3(float.Parse(data[0], CultureInfo.InvariantCulture), float.Parse(data[1], CultureInfo.InvariantCulture), float.Parse(data[2], CultureInfo.InvariantCulture));
@@ -53,25 +53,25 @@ namespace Valvara.Util
             return value.x.ToString(CultureInfo.InvariantCulture) + "," + value.y.ToString(CultureInfo.InvariantCulture) + "," + value.z.ToString(CultureInfo.InvariantCulture) + "," + value.w.ToString(CultureInfo.InvariantCulture);
         }
 
-        public static Quaternion String2Quaternion(string value)
+        public static Quaternion String2Quaternion(this string value)
         {
             string[] data = value.Split(",".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
             return new Quaternion(float.Parse(data[0], CultureInfo.InvariantCulture), float.Parse(data[1], CultureInfo.InvariantCulture), float.Parse(data[2], CultureInfo.InvariantCulture), float.Parse(data[3], CultureInfo.InvariantCulture));
         }
 
-        public static IDCount String2IDCount(string value)
+        public static IDCount String2IDCount(this string value)
         {
             string[] data = value.Split(":".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
             return new IDCount(data[0], int.Parse(data[1]));
         }
 
-        public static IDRange String2IDRange(string value)
+        public static IDRange String2IDRange(this string value)
         {
             string[] data = value.Split(":".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
             return new IDRange(data[0], String2IntRange(data[1]));
         }
 
-        public static IDRangeCount String2IDRangeCount(string value)
+        public static IDRangeCount String2IDRangeCount(this string value)
         {
             string[] data = value.Split(":".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
             return new IDRangeCount(data[0], String2IntRange(data[1]), int.Parse(data[2]));
@@ -82,14 +82,14 @@ namespace Valvara.Util
             return value.start.ToString() + "~" + value.length.ToString();
         }
 
-        public static IntRange String2IntRange(string value)
+        public static IntRange String2IntRange(this string value)
         {
             string[] data = value.Split("~".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
             return new IntRange(int.Parse(data[0]), int.Parse(data[1]));
         }
 
 
-        public static RangeFloat String2RangeFloat(string value)
+        public static RangeFloat String2RangeFloat(this string value)
         {
             string[] data = value.Split("~".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
             return new RangeFloat(float.Parse(data[0], CultureInfo.InvariantCulture), float.Parse(data[1], CultureInfo.InvariantCulture));

@@ -22,7 +22,7 @@ namespace Valvara.Util
 
         }
 
-        public TickEvent(int life, Action callBack, bool loop)
+        public TickEvent(int life, Action callBack, bool loop = true)
         {
             this.tick = 0;
             this.life = life;

@@ -8,7 +8,7 @@ namespace Valvara.Util
     public class UIUtil
     {
 
-        public static void SpriteRenderer2Image(GameObject go, bool shadow = false)
+        public static void SpriteRenderer2Image(this GameObject go, bool shadow = false)
         {
             GameObject.Destroy(go.GetComponent<BoxCollider>());
             foreach (SpriteRenderer temp in go.GetComponentsInChildren<SpriteRenderer>())

@@ -15,6 +15,7 @@ namespace Valvara.UI
     {
         HUD,
         Main,
+        Stay,
         Black,
         Low,
         Middle,

@@ -111,7 +111,7 @@ namespace Valvara.UI
             }
             towerPoint.SetActive(TransientSingleton<TowerManager>.CurrentInstance.animal == null && tower != null && tower.level > 0);
 
-            var exploringly = TransientSingleton<ExploringlyManager>.CurrentInstance.maps.Where(x => x.state != ExploringlyState.Done).OrderBy(x => x.time).FirstOrDefault();
+            var exploringly = TransientSingleton<ExploringlyManager>.CurrentInstance.maps.Where(x => x.state != ExploringlyState.Complete).OrderBy(x => x.time).FirstOrDefault();
             if (exploringly == null)
             {
                 mapSlider.transform.parent.gameObject.SetActive(false);
@@ -168,7 +168,7 @@ namespace Valvara.UI
 
         public void ExploringlyPanel()
         {
-            if (TransientSingleton<BuildingManager>.CurrentInstance.Find("tower").buildingState == BuildingState.Work)
+            if (TransientSingleton<BuildingManager>.CurrentInstance.Find("tower").buildingState == BuildingState.Normal)
             {
                 Singleton<UIManager>.Instance.GetPanel<ExploringlyPanel>().Show();
             }
@@ -252,7 +252,7 @@ namespace Valvara.UI
         }
         public void ClickTower()
         {
-            if (TransientSingleton<BuildingManager>.CurrentInstance.Find("tower").buildingState == BuildingState.Work)
+            if (TransientSingleton<BuildingManager>.CurrentInstance.Find("tower").buildingState == BuildingState.Normal)
             {
                 Singleton<UIManager>.Instance.GetPanel<OverLookTowerPanel>().Show();
             }
@@ -263,7 +263,7 @@ namespace Valvara.UI
         }
         public void ClickTrade()
         {
-            if (TransientSingleton<BuildingManager>.CurrentInstance.Find("port").buildingState == BuildingState.Work)
+            if (TransientSingleton<BuildingManager>.CurrentInstance.Find("port").buildingState == BuildingState.Normal)
             {
                 Singleton<UIManager>.Instance.GetPanel<TardePortPanel>().Show();
             }

@@ -285,7 +285,7 @@ namespace Valvara
         {
             base.Update(deltaTime); 
             //移动Ai
-            if (actorState == AnimalState.Default)
+            if (actorState == ActorState.Idle)
             {
                 actorMove.Update(deltaTime);
             }

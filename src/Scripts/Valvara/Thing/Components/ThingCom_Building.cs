@@ -23,7 +23,7 @@ namespace Valvara
                 {
                     actor.Click();
                 }
-                else if (((StaticBuilding)actor).buildingState == BuildingState.NotStart)
+                else if (((StaticBuilding)actor).buildingState == BuildingState.Normal)
                 {
                     transform.Find("Model").GetComponent<UnityEngine.Animator>().Play("Actor_Q");
                     Singleton<AudioManager>.Instance.Play(Singleton<MusicManager>.Instance.GetSound("uiclick"), null);

@@ -6,7 +6,7 @@ namespace Valvara
     {
         public override void Click()
         {
-            if (((StaticBuilding)actor).buildingState == BuildingState.NotStart)
+            if (((StaticBuilding)actor).buildingState == BuildingState.Normal)
             {
                 UnityEngine.Animator component = actor.model.transform.Find("Model").GetChild(0).GetComponent<UnityEngine.Animator>();
                 if (component != null && (!component.GetCurrentAnimatorStateInfo(0).IsName(actor.config.id) || !(component.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f)))

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Xml;
 using TMPro;
 using UnityEngine;
+using Valvara.Manager;
 
 namespace Valvara
 {

@@ -3,15 +3,6 @@ using UnityEngine.UI;
 
 namespace Valvara.UI
 {
-    public enum UIBlack
-    {
-        Null,
-        VeryLow,
-        Half,
-        Almost,
-        Full
-    }
-
     public class BlackPanel : UIPanel
     {
         public Image image;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Xml;
 using Valvara;
 using System.Collections.Generic;
-using Pathfinding;
 using Valvara.Manager;
 namespace AstarClass
 {

@@ -277,7 +277,7 @@ namespace Valvara.Manager
 
                                         for(int i = 0; i < l.Count; i++)
                                         {
-                                            if (l[i].actorState == ActorState.Normal)
+                                            if (l[i].actorState == ActorState.Idle)
                                                 l[i].ShowSelect();
                                         }
                                     }
