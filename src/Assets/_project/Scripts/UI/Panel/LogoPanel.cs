@@ -7,6 +7,7 @@ namespace Valvara.UI
         public override void UpdateFrame(float timeStep)
         {
             bool input = UnityEngine.Input.GetMouseButtonDown(0);
+            if (input) OnEnd();
         }
 
         public void OnEnd()
