@@ -91,7 +91,8 @@ namespace Valvara.UI
                 light.transform.localPosition = Vector3.zero;
             }
             string buildingId = this.shop.config.id;
-            TransientSingleton<GameDataManager>.CurrentInstance.buyBuildingCount[buildingId]++;
+            TransientSingleton<GameDataManager>.CurrentInstance.buyBuildingCount.TryGetValue(buildingId, out int bought);
+            TransientSingleton<GameDataManager>.CurrentInstance.buyBuildingCount[buildingId] = bought + 1;
             this.shop.count--;
             Manager.Singleton<Manager.UIManager>.Instance.GetPanel<BuildingShopPanel>().NeedRefresh();
         }

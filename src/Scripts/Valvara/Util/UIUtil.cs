@@ -5,7 +5,7 @@ using UnityEngine.U2D.Animation;
 namespace Valvara.Util
 {
 
-    public class UIUtil
+    public static class UIUtil
     {
 
         public static void SpriteRenderer2Image(this GameObject go, bool shadow = false)

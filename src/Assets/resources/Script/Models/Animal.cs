@@ -285,7 +285,7 @@ namespace Valvara
         {
             base.Update(deltaTime); 
             //移动Ai
-            if (actorState == ActorState.Idle)
+            if (actorState == AnimalState.Idle)
             {
                 actorMove.Update(deltaTime);
             }
