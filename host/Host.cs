@@ -22,11 +22,8 @@ namespace Valvara.Host
         /// <summary>Frames run after a command that acts on the game.</summary>
         public const int FramesAfterCommand = 3;
 
-        /// <summary>
-        /// HOOK for `show` in a game: the things on the current map, one line each (config id, position, state).
-        /// The lead fills it once the game's ActorManager compiles; null prints nothing.
-        /// </summary>
-        public static Func<IEnumerable<string>> MapLines;
+        /// <summary>`show` in a game: the things on the current map, one line each (kind, config id, position, state).</summary>
+        public static Func<IEnumerable<string>> MapLines = GameMap.Lines;
 
         readonly TextWriter output;
 
@@ -257,10 +254,11 @@ namespace Valvara.Host
             }
             for (Transform t = go.transform; t != null; t = t.parent)
             {
-                var handler = t.GetComponents<IPointerClickHandler>().FirstOrDefault(h => !(h is Behaviour b) || b.enabled);
-                if (handler == null) continue;
-                if (handler is Selectable s && !s.interactable) { Error(a[1] + " is not interactable"); return false; }
-                handler.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, position = Input.mousePosition });
+                var handlers = t.GetComponents<IPointerClickHandler>().Where(h => !(h is Behaviour b) || b.enabled).ToList();
+                if (handlers.Count == 0) continue;
+                if (handlers.OfType<Selectable>().Any(s => !s.interactable)) { Error(a[1] + " is not interactable"); return false; }
+                var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, position = Input.mousePosition };
+                foreach (var handler in handlers) handler.OnPointerClick(data);
                 RunFrames(FramesAfterCommand);
                 Ok();
                 return false;
@@ -323,8 +321,8 @@ namespace Valvara.Host
             screen = default;
             if (!TryFloat(a[at], out float x) || !TryFloat(a[at + 1], out float y)) return false;
             Camera cam = Camera.main;
-            if (cam == null) return false;
-            screen = cam.WorldToScreenPoint(new Vector3(x, y, 0));
+            // No world camera (the logo, the title): the position is taken on the screen.
+            screen = cam == null ? new Vector3(x, y, 0) : cam.WorldToScreenPoint(new Vector3(x, y, 0));
             screen.z = 0;
             return true;
         }
@@ -332,7 +330,7 @@ namespace Valvara.Host
         bool Tap(List<string> a)
         {
             if (a.Count != 3) { Error("usage: tap X Y"); return false; }
-            if (!ToScreen(a, 1, out Vector3 p)) { Error(Camera.main == null ? "no main camera" : "usage: tap X Y"); return false; }
+            if (!ToScreen(a, 1, out Vector3 p)) { Error("usage: tap X Y"); return false; }
             UnityStandIn.SetMousePosition(p);
             RunFrames(1);
             UnityStandIn.SetMouseButton(0, true);
@@ -346,7 +344,7 @@ namespace Valvara.Host
         bool Drag(List<string> a)
         {
             if (a.Count != 5) { Error("usage: drag X1 Y1 X2 Y2"); return false; }
-            if (!ToScreen(a, 1, out Vector3 from) || !ToScreen(a, 3, out Vector3 to)) { Error(Camera.main == null ? "no main camera" : "usage: drag X1 Y1 X2 Y2"); return false; }
+            if (!ToScreen(a, 1, out Vector3 from) || !ToScreen(a, 3, out Vector3 to)) { Error("usage: drag X1 Y1 X2 Y2"); return false; }
             const int steps = 6;
             UnityStandIn.SetMousePosition(from);
             RunFrames(1);

@@ -228,8 +228,8 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        static int level = 2;
-        public static string[] names { get; } = { "Low", "Medium", "High" };
+        static int level = 3;
+        public static string[] names { get; } = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
         public static int GetQualityLevel() => level;
         public static void SetQualityLevel(int index) => level = Mathf.Clamp(index, 0, names.Length - 1);
     }

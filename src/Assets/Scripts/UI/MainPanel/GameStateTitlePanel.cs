@@ -36,6 +36,7 @@ namespace Valvara.UI
         public void OnContinueGame()
         {
             var save = Singleton<FileManager>.Instance.GetCurrentSave();
+            Singleton<FileManager>.Instance.cachePath = System.IO.Path.GetFileName(save.GetPath());
             var gameStateGame = new GameStateGame();
             Singleton<GameManager>.Instance.SetState(gameStateGame);
             gameStateGame.Load(save.GetPath());

@@ -382,6 +382,7 @@ namespace Valvara.Manager
             Scribe.SerializeBool(rootNode, "dragCombineToggle", ref dragCombineToggle);
 
             Screen.SetResolution(resolution.x, resolution.y, fullScreen);
+            QualitySettings.SetQualityLevel(quality);
         }
     }
 }

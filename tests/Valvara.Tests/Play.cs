@@ -1,0 +1,33 @@
+// Drives the built host as a player does: typed commands on its input, its answers and the game's log back.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading.Tasks;
+
+namespace Valvara.Tests
+{
+    public record Session(string Out, string Log);
+
+    public static class Play
+    {
+        /// <summary>A fresh folder for saves and settings (the game's persistentDataPath).</summary>
+        public static string NewData() => Directory.CreateTempSubdirectory("valvara-").FullName;
+
+        public static Session Run(string data, params string[] commands)
+        {
+            var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "host.dll"))
+            {
+                RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
+                WorkingDirectory = AppContext.BaseDirectory,
+            };
+            start.Environment["VALVARA_DATA"] = data;
+            using var host = Process.Start(start);
+            Task<string> log = host.StandardError.ReadToEndAsync();
+            Task<string> output = host.StandardOutput.ReadToEndAsync();
+            foreach (string command in commands) host.StandardInput.WriteLine(command);
+            host.StandardInput.Close();
+            if (!host.WaitForExit(180_000)) { host.Kill(true); throw new TimeoutException("host did not end"); }
+            return new Session(output.Result, log.Result);
+        }
+    }
+}
