@@ -3,8 +3,8 @@ namespace Steamworks
 {
 	public static class SteamUtils
 	{
-		/// <summary>The game ships no app id of its own: Spacewar's, Steamworks' example app, as in a development setup.</summary>
-		private static readonly AppId_t appId = new AppId_t(480);
+		/// <summary>The game ships no app id of its own; the stand-in's callbacks carry this one.</summary>
+		private static readonly AppId_t appId = new AppId_t(0);
 
 		public static AppId_t GetAppID()
 		{
