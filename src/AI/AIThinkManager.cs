@@ -20,7 +20,8 @@ namespace Valvara.AI
         // 每0.1分钟
         public void Tick01Min()
         {
-            if (actor.destory)
+            //外出探索中
+            if (actor.destory || TransientSingleton<ExploringlyManager>.CurrentInstance.HaveAnimal(actor))
             {
                 return;
             }
@@ -85,7 +86,8 @@ namespace Valvara.AI
             {
                 MapManager mainMap = TransientSingleton<GlobalMapManager>.CurrentInstance.MainMap;
                 return TransientSingleton<ActorManager>.CurrentInstance.Actors.OfType<Hovel>().Where(x => !x.destory && !x.bag && !x.beCarry
-                    && !x.NeedSun && x.actorState == ActorState.Idle && x.mapManager == mainMap);
+                    && !x.NeedSun && x.actorState == ActorState.Idle && x.mapManager == mainMap
+                    && mainMap.astarPath.GetNode(x.GetPos)?.nodeState != AstarClass.NodeState.Lock);
             }
         }
     }

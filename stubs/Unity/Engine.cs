@@ -326,6 +326,7 @@ namespace UnityEngine
 
         static void RunFrame()
         {
+            SceneManager.ProcessPending(); // asked for between frames (a host command): Unity loads it before the next frame's FixedUpdate
             Time.Advance(UnityStandIn.FrameStep);
             Input.BeginFrame();
             RunStarts();
