@@ -466,7 +466,6 @@ namespace Valvara.Manager
             museumManager.Serialize(Singleton<FileManager>.Instance.GetNode(rootNode, museumManager.GetType().Name));
             actorManager.Serialize(Singleton<FileManager>.Instance.GetNode(rootNode, actorManager.GetType().Name));
             animalManager.Serialize(Singleton<FileManager>.Instance.GetNode(rootNode, animalManager.GetType().Name));
-            jobManager.Serialize(Singleton<FileManager>.Instance.GetNode(rootNode, jobManager.GetType().Name));
 
             buildingManager.Serialize(Singleton<FileManager>.Instance.GetNode(rootNode, buildingManager.GetType().Name));
             shopManager.Serialize(Singleton<FileManager>.Instance.GetNode(rootNode, shopManager.GetType().Name));
@@ -482,7 +481,6 @@ namespace Valvara.Manager
                 towerManager.CrossReference();
                 exploringlyManager.CrossReference();
                 achievementManager.CrossReference();
-                jobManager.CrossReference();
             }
         }
         #endregion

@@ -210,7 +210,7 @@ namespace UnityEngine
         static bool Serialized(FieldInfo f) =>
             !f.IsStatic && !f.IsInitOnly && (f.IsPublic ? !f.IsNotSerialized : f.IsDefined(typeof(SerializeField), false));
 
-        /// <summary>Each empty serialized reference field gets a child node of that type (art gets a blank placeholder).</summary>
+        /// <summary>Each empty serialized reference field gets a child node of that type (art, arrays of art too, gets a blank placeholder).</summary>
         internal static void FillFields(Component c, Transform under, int depth, HashSet<Type> seen)
         {
             for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
@@ -221,7 +221,8 @@ namespace UnityEngine
                     Type ft = f.FieldType, et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
                     if (et != null)
                     {
-                        if (cur is ICollection col && col.Count > 0) continue;
+                        // Lists of child objects are filled at run time or by a prefab file: none is made up.
+                        if (cur is ICollection col && col.Count > 0 || typeof(Component).IsAssignableFrom(et) || et == typeof(GameObject)) continue;
                         object one = Make(et, f.Name, under, depth, seen);
                         if (one == null) continue;
                         if (ft.IsArray) { Array a = Array.CreateInstance(et, 1); a.SetValue(one, 0); f.SetValue(c, a); }
