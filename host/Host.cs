@@ -48,6 +48,8 @@ namespace Valvara.Host
         #region Boot
         void Boot()
         {
+            // The pointer rests mid-screen, where edge scrolling leaves the camera alone.
+            UnityStandIn.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f, 0));
             var uiCamera = new GameObject("UICamera");
             Camera cam = uiCamera.AddComponent<Camera>();
             cam.depth = 10;

@@ -14,5 +14,16 @@ namespace Valvara.Tests
             Assert.DoesNotContain("GameStateTitlePanel", shows[0]);
             Assert.Contains("GameStateTitlePanel(Clone)/Root/loadGameButton", shows[2]);
         }
+
+        [Fact]
+        public void NewGameStartsTheVillageAndSavesItsSlot()
+        {
+            string data = Play.NewData();
+            Session s = Play.Run(data, [.. Play.NewGame, "show"]);
+            Assert.Contains("map building tree_1", s.Out);
+            Assert.Contains("map thing flower_1001", s.Out);
+            Assert.Contains("Welcome to the village!", s.Out);
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(data, "Save", "Saves", "save_0.sav")));
+        }
     }
 }

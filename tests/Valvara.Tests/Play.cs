@@ -13,6 +13,13 @@ namespace Valvara.Tests
         /// <summary>A fresh folder for saves and settings (the game's persistentDataPath).</summary>
         public static string NewData() => Directory.CreateTempSubdirectory("valvara-").FullName;
 
+        /// <summary>From the logo to a new game in the first slot, the tutorial's welcome showing.</summary>
+        public static readonly string[] NewGame =
+            { "click LogoPanel/Root/Logo", "click GameStateTitlePanel/Root/NewGame", "click LoadGamePanel/Root/grid/LoadLabel[0]/empty/New", "wait 1" };
+
+        /// <summary>A new game in a fresh data folder, then the commands.</summary>
+        public static Session Game(params string[] commands) => Run(NewData(), [.. NewGame, .. commands]);
+
         public static Session Run(string data, params string[] commands)
         {
             var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "host.dll"))
