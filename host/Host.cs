@@ -309,9 +309,10 @@ namespace Valvara.Host
         #region Keys and mouse
         bool Key(List<string> a)
         {
-            if (a.Count != 2 || !Enum.TryParse(a[1], true, out KeyCode key) || int.TryParse(a[1], out _)) { Error("usage: key NAME (a KeyCode)"); return false; }
+            float hold = 0;
+            if (a.Count < 2 || a.Count > 3 || !Enum.TryParse(a[1], true, out KeyCode key) || int.TryParse(a[1], out _) || a.Count == 3 && (!TryFloat(a[2], out hold) || hold < 0)) { Error("usage: key NAME [SECONDS] (a KeyCode, held that long)"); return false; }
             UnityStandIn.SetKey(key, true);
-            RunFrames(1);
+            RunFrames(Math.Max(1, (int)Math.Ceiling(hold / UnityStandIn.FrameStep - 1e-4)));
             UnityStandIn.SetKey(key, false);
             RunFrames(FramesAfterCommand);
             Ok();

@@ -330,6 +330,9 @@ namespace UnityEngine
             Time.Advance(UnityStandIn.FrameStep);
             Input.BeginFrame();
             RunStarts();
+            // SendMouseEvents: a left press sends OnMouseDown to the scripts on the nearest collider under the mouse
+            if (Input.GetMouseButtonDown(0) && Camera.main != null && Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out RaycastHit hit))
+                hit.collider.gameObject.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
             if (Time.timeScale > 0) ForEachLive(mb => { if (mb.m_Started) Send(mb, "FixedUpdate"); });
             RunStarts();
             ForEachLive(mb => { if (mb.m_Started) Send(mb, "Update"); });

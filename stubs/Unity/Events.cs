@@ -38,7 +38,7 @@ namespace UnityEngine.Events
         {
             var clone = (UnityEventBase)Activator.CreateInstance(GetType(), true);
             foreach (var c in m_PersistentCalls)
-                clone.m_PersistentCalls.Add(new PersistentCall { target = remap != null && c.target != null ? remap(c.target) : c.target, methodName = c.methodName, argument = c.argument });
+                clone.m_PersistentCalls.Add(new PersistentCall { target = remap != null && c.target != null ? remap(c.target) : c.target, methodName = c.methodName, argument = remap != null && c.argument is Object o ? remap(o) : c.argument });
             return clone;
         }
 

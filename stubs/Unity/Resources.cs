@@ -493,7 +493,13 @@ namespace UnityEngine
             }
             if (obj == null) throw new FormatException("no component with " + call[1] + " at " + call[0]);
             MethodInfo add = ev.GetType().GetMethod("AddPersistentListener") ?? throw new FormatException(ev.GetType().Name + " takes no persistent calls");
-            add.Invoke(ev, new object[] { obj, method, call.Count > 2 ? string.Join(" ", call.Skip(2)) : null });
+            object arg = call.Count > 2 ? string.Join(" ", call.Skip(2)) : null;
+            if (arg is string a && a.StartsWith("@")) // an Object argument (the inspector's Object mode): that node's component of the parameter's type
+            {
+                Type pt = obj.GetType().GetMethods().First(x => x.Name == method && x.GetParameters().Length == 1).GetParameters()[0].ParameterType;
+                arg = pt == typeof(GameObject) ? ctx.Resolve(a, ln) : ctx.Resolve(a, ln)?.GetComponent(pt);
+            }
+            add.Invoke(ev, new object[] { obj, method, arg });
         }
 
         /// <summary>Splits on commas outside brackets and quotes.</summary>

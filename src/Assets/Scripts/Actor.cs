@@ -865,7 +865,7 @@ namespace Valvara
                     }
                     else
                     {
-                        if (NeedSun)
+                        if (NeedSun || mapManager.astarPath.GetNode((Vector2)model.transform.position).nodeState == AstarClass.NodeState.Lock)
                         {
                             Occupy();
                         }

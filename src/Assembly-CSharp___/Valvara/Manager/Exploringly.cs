@@ -114,6 +114,7 @@ public class Exploringly
         Scribe.SerializeEnum(rootNode, "state", ref state);
         Scribe.SerializeIdList(rootNode, "animals", ref animals);
         Scribe.SerializeInt(rootNode, "time", ref time);
+        Scribe.SerializeInt(rootNode, "posIndex", ref posIndex);
         Scribe.SerializeConfigList(rootNode, "actorConfigs", ref animalConfigs);
     }
 

@@ -147,7 +147,7 @@ namespace Valvara.UI
                 }
             }
             button.SetActive(dir.showButton);
-            text.text = Manager.StringList.Get(dir.info);
+            text.GetComponent<GlobalText>().Show(dir.info);
             grid.pivot = dir.pos;
             grid.gameObject.SetActive(true);
         }

@@ -34,7 +34,6 @@ namespace Valvara.UI
 
         public void Sure()
         {
-            Close();
             var labels = grid.GetComponentsInChildren<AutoCollectionLabel>();
             foreach (var item in labels)
             {
@@ -45,6 +44,7 @@ namespace Valvara.UI
                     break;
                 }
             }
+            Close();
             Singleton<UIManager>.Instance.GetPanel<GamePanel>().autoCollection.Refresh();
         }
     }

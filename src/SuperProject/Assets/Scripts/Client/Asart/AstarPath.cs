@@ -236,7 +236,7 @@ namespace AstarClass
 
         private static bool IsSame(Node node, Actor actor)
         {
-            return node.actor != null && node.actor != actor && node.nodeState == NodeState.Normal && !node.actor.destory &&
+            return node.actor != null && node.actor != actor && (node.nodeState == NodeState.Normal || node.nodeState == NodeState.DirMask) && !node.actor.destory &&
                 !node.actor.isLock && !node.actor.beCarry && node.actor.config == actor.config;
         }
 
