@@ -38,7 +38,7 @@ namespace Valvara.Tests
             Assert.Matches(@"map thing berry_1001 [\d.,]+ carried", all);
             Assert.Contains("power=0 job=JobSleep", all);
             Assert.Matches(@"map hud animal_cat_1 [\d.,]+ animal_zzz", all);
-            int slept = Array.FindIndex(shows, x => x.Contains("map hud hovel_1001 19.5,5.5 HovelHUDLabel3D bar=0"));
+            int slept = Array.FindIndex(shows, x => x.Contains("map hud hovel_1001 19.5,5.5 HovelHUDLabel3D"));
             Assert.True(slept > 0);
             Assert.Contains("\"1\"", shows[slept]); // one sleeper
             Assert.DoesNotContain("map animal", shows[slept]);
@@ -50,12 +50,12 @@ namespace Valvara.Tests
         public void AutoCollectWorksTheChosenProducersWithoutClicksUntilStopped()
         {
             string[] shows = Shows([.. Village, .. Flowers("11.5 6.5", "12.5 6.5"), Kitten, Area1, Auto, "show", Tick, Sure, "show",
-                .. Watch(33), .. Use("11.5 6.5"), "show", .. Watch(25), Auto, "wait 5", "show", "wait 20", "show"]);
+                .. Watch(36), .. Use("11.5 6.5"), "show", .. Watch(22), Auto, "wait 5", "show", "wait 20", "show"]);
             Assert.Contains("AutoCollectionPartLabel(Clone)/nameLabel text=\"Berry flowers\"", shows[0]);
             Assert.Contains("AutoCollectionPartLabel(Clone)/grid/0/countLabel text=\"2\"", shows[0]);
             Assert.Contains("autoCollection sprite=auto_on", shows[1]);
             Assert.Contains("autoCollection/iconLabel sprite=flower_1004", shows[1]);
-            string asleep = shows[35]; // the kitten did five and sleeps: a click by hand finds no animal awake
+            string asleep = shows[38]; // the kitten did five and sleeps: a click by hand finds no animal awake
             Assert.Contains(Tired, asleep);
             Assert.Contains("map hud hovel_1001 19.5,5.5 HovelHUDLabel3D", asleep);
             Assert.Equal(6, Count(asleep, "map thing berry_1001"));

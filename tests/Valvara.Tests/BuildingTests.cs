@@ -47,10 +47,11 @@ namespace Valvara.Tests
         [Fact]
         public void LandOpensOnlyWithEnoughPoints()
         {
-            string[] shows = Shows(Village, ["drag 16.5 6.5 18.5 6.5", "wait 2", "tap 19.5 6.5", "show", "click PointDialogBoxPanel/Root/Close"], Cats,
-                ["tap 19.5 6.5", "drag 17.5 6.5 19.5 6.5", "wait 3", "show"]);
-            Has(shows[0], "map thing egg_1001 17.5,6.5", "PointDialogBoxPanel(Clone)/Root/label text=\"0/1\"");
-            Has(shows[1], "map thing egg_1001 19.5,6.5");
+            string[] shows = Shows(Village, ["tap 20.5 8.5", "tap 19.5 6.5", "show", "click PointDialogBoxPanel/Root/Close"], Cats,
+                ["tap 19.5 6.5", "tap 20.5 8.5", "show"]);
+            Has(shows[0], "PointDialogBoxPanel(Clone)/Root/label text=\"0/1\"");
+            Assert.DoesNotContain("infoPanel/nameLabel", shows[0]);
+            Has(shows[1], "infoPanel/nameLabel text=\"Statue\"");
         }
 
         [Fact]
@@ -97,9 +98,9 @@ namespace Valvara.Tests
         {
             string[] shows = Shows(Village, Cats, ["tap 19.5 6.5"], Build("4.3"), ["tap 6.5 11.5", "wait 2", Menu, "click SettingGamePanel/Root/Save", Menu,
                 "click SettingGamePanel/Root/BackMenu", "click GameStateTitlePanel/Root/NewGame", "click LoadGamePanel/Root/grid/LoadLabel[0]/Info/Load", "wait 1",
-                "show", "drag 16.5 6.5 19.5 6.5", "wait 5", "tap 6.5 11.5", "wait 4", "show"]);
+                "show", "wait 5", "tap 6.5 11.5", "wait 4", "tap 20.5 8.5", "show"]);
             Has(shows[0], "itemshop_1 4.3,11.5 level=1 Normal", "buildshop_0 6.5,11.5 level=0 Construction");
-            Has(shows[1], "map thing egg_1001 19.5,6.5", "buildshop_1 6.5,11.5 level=1 Normal");
+            Has(shows[1], "infoPanel/nameLabel text=\"Statue\"", "buildshop_1 6.5,11.5 level=1 Normal");
         }
     }
 }
