@@ -12,8 +12,8 @@ namespace Valvara.Tests
             "click GamePanel/Root/Food", "click DirectionPanel/Root/grid/button", "click ResourceFoodDialogBoxPanel/Root/Close"];
         /// <summary>Three cats merged: a kitten, 1 point, and the building plots come out.</summary>
         static readonly string[] Cats = ["drag 13.5 8.5 14.5 8.5", "wait 3", "click NewItemPanel/Root/Close"];
-        /// <summary>The plot at x: its label starts the site; the finished site's click shows the new look, 3 s later the level-up.</summary>
-        static string[] Build(string x) => [$"tap {x} 11.5", "wait 7", $"tap {x} 11.5", "wait 7"];
+        /// <summary>The plot at x: its label starts the site; the finished site's click shows the new look, 3 s later the level-up, then its hint.</summary>
+        static string[] Build(string x) => [$"tap {x} 11.5", "wait 7", $"tap {x} 11.5", "wait 7", "click HintPanel/Root/Close", "wait 1"];
         const string Menu = "click GamePanel/Root/SettingPanel", Info = "click GamePanel/Root/infoPanel/", Up = "click BuilidngLevelUpPanel/Root/";
 
         static string[] Shows(params string[][] parts) =>
@@ -24,7 +24,7 @@ namespace Valvara.Tests
         public void BuildingOpensItsInfoAndItsPanel()
         {
             string[] shows = Shows(Village, Cats, ["tap 19.7 11.5", "tap 19.7 11.5", "show", "wait 7", "tap 19.7 11.5", "wait 7", "click HintPanel/Root/Close",
-                "click NewItemPanel/Root/Close", "wait 1", "tap 19.7 11.5", "show", Info + "Panel", "show", "click GamePanel/Root/cityButton", "tap 10.9 11.5",
+                "wait 1", "click NewItemPanel/Root/Close", "tap 19.7 11.5", "show", Info + "Panel", "show", "click GamePanel/Root/cityButton", "tap 10.9 11.5",
                 Info + "Panel", "show"]);
             Has(shows[0], "textLabel text=\"Upgrading...\"");
             Assert.DoesNotContain("infoPanel/nameLabel", shows[0]);

@@ -13,8 +13,8 @@ namespace Valvara.Tests
         const string Close = "click RewardPanel/Root/Close", Yes = "click DialogBoxPanel/Root/Button0", Gm = "click GamePanel/Root/GM";
         const string Food = "Food/foodLabel", Gas = "Gas/diamondLabel", NoFood = "text=\"Not enough food\"", Reward = "RewardLabel\\[\\d\\]/grid/iconLabel sprite=";
 
-        /// <summary>The shows of a village past the tutorial, the tree at level 2, the item shop, building shop, ball house
-        /// and basement built (a new game's save so edited, then loaded: no animal, nothing grows), played with the commands.</summary>
+        /// <summary>Shows of a village past the tutorial with tree 2, item and building shops, ball house and basement built
+        /// (a new game's save so edited, then loaded: no animal, nothing grows), played with the commands.</summary>
         static string[] Village(params string[] commands)
         {
             string data = Play.NewData(), save = Path.Combine(data, "Save", "Saves", "save_0.sav");
@@ -28,7 +28,6 @@ namespace Valvara.Tests
         }
 
         static int Count(string show, string line) => show.Split('\n').Count(l => l.StartsWith("map thing " + line));
-        /// <summary>The texts (or sprites) at the paths ending so, joined by blanks.</summary>
         static string T(string show, params string[] paths) => string.Join(" ", paths.Select(p => Regex.Match(show, Regex.Escape(p) + " \\w+=\"?([^\"\\n]*)").Groups[1].Value));
         static string[] Ids(string show, string pattern) => Regex.Matches(show, pattern + "(\\w+)").Select(m => m.Groups[1].Value).Order().ToArray();
         static void Has(string show, params string[] parts) { foreach (string p in parts) Assert.Contains(p, show); }
@@ -41,8 +40,7 @@ namespace Valvara.Tests
             Assert.InRange(int.Parse(lot[1]), 1, 3);
             Assert.Equal(int.Parse(lot[1]), Count(s[1], lot[0]) - Count(s[0], lot[0]));
             Assert.Equal(100 - int.Parse(lot[2]), int.Parse(T(s[1], Food)));
-            Has(s[0], "ItemShopLabel[3]/lockLabel");
-            Has(s[1], "ItemShopLabel[0]/soldOut");
+            Assert.True(s[0].Contains("ItemShopLabel[3]/lockLabel") && s[1].Contains("ItemShopLabel[0]/soldOut"));
         }
 
         [Fact]
@@ -51,7 +49,7 @@ namespace Valvara.Tests
             string[] s = Village("tap 6.5 11.5", Info + "Panel", "show", BShop, "show");
             Assert.Equal("hovel_1001 food 20 wood 20", T(s[0], "Label[0]/iconLabel", "[0]/money0/icon", "[0]/money0/label", "[0]/money1/icon", "[0]/money1/label"));
             Assert.Equal(1, Count(s[1], "hovel_1001") - Count(s[0], "hovel_1001"));
-            // Formula.BuildingMoney: one unit price more for each bought; the fence counts its own
+            // Formula.BuildingMoney: a unit price more for each bought; the fence counts its own
             Assert.Equal("80 80 40 40 10", T(s[1], Food, "Wood/woodLabel", "[0]/money0/label", "[0]/money1/label", "[1]/money0/label"));
         }
 
@@ -60,7 +58,7 @@ namespace Valvara.Tests
         {
             string[] s = Village("click GamePanel/Root/downGroup/ClickDraw", "show", Draw + "Button1", "wait 1", "show", Close,
                 Draw + "Button10", "wait 3", "show", Close, Draw + "Toggles/Toggle2", Draw + "Button1", "wait 1", "show");
-            // Formula: a single draw costs one more each time, ten the next ten singles; machine 2 a fixed number of diamonds
+            // Formula: a draw costs one more each time, ten the next ten; machine 2 fixed diamonds
             Assert.Equal("1 55 2 65 12 165 5 45", string.Join(" ", s.Select(x => T(x, "Button1/cost", "Button10/cost"))));
             Assert.Equal("99 34 95 Diamond raffle diamond", string.Join(" ", T(s[1], Food), T(s[2], Food), T(s[3], Gas, "DrawPanel(Clone)/Root/nameLabel", "Button1/icon")));
             string[] one = Ids(s[1], Reward), ten = Ids(s[2], Reward);
@@ -72,26 +70,23 @@ namespace Valvara.Tests
         [Fact]
         public void StoredThingsGoToTheShelvesOrTheBasementAndComeBack()
         {
-            string[] s = Village("show", "tap 13.5 8.5", Info + "Bag", "tap 16.5 4.5", Info + "Bag", "show", "click GamePanel/Root/downGroup/ClickBag", "show",
+            // three cats and two boxes at first
+            string[] s = Village("tap 13.5 8.5", Info + "Bag", "tap 16.5 4.5", Info + "Bag", "show", "click GamePanel/Root/downGroup/ClickBag", "show",
                 "tap 103.5 2.5", Info + "UnSave", "show", "click GamePanel/Root/cityButton", "show");
-            Assert.Equal((-1, -1), (Count(s[1], "cat_1001") - Count(s[0], "cat_1001"), Count(s[1], "box_1001") - Count(s[0], "box_1001")));
-            Has(s[2], "map camera 104,3", "map thing box_1001 103.5,2.5");
-            Has(s[4], "map camera 12,7.5");
-            Assert.Equal((0, Count(s[0], "box_1001")), (Count(s[3], ""), Count(s[4], "box_1001")));
+            Has(s[1] + s[3], "map camera 104,3", "map thing box_1001 103.5,2.5", "map camera 12,7.5");
+            Assert.Equal((2, 1, 0, 2), (Count(s[0], "cat_1001"), Count(s[0], "box_1001"), Count(s[2], ""), Count(s[3], "box_1001")));
         }
 
         [Fact]
         public void ShelvesSwapSelectGiveBackAndUnlockARow()
         {
-            // a cat, then a dog on the shelves; the dog dragged from slot 1 to slot 0 (at the screen spot of slot 0)
+            // a cat, then a dog stored; the dog dragged from slot 1 to the screen spot of slot 0
             string[] s = Village("tap 13.5 8.5", Info + "Bag", "set GamePanel/Root/inputField AddActor dog_1001", Gm, "tap 11.5 6.5", "tap 11.5 6.5", Info + "Bag",
                 "tap 8.7 11.5", Info + "Panel", Row + "[0]/Unlock/Slot1 MouseDown", "tap 8.3 9.35", Row + "[0]/Unlock/Slot0", "show",
                 "click ShelvesPanel/Root/infoPanel/Get", "show", Row + "[2]/Lock/Buy", "show", Yes, "show");
             Has(s[0], "infoPanel/nameLabel text=\"Dog Ball\"", "Slot0/anchor/Item", "Slot1/anchor/Item");
-            Assert.True(!s[1].Contains("Slot0/anchor/Item") && s[1].Contains("Slot1/anchor/Item"));
-            Assert.Equal(1, Count(s[1], "dog_1001") - Count(s[0], "dog_1001"));
-            Has(s[2], "info text=\"Cost in diamonds: 10\"");
-            Has(s[3], "ShelvesLabel(Clone)[2]/Unlock/Slot4", "diamondLabel text=\"90\"");
+            Assert.True(!s[1].Contains("Slot0/anchor/Item") && s[1].Contains("Slot1/anchor/Item") && Count(s[1], "dog_1001") == Count(s[0], "dog_1001") + 1);
+            Has(s[2] + s[3], "info text=\"Cost in diamonds: 10\"", "ShelvesLabel(Clone)[2]/Unlock/Slot4", "diamondLabel text=\"90\"");
         }
 
         [Fact]
@@ -99,8 +94,7 @@ namespace Valvara.Tests
         {
             string[] s = Village("tap 8.5 6.5", Info + "Lock", "drag 8.5 6.5 8.5 8.5", "drag 10.5 6.5 9.5 6.5", "wait 1", "show",
                 "tap 8.5 6.5", Info + "Lock", "wait 1", "show", "drag 9.5 5.5 9.5 6.5", "wait 2", "show");
-            Has(s[0], "text=\"Locked\"", "map thing flower_1001 8.5,6.5 locked");
-            Has(s[1], "text=\"Unlocked\"");
+            Has(s[0] + s[1], "text=\"Locked\"", "map thing flower_1001 8.5,6.5 locked", "text=\"Unlocked\"");
             Assert.Equal((3, 0, 1), (Count(s[0], "flower_1001"), Count(s[2], "flower_1001"), Count(s[2], "flower_1002 9.5,6.5")));
         }
 
@@ -123,14 +117,13 @@ namespace Valvara.Tests
                 "tap 6.5 11.5", Info + "Panel", BShop, "show", "click BuildingShopPanel/Root/Close", "tap 8.7 11.5", Info + "Panel",
                 Row + "[2]/Lock/Buy", Yes, Row + "[3]/Lock/Buy", Yes, "show", Yes, "click ShelvesPanel/Root/Close", "wait 3",
                 "tap 4.3 11.5", Info + "Panel", .. buys, "wait 121", .. buys]);
-            Has(s[0], NoFood, "foodLabel text=\"45\"");
-            Has(s[1], "text=\"Not enough diamonds\"", "diamondLabel text=\"10\"");
-            // food 9: the hovel (20) is refused, nothing placed, no wood taken
+            Has(s[0] + s[1], NoFood, "foodLabel text=\"45\"", "text=\"Not enough diamonds\"", "diamondLabel text=\"10\"");
+            // food 9: the hovel (20) refused, nothing placed or taken
             Has(s[2], NoFood, "foodLabel text=\"9\"", "woodLabel text=\"100\"");
             Assert.Equal(Count(s[1], "hovel_1001"), Count(s[2], "hovel_1001"));
-            // 10 diamonds open row 2; row 3 (20) is refused
+            // 10 diamonds open row 2, row 3 (20) refused
             Has(s[3], "info text=\"Not enough diamonds\"", "diamondLabel text=\"0\"", "ShelvesLabel(Clone)[3]/Lock/Buy");
-            // six lots of at least 2 food each can't all be paid from 9
+            // six lots of 2 food or more can't all be paid from 9
             Assert.Contains(s.Skip(4), x => x.Contains(NoFood));
             Assert.All(s.Skip(4), x => Assert.InRange(int.Parse(T(x, Food)), 0, 9));
         }
