@@ -5,14 +5,11 @@ using Xunit;
 
 namespace Valvara.Tests
 {
-    /// <summary>The shipped tables, loaded as GameStateInit loads them, and the parsers behind DefDatabase.</summary>
+    /// <summary>The shipped tables, loaded by GameStateInit, and the parsers behind DefDatabase.</summary>
+    [Collection("in-process game")]
     public class DataTests
     {
-        static DataTests()
-        {
-            Singleton<TabelManager>.Instance.Init();
-            StringList.Init();
-        }
+        static DataTests() => Play.InProcess();
 
         [Fact]
         public void EveryIdTheCodeNamesResolves()

@@ -20,6 +20,17 @@ namespace Valvara.Tests
         /// <summary>A new game in a fresh data folder, then the commands.</summary>
         public static Session Game(params string[] commands) => Run(NewData(), [.. NewGame, .. commands]);
 
+        static bool inProcess;
+
+        /// <summary>Starts a new game inside the test process itself, once: its managers stay for the in-process tests to inspect.</summary>
+        public static void InProcess()
+        {
+            if (inProcess) return;
+            inProcess = true;
+            Environment.SetEnvironmentVariable("VALVARA_DATA", NewData());
+            Valvara.Host.Host.Run(new StringReader(string.Join("\n", NewGame)), TextWriter.Null);
+        }
+
         public static Session Run(string data, params string[] commands)
         {
             var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "host.dll"))
