@@ -50,19 +50,19 @@ namespace Valvara.Tests
         [Fact]
         public void HandbookGrantsANewEntrysRewardOnce()
         {
-            Session r = Play.Game([.. Kitten, "show", Close, Book, "click HandBookPanel/Root/grid/HandBookLabel", "click HandBookPanel/Root/typeGrid/AnimalTypeLabel2[2]",
+            Session r = Play.Game([.. Kitten, "show", Close, Book, "click HandBookPanel/Root/grid/HandBookLabel", "click HandBookPanel/Root/typeGrid/AnimalTypeLabel2[3]",
                 "show", "click HandBookPanel/Root/grid/HandBookLabel[0]", "wait 0.5", "show", Claim, Claim, "click HandBook2Panel/Root/typeGrid/AnimalTypeLabel3[1]", "show",
                 "click HandBook2Panel/Root/typeGrid/AnimalTypeLabel3[0]", "show"]);
             string[] s = Shows(r);
             Has(s[0], "NewItemPanel(Clone)/Root/nameLabel text=\"Kitten", "downGroup/handButton/handPoint");
-            Has(s[1], "AnimalTypeLabel2(Clone)[2]/have", "HandBookLabel(Clone)[0]/lvLabel text=\"1/2\"", "HandBookLabel(Clone)[0]/newLabel", "HandBookLabel(Clone)[1]/lockLabel");
+            Has(s[1], "AnimalTypeLabel2(Clone)[3]/have", "HandBookLabel(Clone)[0]/lvLabel text=\"1/2\"", "HandBookLabel(Clone)[0]/newLabel", "HandBookLabel(Clone)[1]/lockLabel");
             Lacks(s[1], "HandBook2Panel(Clone)/Root");
             Has(s[2], "newLabel/iconIcon1 sprite=diamond", "rewardLabel2 text=\"2\"", "HandBook2Label(Clone)[1]/nullLabel");
             Has(r.Out, "error: " + Claim[6..] + " is not showing");
             Has(s[3], "diamondLabel text=\"102\"", "titleLabel text=\"Dog\"");
             Assert.Equal(2, Regex.Matches(s[3], "map bubble berry_1001").Count);
             Has(s[4], "[0]/countLabel text=\"Owned: 1\"");
-            Lacks(s[4], "newLabel", "handPoint");
+            Lacks(s[4], "HandBookLabel(Clone)[0]/newLabel", "HandBook2Label(Clone)[0]/newLabel"); // the lit bush and gem stay new
         }
 
         [Fact]
@@ -70,8 +70,8 @@ namespace Valvara.Tests
         {
             string data = Play.NewData();
             Session r = Play.Run(data, [.. Play.NewGame, Head, "show", "click HeadPanel/Root/grid/HeadLabel[2]", "click HeadPanel/Root/Close", .. Kitten, Close, Head, "show",
-                "click HeadPanel/Root/Close", Book, "click HandBookPanel/Root/handBook_PartUI", "wait 0.5", Claim, "click HandBook2Panel/Root/Close",
-                "click HandBookPanel/Root/Close", Head, "click HeadPanel/Root/grid/HeadLabel[1]", "click HeadPanel/Root/Sure", "show", .. Save]);
+                "click HeadPanel/Root/Close", Book, "click HandBookPanel/Root/typeGrid/AnimalTypeLabel2[3]", "click HandBookPanel/Root/grid/HandBookLabel[0]", "wait 0.5", Claim,
+                "click HandBook2Panel/Root/Close", "click HandBookPanel/Root/Close", Head, "click HeadPanel/Root/grid/HeadLabel[1]", "click HeadPanel/Root/Sure", "show", .. Save]);
             string[] s = Shows(r);
             Has(s[0], "HeadLabel(Clone)[0] toggle=on", "HeadLabel(Clone)[1]/lockLabel", "HeadLabel(Clone)[2] toggle=off(disabled)");
             Has(r.Out, "error: HeadPanel/Root/grid/HeadLabel[2] is not interactable");

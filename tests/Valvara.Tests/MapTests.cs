@@ -110,10 +110,13 @@ namespace Valvara.Tests
         public void SunLightsShadowedThings()
         {
             const string Hud = "hud gem_1001 12.5,9.5 NeedSunHUDLabel3D ";
-            string[] s = Shows(Play.Game([.. Tutorial[..7], "show", .. Tutorial[7..], "tap 12.5 9.5", "show"]));
+            string[] s = Shows(Play.Game([.. Tutorial[..7], "show", .. Tutorial[7..], "tap 12.5 9.5", "show",
+                "click GamePanel/Root/downGroup/handButton", "click HandBookPanel/Root/typeGrid/AnimalTypeLabel2[1]", "show"]));
             Has(s[0], "bush_1001 11.5,9.5\n", "gem_1001 12.5,9.5 shadowed", Hud + "bar=0 \"0/1\"");
             Has(s[1], Hud + "bar=1 \"1/1\"", Info("Gem"));
             Assert.DoesNotContain("sun_1001", s[1]);
+            // the handbook learned the lit gem and bush: new entries of the nature tab
+            Has(s[2], "HandBookLabel(Clone)[0]/nameLabel text=\"Gems\"", "HandBookLabel(Clone)[0]/newLabel", "[1]/nameLabel text=\"Bushes\"", "handButton/handPoint");
         }
 
         [Fact]
