@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -13,19 +12,19 @@ namespace Valvara.Tests
         const string Close = "click RewardPanel/Root/Close", Yes = "click DialogBoxPanel/Root/Button0", Gm = "click GamePanel/Root/GM";
         const string Food = "Food/foodLabel", Gas = "Gas/diamondLabel", NoFood = "text=\"Not enough food\"", Reward = "RewardLabel\\[\\d\\]/grid/iconLabel sprite=";
 
-        /// <summary>Shows of a village past the tutorial with tree 2, item and building shops, ball house and basement built
-        /// (a new game's save so edited, then loaded: no animal, nothing grows), played with the commands.</summary>
-        static string[] Village(params string[] commands)
-        {
-            string data = Play.NewData(), save = Path.Combine(data, "Save", "Saves", "save_0.sav");
-            Play.Run(data, Play.NewGame);
-            string b = string.Concat(new[] { "itemshop 4.3", "buildshop 6.5", "ballhouse 8.7", "basement 19.7" }.Select((t, i) =>
-                $"<StaticBuilding configType=\"StaticBuildingConfig\" configId=\"{t.Split(' ')[0]}_1\" id=\"{90 + i}\" pos=\"{t.Split(' ')[1]},11.5\" level=\"1\" />"));
-            string s = Regex.Replace(File.ReadAllText(save).Replace("DirMask", "Normal"), "DirectionManager index=\"\\d+\"", "DirectionManager index=\"99\"");
-            File.WriteAllText(save, Regex.Replace(s, "\"tree_1\"(.*?)level=\"1\"", "\"tree_2\"$1level=\"2\"").Replace("</StaticBuildings>", b + "</StaticBuildings>"));
-            return Play.Run(data, ["click LogoPanel/Root/Logo", "click GameStateTitlePanel/Root/NewGame", "click LoadGamePanel/Root/grid/LoadLabel[0]/Info/Load",
-                "wait 1", .. commands]).Out.Split("ok\n").Where(x => x.Contains("map camera")).ToArray();
-        }
+        /// <summary>A new game played: tutorial (flying drops off), three cats merged (a kitten, 1 point), area 1 opened (its hovel soon
+        /// takes the kitten off the ground), item shop, building shop, ball house and basement built, panels closed, tree to 2, camera back.</summary>
+        static readonly string[] Route = [.. Play.NewGame, "set GamePanel/Root/flyToggle off", "click DirectionPanel/Root/grid/button", "key W 0.3",
+            "wheel -1", "drag 8.5 6.5 9.5 6.5", "wait 2", "tap 12.5 9.5", "tap 12.5 5.5", "tap 12.5 5.5", "wait 2", "tap 4.5 6.5", "wait 1",
+            "click GamePanel/Root/Food", "click DirectionPanel/Root/grid/button", "click ResourceFoodDialogBoxPanel/Root/Close", "drag 13.5 8.5 14.5 8.5",
+            "wait 3", "click NewItemPanel/Root/Close", "tap 19.5 6.5",
+            .. "4.3 6.5 8.7 19.7".Split(' ').SelectMany(x => new[] { $"tap {x} 11.5", "wait 7", $"tap {x} 11.5", "wait 7" }),
+            "click HintPanel/Root/Close", "click NewItemPanel/Root/Close", "click GamePanel/Root/downGroup/VillagePanel", "click VillagePanel/Root/Sure", "wait 4", "key S 0.3"];
+
+        /// <summary>Shows of that village (100 of each resource), played with the commands.</summary>
+        static string[] Village(params string[] commands) =>
+            Play.Run(Play.NewData(), [.. Route, .. commands]).Out.Split("ok\n").Where(x => x.Contains("map camera")).ToArray();
+        static string[] Add(string thing, int n) => ["set GamePanel/Root/inputField AddActor " + thing, .. Enumerable.Repeat(Gm, n)];
 
         static int Count(string show, string line) => show.Split('\n').Count(l => l.StartsWith("map thing " + line));
         static string T(string show, params string[] paths) => string.Join(" ", paths.Select(p => Regex.Match(show, Regex.Escape(p) + " \\w+=\"?([^\"\\n]*)").Groups[1].Value));
@@ -70,20 +69,20 @@ namespace Valvara.Tests
         [Fact]
         public void StoredThingsGoToTheShelvesOrTheBasementAndComeBack()
         {
-            // three cats and two boxes at first
-            string[] s = Village("tap 13.5 8.5", Info + "Bag", "tap 16.5 4.5", Info + "Bag", "show", "click GamePanel/Root/downGroup/ClickBag", "show",
+            // three dog balls (two in locked area 2) and two boxes at first
+            string[] s = Village("tap 4.5 9.5", Info + "Bag", "tap 16.5 4.5", Info + "Bag", "show", "click GamePanel/Root/downGroup/ClickBag", "show",
                 "tap 103.5 2.5", Info + "UnSave", "show", "click GamePanel/Root/cityButton", "show");
             Has(s[1] + s[3], "map camera 104,3", "map thing box_1001 103.5,2.5", "map camera 12,7.5");
-            Assert.Equal((2, 1, 0, 2), (Count(s[0], "cat_1001"), Count(s[0], "box_1001"), Count(s[2], ""), Count(s[3], "box_1001")));
+            Assert.Equal((2, 1, 0, 2), (Count(s[0], "dog_1001"), Count(s[0], "box_1001"), Count(s[2], ""), Count(s[3], "box_1001")));
         }
 
         [Fact]
         public void ShelvesSwapSelectGiveBackAndUnlockARow()
         {
-            // a cat, then a dog stored; the dog dragged from slot 1 to the screen spot of slot 0
-            string[] s = Village("tap 13.5 8.5", Info + "Bag", "set GamePanel/Root/inputField AddActor dog_1001", Gm, "tap 11.5 6.5", "tap 11.5 6.5", Info + "Bag",
+            // a cat (from a GM bubble), then the dog ball stored; the dog dragged from slot 1 to the screen spot of slot 0
+            string[] s = Village([.. Add("cat_1001", 1), "tap 11.5 6.5", "tap 11.5 6.5", Info + "Bag", "tap 4.5 9.5", Info + "Bag",
                 "tap 8.7 11.5", Info + "Panel", Row + "[0]/Unlock/Slot1 MouseDown", "tap 8.3 9.35", Row + "[0]/Unlock/Slot0", "show",
-                "click ShelvesPanel/Root/infoPanel/Get", "show", Row + "[2]/Lock/Buy", "show", Yes, "show");
+                "click ShelvesPanel/Root/infoPanel/Get", "show", Row + "[2]/Lock/Buy", "show", Yes, "show"]);
             Has(s[0], "infoPanel/nameLabel text=\"Dog Ball\"", "Slot0/anchor/Item", "Slot1/anchor/Item");
             Assert.True(!s[1].Contains("Slot0/anchor/Item") && s[1].Contains("Slot1/anchor/Item") && Count(s[1], "dog_1001") == Count(s[0], "dog_1001") + 1);
             Has(s[2] + s[3], "info text=\"Cost in diamonds: 10\"", "ShelvesLabel(Clone)[2]/Unlock/Slot4", "diamondLabel text=\"90\"");
@@ -92,17 +91,19 @@ namespace Valvara.Tests
         [Fact]
         public void LockedThingNeitherMovesNorMerges()
         {
-            string[] s = Village("tap 8.5 6.5", Info + "Lock", "drag 8.5 6.5 8.5 8.5", "drag 10.5 6.5 9.5 6.5", "wait 1", "show",
-                "tap 8.5 6.5", Info + "Lock", "wait 1", "show", "drag 9.5 5.5 9.5 6.5", "wait 2", "show");
-            Has(s[0] + s[1], "text=\"Locked\"", "map thing flower_1001 8.5,6.5 locked", "text=\"Unlocked\"");
-            Assert.Equal((3, 0, 1), (Count(s[0], "flower_1001"), Count(s[2], "flower_1001"), Count(s[2], "flower_1002 9.5,6.5")));
+            // three flowers from GM bubbles at 11.5,5.5, 11.5,6.5 (locked) and 12.5,6.5
+            string[] s = Village([.. Add("flower_1001", 3), "tap 11.5 5.5", "tap 11.5 6.5", "tap 12.5 6.5", "tap 11.5 6.5", Info + "Lock",
+                "drag 11.5 6.5 13.5 8.5", "drag 12.5 6.5 11.5 5.5", "wait 1", "show", "tap 11.5 6.5", Info + "Lock", "wait 1", "show",
+                "drag 10.5 5.5 11.5 5.5", "wait 2", "show"]);
+            Has(s[0] + s[1], "text=\"Locked\"", "map thing flower_1001 11.5,6.5 locked", "text=\"Unlocked\"");
+            Assert.Equal((3, 1), (Count(s[0], "flower_1001") - Count(s[2], "flower_1001"), Count(s[2], "flower_1002 11.5,5.5")));
         }
 
         [Fact]
         public void DeleteAsksFirstFromLevelFive()
         {
-            string[] s = Village("tap 7.5 4.5", Info + "Delete", "set GamePanel/Root/inputField AddActor flower_1005", Gm, "tap 11.5 6.5", "tap 11.5 6.5",
-                Info + "Delete", "show", "click DialogBoxPanel/Root/Button1", "show", "tap 11.5 6.5", "tap 11.5 6.5", Info + "Delete", Yes, "show");
+            string[] s = Village(["tap 7.5 4.5", Info + "Delete", .. Add("flower_1005", 1), "tap 11.5 6.5", "tap 11.5 6.5",
+                Info + "Delete", "show", "click DialogBoxPanel/Root/Button1", "show", "tap 11.5 6.5", "tap 11.5 6.5", Info + "Delete", Yes, "show"]);
             Has(s[0], "info text=\"Delete this thing?\"");
             Assert.Equal((0, 1, 0), (Count(s[0], "berry_1001 7.5,4.5"), Count(s[1], "flower_1005"), Count(s[2], "flower_1005")));
         }
