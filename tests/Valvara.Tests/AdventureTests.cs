@@ -8,9 +8,7 @@ namespace Valvara.Tests
     public class AdventureTests
     {
         /// <summary>A new game through the tutorial, three cats merged (a kitten), then the plot at x built: the tower at 13.1, the port at 15.3.</summary>
-        static string[] Built(string x, params string[] then) => [.. Play.NewGame, "click DirectionPanel/Root/grid/button", "key W 0.3", "wheel -1",
-            "drag 8.5 6.5 9.5 6.5", "wait 2", "tap 12.5 9.5", "tap 12.5 5.5", "tap 12.5 5.5", "wait 2", "tap 4.5 6.5", "wait 1", "click GamePanel/Root/Food",
-            "click DirectionPanel/Root/grid/button", "click ResourceFoodDialogBoxPanel/Root/Close", "drag 13.5 8.5 14.5 8.5", "wait 3",
+        static string[] Built(string x, params string[] then) => [.. Play.NewGame, .. Play.Tutorial, "drag 13.5 8.5 14.5 8.5", "wait 3",
             "click NewItemPanel/Root/Close", $"tap {x} 11.5", "wait 7", $"tap {x} 11.5", "wait 7", .. then];
         const string Tower = "click GamePanel/Root/downGroup/towerButton", Cat = "click OverLookTowerPanel/Root/animalGrid/AnimalToggleLabel",
             Go = "click OverLookTowerPanel/Root/StartTower", Maps = "click ExploringlyPanel/Root/grid/ExploringlyLabel", GM = "click GamePanel/Root/GM",

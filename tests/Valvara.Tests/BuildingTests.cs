@@ -7,9 +7,7 @@ namespace Valvara.Tests
     public class BuildingTests
     {
         /// <summary>A new game played through the tutorial (its Unlock step opens area 0), flying drops off.</summary>
-        static readonly string[] Village = [.. Play.NewGame, "set GamePanel/Root/flyToggle off", "click DirectionPanel/Root/grid/button", "key W 0.3",
-            "wheel -1", "drag 8.5 6.5 9.5 6.5", "wait 2", "tap 12.5 9.5", "tap 12.5 5.5", "tap 12.5 5.5", "wait 2", "tap 4.5 6.5", "wait 1",
-            "click GamePanel/Root/Food", "click DirectionPanel/Root/grid/button", "click ResourceFoodDialogBoxPanel/Root/Close"];
+        static readonly string[] Village = [.. Play.NewGame, "set GamePanel/Root/flyToggle off", .. Play.Tutorial];
         /// <summary>Three cats merged: a kitten, 1 point, and the building plots come out.</summary>
         static readonly string[] Cats = ["drag 13.5 8.5 14.5 8.5", "wait 3", "click NewItemPanel/Root/Close"];
         /// <summary>The plot at x: its label starts the site; the finished site's click shows the new look, 3 s later the level-up, then its hint.</summary>

@@ -14,9 +14,7 @@ namespace Valvara.Tests
 
         /// <summary>A new game played: tutorial (flying drops off), three cats merged (a kitten, 1 point), area 1 opened (its hovel soon
         /// takes the kitten off the ground), item shop, building shop, ball house and basement built, panels closed, tree to 2, camera back.</summary>
-        static readonly string[] Route = [.. Play.NewGame, "set GamePanel/Root/flyToggle off", "click DirectionPanel/Root/grid/button", "key W 0.3",
-            "wheel -1", "drag 8.5 6.5 9.5 6.5", "wait 2", "tap 12.5 9.5", "tap 12.5 5.5", "tap 12.5 5.5", "wait 2", "tap 4.5 6.5", "wait 1",
-            "click GamePanel/Root/Food", "click DirectionPanel/Root/grid/button", "click ResourceFoodDialogBoxPanel/Root/Close", "drag 13.5 8.5 14.5 8.5",
+        static readonly string[] Route = [.. Play.NewGame, "set GamePanel/Root/flyToggle off", .. Play.Tutorial, "drag 13.5 8.5 14.5 8.5",
             "wait 3", "click NewItemPanel/Root/Close", "tap 19.5 6.5",
             .. "4.3 6.5 8.7 19.7".Split(' ').SelectMany(x => new[] { $"tap {x} 11.5", "wait 7", $"tap {x} 11.5", "wait 7" }),
             "click HintPanel/Root/Close", "click NewItemPanel/Root/Close", "click GamePanel/Root/downGroup/VillagePanel", "click VillagePanel/Root/Sure", "wait 4", "key S 0.3"];

@@ -17,6 +17,15 @@ namespace Valvara.Tests
         public static readonly string[] NewGame =
             { "click LogoPanel/Root/Logo", "click GameStateTitlePanel/Root/NewGame", "click LoadGamePanel/Root/grid/LoadLabel[0]/empty/New", "wait 1" };
 
+        /// <summary>The tutorial as a player plays it after NewGame: move, wheel, merge the flowers, the shadowed gem, the sun,
+        /// unlock area 0, the food popup. Ends with the tutorial done and the popup closed.</summary>
+        public static readonly string[] Tutorial =
+        {
+            "click DirectionPanel/Root/grid/button", "key W 0.3", "wheel -1", "drag 8.5 6.5 9.5 6.5", "wait 2", "tap 12.5 9.5", "tap 12.5 5.5",
+            "tap 12.5 5.5", "wait 2", "tap 4.5 6.5", "wait 1", "click GamePanel/Root/Food", "click DirectionPanel/Root/grid/button",
+            "click ResourceFoodDialogBoxPanel/Root/Close",
+        };
+
         /// <summary>A new game in a fresh data folder, then the commands.</summary>
         public static Session Game(params string[] commands) => Run(NewData(), [.. NewGame, .. commands]);
 
