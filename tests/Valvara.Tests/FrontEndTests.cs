@@ -90,7 +90,9 @@ namespace Valvara.Tests
             string data = Play.NewData();
             Play.Run(data, "click LogoPanel/Root/Logo", "click GameStateTitlePanel/Root/Settings", "set SettingPanel/Root/resolutionDropdown 1600x900",
                 "set SettingPanel/Root/fullScreenToggle on", "set SettingPanel/Root/qualityLevelDropdown Ultra", "click SettingPanel/Root/Close");
-            Session s = Play.Run(data, "click LogoPanel/Root/Logo", "click GameStateTitlePanel/Root/Settings", "show");
+            Session s = Play.Run(data, ["click LogoPanel/Root/Logo", "click GameStateTitlePanel/Root/Settings", "show", "click SettingPanel/Root/Close",
+                .. Play.NewGame[1..], "show"]);
+            Assert.Contains("map camera ", s.Out);
             Assert.Contains("resolutionDropdown dropdown=2:\"1600x900\"", s.Out);
             Assert.Contains("fullScreenToggle toggle=on", s.Out);
             Assert.Contains("qualityLevelDropdown dropdown=5:\"Ultra\"", s.Out);
@@ -139,7 +141,7 @@ namespace Valvara.Tests
             string[] shows = s.Out.Split("ok\n");
             Assert.Contains("SettingGamePanel(Clone)/Root/Save", s.Out.Split("ok\n").First(x => x.Contains("GamePanel")));
             Assert.Contains("GameStateTitlePanel(Clone)/Root/image", shows.Last(x => x.Contains("Root")));
-            Assert.EndsWith("ok\n", s.Out);
+            Assert.EndsWith("\nok\nok\n", s.Out); // the title's show, then Quit: the show after it is never answered
         }
     }
 }
