@@ -15,15 +15,12 @@ namespace Valvara.Host
 {
     /// <summary>
     /// Reads one command a line and answers with zero or more lines, then "ok" or one "error: ..." line.
-    /// show | click PATH [Method [arg]] | set PATH VALUE | key NAME | tap X Y | drag X1 Y1 X2 Y2 | wheel N | wait SECONDS | quit
+    /// show | click PATH [Method [arg]] | set PATH VALUE | key NAME | tap X Y | drag X1 Y1 X2 Y2 [right] | wheel N | wait SECONDS | quit
     /// </summary>
     public class Host
     {
         /// <summary>Frames run after a command that acts on the game.</summary>
         public const int FramesAfterCommand = 3;
-
-        /// <summary>`show` in a game: the things on the current map, one line each (kind, config id, position, state).</summary>
-        public static Func<IEnumerable<string>> MapLines = GameMap.Lines;
 
         readonly TextWriter output;
 
@@ -189,8 +186,7 @@ namespace Valvara.Host
             if (canvas != null)
                 foreach (Transform child in canvas)
                     ShowTree(child, Segment(child));
-            if (MapLines != null)
-                foreach (string l in MapLines()) output.WriteLine("map " + l);
+            foreach (string l in GameMap.Lines()) output.WriteLine("map " + l);
         }
 
         void ShowTree(Transform t, string path)
@@ -346,19 +342,20 @@ namespace Valvara.Host
 
         bool Drag(List<string> a)
         {
-            if (a.Count != 5) { Error("usage: drag X1 Y1 X2 Y2"); return false; }
-            if (!ToScreen(a, 1, out Vector3 from) || !ToScreen(a, 3, out Vector3 to)) { Error("usage: drag X1 Y1 X2 Y2"); return false; }
+            if (a.Count != 5 && (a.Count != 6 || a[5] != "right")) { Error("usage: drag X1 Y1 X2 Y2 [right]"); return false; }
+            if (!ToScreen(a, 1, out Vector3 from) || !ToScreen(a, 3, out Vector3 to)) { Error("usage: drag X1 Y1 X2 Y2 [right]"); return false; }
             const int steps = 6;
+            int button = a.Count == 6 ? 1 : 0;
             UnityStandIn.SetMousePosition(from);
             RunFrames(1);
-            UnityStandIn.SetMouseButton(0, true);
+            UnityStandIn.SetMouseButton(button, true);
             RunFrames(1);
             for (int i = 1; i <= steps; i++)
             {
                 UnityStandIn.SetMousePosition(Vector3.Lerp(from, to, (float)i / steps));
                 RunFrames(1);
             }
-            UnityStandIn.SetMouseButton(0, false);
+            UnityStandIn.SetMouseButton(button, false);
             RunFrames(FramesAfterCommand);
             Ok();
             return false;

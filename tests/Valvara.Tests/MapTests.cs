@@ -8,13 +8,11 @@ namespace Valvara.Tests
     /// <summary>Jobs 15-21, 24-26: the village map played through the host, and the grid rules they rest on.</summary>
     public class MapTests
     {
-        // the tutorial: pan, zoom, merge flowers, the shadowed gem, the sun, unlock, food
-        static readonly string[] Tutorial = { "click DirectionPanel/Root/grid/button", "key S 0.3", "wheel 1", "drag 8.5 6.5 9.5 6.5", "wait 3",
-            "wheel -1", "tap 12.5 9.5", "tap 12.5 5.5", "tap 12.5 5.5", "wait 4", "tap 4.5 6.5", "wait 1", "click GamePanel/Root/Food",
-            "click DirectionPanel/Root/grid/button", "click ResourceFoodDialogBoxPanel/Root/Close" };
         const string Menu = "click GamePanel/Root/SettingPanel";
 
-        static string[] Shows(params string[] c) => Shows(Play.Game([.. Tutorial, .. c]));
+        /// <summary>The tutorial played, then the view down over the open area.</summary>
+        static readonly string[] Village = [.. Play.Tutorial, "key S 0.6", "wait 2"];
+        static string[] Shows(params string[] c) => Shows(Play.Game([.. Village, .. c]));
         static string[] Shows(Session s) => s.Out.Split("ok\n").Where(x => x.Contains("map camera")).ToArray();
         static string[] Gm(string id, int n) => [$"set GamePanel/Root/inputField \"AddActor {id}\"", .. Enumerable.Repeat("click GamePanel/Root/GM", n)];
         static string Info(string name) => $"infoPanel/nameLabel text=\"{name}\"";
@@ -26,12 +24,15 @@ namespace Valvara.Tests
         [Fact]
         public void CameraPansAndZoomsWithinTheMap()
         {
-            string[] s = Shows(Play.Game(Tutorial[0], "key S 0.3", "show", "wheel 1", "wheel 1", "show", "key A 4", "show", "wheel -2", "key S 3", "show"));
+            string[] s = Shows(Play.Game(Play.Tutorial[0], "key S 0.3", "show", "wheel 1", "wheel 1", "show", "key A 4", "show", "wheel -2", "key S 3", "show",
+                "drag 10 3.5 6 3.5 right", "wait 2", "show", "drag 6 3.5 10 3.5 right", "wait 2", "show"));
             Assert.True(Camera(s[0])[1] < 7.5f);
             Has(s[0], "Zoom with the mouse wheel.");
             Assert.Equal(2, Camera(s[1])[2]);
             Assert.Equal([2.06f, 2], Camera(s[2]).Where((_, i) => i != 1));
             Assert.Equal([7.39f, 3.5f, 5], Camera(s[3]));
+            // the right button drags the map: the camera goes against the pointer, and back
+            Assert.True(Camera(s[4])[0] > 10 && Camera(s[5])[0] < Camera(s[4])[0] - 3, s[4] + s[5]);
         }
 
         [Fact]
@@ -110,7 +111,7 @@ namespace Valvara.Tests
         public void SunLightsShadowedThings()
         {
             const string Hud = "hud gem_1001 12.5,9.5 NeedSunHUDLabel3D ";
-            string[] s = Shows(Play.Game([.. Tutorial[..7], "show", .. Tutorial[7..], "tap 12.5 9.5", "show",
+            string[] s = Shows(Play.Game([.. Play.Tutorial[..6], "show", .. Play.Tutorial[6..], "tap 12.5 9.5", "show",
                 "click GamePanel/Root/downGroup/handButton", "click HandBookPanel/Root/typeGrid/AnimalTypeLabel2[1]", "show"]));
             Has(s[0], "bush_1001 11.5,9.5\n", "gem_1001 12.5,9.5 shadowed", Hud + "bar=0 \"0/1\"");
             Has(s[1], Hud + "bar=1 \"1/1\"", Info("Gem"));
