@@ -8,11 +8,8 @@ namespace Valvara.Tests
     /// <summary>Jobs 22-23: animals produce, carry, tire and sleep in a hovel; auto-collect. Played through the host.</summary>
     public class AnimalWorkTests
     {
-        const string Next = "click DirectionPanel/Root/grid/button";
-        /// <summary>A new game played through the tutorial (it opens area 0), flying drops off, the view over the open area.</summary>
-        static readonly string[] Village = [.. Play.NewGame, "set GamePanel/Root/flyToggle off", Next, "key S 0.3", "wheel -1", "drag 8.5 6.5 9.5 6.5",
-            "wait 2", "tap 12.5 9.5", "tap 12.5 5.5", "tap 12.5 5.5", "wait 2", "tap 4.5 6.5", "wait 1", "click GamePanel/Root/Food", Next,
-            "click ResourceFoodDialogBoxPanel/Root/Close"];
+        /// <summary>A new game played through the tutorial (it opens area 0), flying drops off.</summary>
+        static readonly string[] Village = [.. Play.NewGame, "set GamePanel/Root/flyToggle off", .. Play.Tutorial];
         /// <summary>Berry flowers (producers) from the GM console: bubbles next to the map's centre, released where they float.</summary>
         static string[] Flowers(params string[] cells) =>
             ["set GamePanel/Root/inputField AddActor flower_1004", .. cells.Select(_ => "click GamePanel/Root/GM"), .. cells.Select(c => "tap " + c)];

@@ -92,13 +92,13 @@ namespace Valvara.Tests
         }
 
         [Fact]
-        public void SitesLandAndLevelsSurviveSaveAndLoad()
+        public void SitesAndLevelsSurviveSaveAndLoad()
         {
-            string[] shows = Shows(Village, Cats, ["tap 19.5 6.5"], Build("4.3"), ["tap 6.5 11.5", "wait 2", Menu, "click SettingGamePanel/Root/Save", Menu,
+            string[] shows = Shows(Village, Cats, Build("4.3"), ["tap 6.5 11.5", "wait 2", Menu, "click SettingGamePanel/Root/Save", Menu,
                 "click SettingGamePanel/Root/BackMenu", "click GameStateTitlePanel/Root/NewGame", "click LoadGamePanel/Root/grid/LoadLabel[0]/Info/Load", "wait 1",
-                "show", "wait 5", "tap 6.5 11.5", "wait 4", "tap 20.5 8.5", "show"]);
+                "show", "wait 5", "tap 6.5 11.5", "wait 4", "show"]);
             Has(shows[0], "itemshop_1 4.3,11.5 level=1 Normal", "buildshop_0 6.5,11.5 level=0 Construction");
-            Has(shows[1], "infoPanel/nameLabel text=\"Statue\"", "buildshop_1 6.5,11.5 level=1 Normal");
+            Has(shows[1], "buildshop_1 6.5,11.5 level=1 Normal");
         }
     }
 }

@@ -8,15 +8,14 @@ namespace Valvara.Tests
     /// <summary>Jobs 43-46: the museum, the handbook, the portrait and the hints, played through the host.</summary>
     public class CollectionTests
     {
-        const string Next = "click DirectionPanel/Root/grid/button", Close = "click NewItemPanel/Root/Close", Head = "click GamePanel/Root/HeadPanel";
+        const string Close = "click NewItemPanel/Root/Close", Head = "click GamePanel/Root/HeadPanel";
         const string Sub = "click MuseumPanel3/Root/grid/MuseumSubmitLabel", Yes = "click ResourceMuseumDialogBoxPanel/Root/Yes", Hint = "click GamePanel/Root/downGroup/ClickHint";
         const string Claim = "click HandBook2Panel/Root/scroll/grid/HandBook2Label[0]/newLabel", Book = "click GamePanel/Root/downGroup/handButton";
         static readonly string[] Save = { "click GamePanel/Root/SettingPanel", "click SettingGamePanel/Root/Save" };
         static readonly string[] Continue = { "click LogoPanel/Root/Logo", "click GameStateTitlePanel/Root/continueGameButton", "wait 1" };
         static readonly string[] Museum = { "tap 17.5 11.5", "click GamePanel/Root/infoPanel/Panel" };
         /// <summary>The tutorial played, the view back, three cats merged: a kitten (point 1: the building plots).</summary>
-        static readonly string[] Kitten = { Next, "key S 0.3", "wheel -1", "drag 8.5 6.5 9.5 6.5", "wait 1", "tap 12.5 9.5", "tap 12.5 5.5", "tap 12.5 5.5",
-            "wait 1", "tap 4.5 6.5", "wait 1", "click GamePanel/Root/Food", Next, "click ResourceFoodDialogBoxPanel/Root/Close", "key W 0.3", "drag 13.5 8.5 14.5 8.5", "wait 2" };
+        static readonly string[] Kitten = [.. Play.Tutorial, "drag 13.5 8.5 14.5 8.5", "wait 2"];
         /// <summary>Build at a plot: start, tap while building (the mistake), finish; its hint follows.</summary>
         static string[] Build(string x) => ["tap " + x + " 11.5", "wait 2", "tap " + x + " 11.5", "wait 1", "show", "wait 370", "tap " + x + " 11.5", "wait 8"];
         static string[] Gm(string id, int n = 1) => ["set GamePanel/Root/inputField AddActor " + id, .. Enumerable.Repeat("click GamePanel/Root/GM", n)];

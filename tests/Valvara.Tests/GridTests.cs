@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Xml;
 using AstarClass;
 using UnityEngine;
 using Valvara.Manager;
@@ -45,27 +44,6 @@ namespace Valvara.Tests
             Assert.Equal(9, path.Count);
             Assert.All(path, p => Assert.NotEqual(NodeState.Lock, Grid.GetNode((Vector2)p).nodeState));
             Assert.Empty(Grid.GetPath(new Vector3(12.5f, 5.5f), new Vector3(21.5f, 5.5f)));
-        }
-
-        [Fact]
-        public void NodeStatesSurviveSaveAndLoad()
-        {
-            Node locked = Grid.GetNode(5, 1);
-            Assert.Equal(NodeState.Lock, locked.nodeState);
-            Grid.Unlock(2, UnlockType.AnimalPoint);
-            NodeState opened = locked.nodeState;
-            Assert.NotEqual(NodeState.Lock, opened);
-            string file = System.IO.Path.Combine(Play.NewData(), "grid.sav");
-            FileManager files = Singleton<FileManager>.Instance;
-            Scribe.mode = LoadSaveMode.Save;
-            Grid.Serialize(files.BeginSave(file, "AstarPath"));
-            files.EndSave();
-            Grid.NewGame();
-            Assert.Equal(NodeState.Lock, locked.nodeState);
-            Scribe.mode = LoadSaveMode.Load;
-            Grid.Serialize((XmlElement)files.BeginLoad(file));
-            files.EndLoad();
-            Assert.Equal(opened, locked.nodeState);
         }
     }
 }

@@ -12,7 +12,7 @@ namespace Valvara.Tests
         const string Next = "click DirectionPanel/Root/grid/button", Food = "click GamePanel/Root/Food";
         static readonly string[] Continue = { "click LogoPanel/Root/Logo", "click GameStateTitlePanel/Root/continueGameButton", "wait 1" };
         /// <summary>Move, wheel, merge, the shadowed gem, the sun used twice, then the sign.</summary>
-        static readonly string[] ToSign = { Next, "key S 0.3", "wheel -1", "drag 8.5 6.5 9.5 6.5", "wait 1", "tap 12.5 9.5", "tap 12.5 5.5", "tap 12.5 5.5", "wait 1" };
+        static readonly string[] ToSign = Play.Tutorial[..9];
 
         static string Input(string text) => "set GamePanel/Root/inputField " + text;
         static string[] Shows(Session s) => s.Out.Split("ok\n").Where(x => x.Contains("map ")).ToArray();
@@ -73,7 +73,7 @@ namespace Valvara.Tests
         public void AchievementsReachSteamAndStayInTheSave()
         {
             string data = Play.NewData();
-            Session s = Play.Run(data, [.. Play.NewGame, .. ToSign, "tap 4.5 6.5", "wait 1", Food, Next, Menu, Save]);
+            Session s = Play.Run(data, [.. Play.NewGame, .. Play.Tutorial[..13], Menu, Save]);
             Assert.Contains("Steam achievement stored: ACH_AREA", s.Log);
             Assert.Contains("configId=\"ACH_LIGHT\" id=\"0\" complete=\"False\" count=\"2\"", SaveFile(data));
             s = Play.Run(data, [.. Continue, Input("AddActor sun_1003"), Gm, "tap 11.5 6.5", "wait 1", "tap 11.5 6.5", "tap 11.5 6.5", "wait 1", Menu, Save]);
