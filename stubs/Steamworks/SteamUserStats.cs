@@ -25,12 +25,6 @@ namespace Steamworks
 			return true;
 		}
 
-		public static bool GetAchievement(string pchName, out bool pbAchieved)
-		{
-			pbAchieved = SteamAPI.initialized && achieved.Contains(pchName);
-			return SteamAPI.initialized;
-		}
-
 		public static bool SetAchievement(string pchName)
 		{
 			if (!SteamAPI.initialized)

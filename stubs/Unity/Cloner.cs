@@ -16,7 +16,7 @@ namespace UnityEngine
         internal static readonly Type EventBase = typeof(Object).Assembly.GetType("UnityEngine.Events.UnityEventBase");
         static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 
-        internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
+        internal static Object Clone(Object original, Transform parent)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -33,15 +33,12 @@ namespace UnityEngine
             bool active = root.m_ActiveSelf;
             root.m_ActiveSelf = false;
             root.m_IsAsset = false;
-            Vector3 wp = src.transform.position; Quaternion wr = src.transform.rotation;
             if (parent != null)
             {
                 root.m_Transform.m_Parent = parent;
                 parent.m_Children.Add(root.m_Transform);
             }
             else Engine.roots.Add(root);
-            if (position.HasValue) { root.transform.position = position.Value; root.transform.rotation = rotation.Value; }
-            else if (worldStays && parent != null) { root.transform.position = wp; root.transform.rotation = wr; }
             root.SetActive(active);
             return map[original];
         }

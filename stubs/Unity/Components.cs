@@ -7,10 +7,7 @@ using System.Text;
 namespace UnityEngine
 {
     #region Assets
-    public class Texture : Object
-    {
-        public int width = 64, height = 64;
-    }
+    public class Texture : Object { }
     public class Texture2D : Texture { }
     public class Sprite : Object
     {
@@ -20,8 +17,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] m_Bytes;
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
         public string text
         {
@@ -44,7 +39,6 @@ namespace UnityEngine
     {
         bool m_Enabled = true;
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public int sortingOrder;
     }
     public enum SpriteMaskInteraction { None, VisibleInsideMask, VisibleOutsideMask }
     public class SpriteRenderer : Renderer
@@ -95,7 +89,6 @@ namespace UnityEngine
         }
         static Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3(p.x / Screen.width, p.y / Screen.height, p.z);
         static Vector3 ViewportToScreenPoint(Vector3 p) => new Vector3(p.x * Screen.width, p.y * Screen.height, p.z);
-        public Vector3 ScreenToWorldPoint(Vector3 p) => ViewportToWorldPoint(ScreenToViewportPoint(p));
         public Vector3 WorldToScreenPoint(Vector3 p) => ViewportToScreenPoint(WorldToViewportPoint(p));
         public Ray ScreenPointToRay(Vector3 p)
         {
@@ -109,7 +102,6 @@ namespace UnityEngine
     {
         public RenderMode renderMode = RenderMode.ScreenSpaceCamera;
         public Camera worldCamera;
-        public int sortingOrder;
     }
     #endregion
 
@@ -128,26 +120,17 @@ namespace UnityEngine
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public float speed = 1f;
         public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
-        public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
         public void Play(string stateName, int layer, float normalizedTime)
         {
             int l = layer < 0 ? 0 : layer;
             states[l] = (stateName, Time.time - (float.IsNegativeInfinity(normalizedTime) ? 0 : normalizedTime));
         }
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity) => Play(stateName, layer, normalizedTimeOffset);
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             states.TryGetValue(layerIndex, out var s);
             return new AnimatorStateInfo { m_Name = s.name, m_Time = s.name == null ? 0 : (Time.time - s.start) * speed };
         }
-        /// <summary>The state last played on layer 0 (for the host's display).</summary>
-        public string CurrentState => states.TryGetValue(0, out var s) ? s.name : null;
         public void SetBool(string name, bool value) => parameters[name] = value;
-        public void SetTrigger(string name) => parameters[name] = true;
-        public void SetInteger(string name, int value) => parameters[name] = value;
-        public void SetFloat(string name, float value) => parameters[name] = value;
-        /// <summary>A parameter as last set (for inspection).</summary>
-        public object GetParameter(string name) => parameters.TryGetValue(name, out object v) ? v : null;
     }
 
     public class AudioListener : Behaviour { }
@@ -170,24 +153,12 @@ namespace UnityEngine
         public void Stop() { startedAt = float.NaN; }
     }
 
+    /// <summary>Nothing is emitted here: playing has nothing to show.</summary>
     public class ParticleSystem : Component
     {
-        bool playing;
         /// <summary>Whether the system emits (the old API; kept as plain state).</summary>
         public bool enableEmission { get; set; } = true;
-        public bool isPlaying => playing;
-        public void Play() => Play(true);
-        public void Play(bool withChildren)
-        {
-            playing = true;
-            if (withChildren) foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true)) if (p != this) p.Play(false);
-        }
-        public void Stop() => Stop(true);
-        public void Stop(bool withChildren)
-        {
-            playing = false;
-            if (withChildren) foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true)) if (p != this) p.Stop(false);
-        }
+        public void Play() { }
     }
     #endregion
 
@@ -196,10 +167,8 @@ namespace UnityEngine
     {
         public Vector3 center, extents;
         public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-        public Vector3 size { get => extents * 2f; set => extents = value * 0.5f; }
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
-        public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
         /// <summary>Slab test: distance along the ray to the box, or false.</summary>
         public bool IntersectRay(Ray ray, out float distance)
         {
@@ -217,7 +186,6 @@ namespace UnityEngine
             distance = Math.Max(0, tmin);
             return true;
         }
-        public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
         public override string ToString() => $"Center: {center}, Extents: {extents}";
     }
 
@@ -289,18 +257,12 @@ namespace UnityEngine.Rendering
 
 namespace UnityEngine.Sprites
 {
-    /// <summary>Sprite data helpers (sizes from the sprite's rect).</summary>
-    public static class DataUtility
-    {
-        public static Vector2 GetMinSize(Sprite sprite) => sprite == null ? Vector2.zero : sprite.rect.size;
-    }
+    /// <summary>Sprite data helpers: the game imports the namespace and calls none of them.</summary>
+    public static class DataUtility { }
 }
 
 namespace UnityEngine.U2D.Animation
 {
     /// <summary>Skins a sprite to bones (no deformation here).</summary>
-    public class SpriteSkin : MonoBehaviour
-    {
-        public Transform rootBone;
-    }
+    public class SpriteSkin : MonoBehaviour { }
 }

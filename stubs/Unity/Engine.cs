@@ -1,6 +1,5 @@
-// Stand-in for Unity's player loop: lifecycle messages, frames, Invoke, coroutines, deferred Destroy; UnityStandIn is the host's handle on it.
+// Stand-in for Unity's player loop: lifecycle messages, frames, Invoke, deferred Destroy; UnityStandIn is the host's handle on it.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -32,14 +31,13 @@ namespace UnityEngine
         }
     }
 
-    internal sealed class InvokeEntry { public MonoBehaviour owner; public string method; public float due, repeat; }
+    internal sealed class InvokeEntry { public MonoBehaviour owner; public string method; public float due; }
 
     internal static class Engine
     {
         internal static readonly List<GameObject> roots = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
-        internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<(Object obj, float due)> destroyQueue = new List<(Object, float)>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methodCache = new Dictionary<(Type, string, int), MethodInfo>();
 
@@ -98,11 +96,7 @@ namespace UnityEngine
                 {
                     if (!(c is MonoBehaviour mb)) continue;
                     if (now && g.activeInHierarchy) Wake(mb);
-                    else if (!now)
-                    {
-                        Sleep(mb);
-                        foreach (Coroutine co in coroutines) if (co.owner == mb) co.stopped = true;
-                    }
+                    else if (!now) Sleep(mb);
                 }
             }
         }
@@ -162,8 +156,7 @@ namespace UnityEngine
             MethodInfo m = FindMethod(mb.GetType(), name, value == null ? 0 : 1) ?? FindMethod(mb.GetType(), name, value == null ? 1 : 0);
             if (m == null) return false;
             object[] args = m.GetParameters().Length == 0 ? null : new[] { Convert(value, m.GetParameters()[0].ParameterType) };
-            object r = Invoke(m, mb, args);
-            if (r is IEnumerator e) StartCoroutine(mb, e);
+            Invoke(m, mb, args);
             return true;
         }
 
@@ -191,55 +184,10 @@ namespace UnityEngine
         }
         #endregion
 
-        #region Invoke and coroutines
-        internal static void AddInvoke(MonoBehaviour mb, string method, float time, float repeat)
+        #region Invoke
+        internal static void AddInvoke(MonoBehaviour mb, string method, float time)
         {
-            invokes.Add(new InvokeEntry { owner = mb, method = method, due = Time.time + Math.Max(0, time), repeat = repeat });
-        }
-
-        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string methodName = null)
-        {
-            if (routine == null) return null;
-            if (!mb.m_GameObject.activeInHierarchy)
-            {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
-                return null;
-            }
-            var co = new Coroutine { owner = mb, methodName = methodName };
-            co.stack.Push(routine);
-            coroutines.Add(co);
-            Step(co);
-            return co;
-        }
-
-        static void Step(Coroutine co)
-        {
-            co.wait = null; co.endOfFrame = false;
-            while (co.stack.Count > 0 && !co.stopped)
-            {
-                IEnumerator e = co.stack.Peek();
-                bool moved;
-                try { moved = e.MoveNext(); }
-                catch (Exception ex) { Debug.LogException(ex); co.stack.Clear(); break; }
-                if (!moved) { co.stack.Pop(); continue; }
-                object y = e.Current;
-                if (y is IEnumerator inner) { co.stack.Push(inner); continue; }
-                co.readyFrame = Time.frameCount + 1;
-                if (y is WaitForSeconds ws) co.resumeTime = Time.time + ws.seconds;
-                else if (y is WaitForEndOfFrame) co.endOfFrame = true;
-                else co.wait = y;
-                return;
-            }
-            co.done = true;
-        }
-
-        static bool Ready(Coroutine co)
-        {
-            if (co.done || co.stopped || co.endOfFrame) return false;
-            if (Time.frameCount < co.readyFrame) return false;
-            if (Time.time < co.resumeTime) return false;
-            if (co.wait is Coroutine other && !(other.done || other.stopped)) return false;
-            return true;
+            invokes.Add(new InvokeEntry { owner = mb, method = method, due = Time.time + Math.Max(0, time) });
         }
         #endregion
 
@@ -293,7 +241,6 @@ namespace UnityEngine
             {
                 behaviours.Remove(mb);
                 invokes.RemoveAll(i => i.owner == mb);
-                foreach (Coroutine co in coroutines) if (co.owner == mb) co.stopped = true;
             }
         }
         #endregion
@@ -320,7 +267,7 @@ namespace UnityEngine
             {
                 if (mb.m_Started) return;
                 mb.m_Started = true;
-                if (Send(mb, "Start") is IEnumerator e) StartCoroutine(mb, e, "Start");
+                Send(mb, "Start");
             });
         }
 
@@ -340,17 +287,13 @@ namespace UnityEngine
             foreach (InvokeEntry inv in invokes.ToArray())
             {
                 if (!invokes.Contains(inv) || Time.time < inv.due) continue;
-                if (inv.repeat > 0) inv.due += inv.repeat; else invokes.Remove(inv);
+                invokes.Remove(inv);
                 if (!inv.owner.m_Destroyed) CallMethod(inv.owner, inv.method, null, out _);
             }
-            foreach (Coroutine co in coroutines.ToArray()) if (Ready(co)) Step(co);
 
             ForEachLive(mb => { if (mb.m_Started) Send(mb, "LateUpdate"); });
             Event.current = Input.GuiEvent();
             ForEachLive(mb => { if (mb.m_Started) Send(mb, "OnGUI"); });
-            foreach (Coroutine co in coroutines.ToArray())
-                if (co.endOfFrame && !co.stopped && !co.done) Step(co);
-            coroutines.RemoveAll(c => c.done || c.stopped);
 
             foreach (var d in destroyQueue.ToArray())
             {
@@ -363,25 +306,4 @@ namespace UnityEngine
         }
         #endregion
     }
-
-    public class YieldInstruction { }
-
-    public sealed class Coroutine : YieldInstruction
-    {
-        internal MonoBehaviour owner;
-        internal string methodName;
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal object wait;
-        internal int readyFrame;
-        internal float resumeTime;
-        internal bool endOfFrame, done, stopped;
-        internal Coroutine() { }
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float seconds;
-        public WaitForSeconds(float seconds) { this.seconds = seconds; }
-    }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 }

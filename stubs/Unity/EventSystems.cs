@@ -6,30 +6,19 @@ namespace UnityEngine.EventSystems
     public interface IEventSystemHandler { }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
 
     public class UIBehaviour : MonoBehaviour
     {
         protected virtual void Awake() { }
         protected virtual void OnEnable() { }
-        protected virtual void Start() { }
         protected virtual void OnDisable() { }
-        protected virtual void OnDestroy() { }
 
         public virtual bool IsActive() => enabled && gameObject.activeInHierarchy;
     }
 
     public class BaseEventData
     {
-        protected readonly EventSystem m_EventSystem;
-
-        public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
-
-        public bool used { get; private set; }
-
-        public void Use() => used = true;
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     public class PointerEventData : BaseEventData
@@ -38,25 +27,13 @@ namespace UnityEngine.EventSystems
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
-        public int pointerId { get; set; } = -1;
         public Vector2 position { get; set; }
         public Vector2 pressPosition { get; set; }
         public InputButton button { get; set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
     }
 
     public struct RaycastResult
     {
-        public GameObject gameObject { get; set; }
-        public BaseRaycaster module;
-        public float distance;
-        public int index;
-        public int depth;
-        public Vector2 screenPosition;
-
-        public bool isValid => module != null && gameObject != null;
-
-        public void Clear() => this = default;
     }
 
     /// <summary>Raycasters register while enabled; EventSystem.RaycastAll asks each of them.</summary>
@@ -85,13 +62,8 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current { get; set; }
 
-        GameObject m_CurrentSelected;
-
-        public GameObject currentSelectedGameObject => m_CurrentSelected;
-
-        public void SetSelectedGameObject(GameObject selected) => m_CurrentSelected = selected;
-
-        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) => m_CurrentSelected = selected;
+        /// <summary>Nothing is selected here.</summary>
+        public GameObject currentSelectedGameObject => null;
 
         protected override void Awake()
         {
@@ -118,12 +90,6 @@ namespace UnityEngine.EventSystems
             foreach (var r in BaseRaycaster.s_Raycasters.ToArray())
                 if (r != null && r.IsActive())
                     r.Raycast(eventData, raycastResults);
-            for (int i = 0; i < raycastResults.Count; i++)
-            {
-                var hit = raycastResults[i];
-                hit.index = i;
-                raycastResults[i] = hit;
-            }
         }
 
         /// <summary>Whether a showing UI object is under the mouse (Input.mousePosition).</summary>

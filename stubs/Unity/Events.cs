@@ -6,7 +6,6 @@ using System.Reflection;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
     /// <summary>Listeners added in code plus persistent calls (target + public method name [+ argument]) as a prefab wires them.</summary>
@@ -27,12 +26,6 @@ namespace UnityEngine.Events
             m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
         }
 
-        public int GetPersistentEventCount() => m_PersistentCalls.Count;
-
-        public Object GetPersistentTarget(int index) => m_PersistentCalls[index].target;
-
-        public string GetPersistentMethodName(int index) => m_PersistentCalls[index].methodName;
-
         /// <summary>A copy of the persistent calls with their targets remapped (code listeners are not copied), as Instantiate does.</summary>
         public virtual UnityEventBase CloneFor(Func<Object, Object> remap)
         {
@@ -42,11 +35,7 @@ namespace UnityEngine.Events
             return clone;
         }
 
-        public void RemoveAllListeners() => m_Calls.Clear();
-
         protected void AddCall(Delegate call) => m_Calls.Add(call);
-
-        protected void RemoveCall(Delegate call) => m_Calls.RemoveAll(d => d.Equals(call));
 
         protected void InvokePersistent(object[] args)
         {
@@ -145,14 +134,8 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        public void AddListener(UnityAction call) => AddCall(call);
-
-        public void RemoveListener(UnityAction call) => RemoveCall(call);
-
         public void Invoke()
         {
-            foreach (var d in m_Calls.ToArray())
-                ((UnityAction)d)();
             InvokePersistent(Array.Empty<object>());
         }
     }
@@ -161,8 +144,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => AddCall(call);
-
-        public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
 
         public void Invoke(T0 arg0)
         {

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's runtime statics: Time, Input (state set by the host), KeyCode, Screen, Application, Debug, PlayerPrefs, Cursor, QualitySettings, Event, LayerMask.
+// Stand-in for UnityEngine's runtime statics: Time, Input (state set by the host), KeyCode, Screen, Application, Debug, Cursor, QualitySettings, Event, LayerMask.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,29 +11,22 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 1f / 30f;
         public static int frameCount { get; private set; }
 
         internal static void Advance(float step)
         {
             frameCount++;
-            unscaledDeltaTime = step;
             unscaledTime += step;
             deltaTime = step * timeScale;
             time += deltaTime;
-            fixedDeltaTime = step * timeScale;
         }
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public struct Touch
     {
-        public int fingerId;
-        public Vector2 position, deltaPosition;
         public TouchPhase phase;
-        public int tapCount;
     }
 
     public static class Input
@@ -45,8 +38,6 @@ namespace UnityEngine
         static Vector3 m_MousePosition;
         public static Vector3 mousePosition { get => m_MousePosition; internal set => m_MousePosition = value; }
         public static int touchCount => 0;
-        public static bool anyKey => held.Count > 0;
-        public static bool anyKeyDown => down.Count > 0;
         public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
 
         internal static void Set(KeyCode key, bool isHeld)
@@ -67,13 +58,11 @@ namespace UnityEngine
         }
         internal static Event GuiEvent()
         {
-            var e = new Event { mousePosition = new Vector2(m_MousePosition.x, Screen.height - m_MousePosition.y) };
+            var e = new Event();
             Vector3 d = m_MousePosition - lastMouse;
-            if (down.Any(k => k >= KeyCode.Mouse0 && k <= KeyCode.Mouse6)) { e.type = EventType.MouseDown; e.button = (int)(down.First(k => k >= KeyCode.Mouse0) - KeyCode.Mouse0); }
+            if (down.Any(k => k >= KeyCode.Mouse0 && k <= KeyCode.Mouse6)) e.type = EventType.MouseDown;
             else if (up.Any(k => k >= KeyCode.Mouse0 && k <= KeyCode.Mouse6)) e.type = EventType.MouseUp;
             else if (held.Any(k => k >= KeyCode.Mouse0 && k <= KeyCode.Mouse6) && d != Vector3.zero) { e.type = EventType.MouseDrag; e.delta = new Vector2(d.x, -d.y); }
-            else if (down.Count > 0) { e.type = EventType.KeyDown; e.keyCode = down.First(); }
-            else if (up.Count > 0) { e.type = EventType.KeyUp; e.keyCode = up.First(); }
             else e.type = EventType.Repaint;
             return e;
         }
@@ -85,20 +74,9 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => down.Contains(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => up.Contains(KeyCode.Mouse0 + button);
 
-        /// <summary>Axes set by the host; Horizontal/Vertical from arrows/WASD, Mouse X/Y from the mouse's move this frame.</summary>
+        /// <summary>Axes set by the host (0 for one it never set).</summary>
         public static float GetAxis(string axisName) => GetAxisRaw(axisName);
-        public static float GetAxisRaw(string axisName)
-        {
-            if (axes.TryGetValue(axisName, out float v)) return v;
-            switch (axisName)
-            {
-                case "Horizontal": return (GetKey(KeyCode.RightArrow) || GetKey(KeyCode.D) ? 1 : 0) - (GetKey(KeyCode.LeftArrow) || GetKey(KeyCode.A) ? 1 : 0);
-                case "Vertical": return (GetKey(KeyCode.UpArrow) || GetKey(KeyCode.W) ? 1 : 0) - (GetKey(KeyCode.DownArrow) || GetKey(KeyCode.S) ? 1 : 0);
-                case "Mouse X": return (m_MousePosition.x - lastMouse.x) * 0.1f;
-                case "Mouse Y": return (m_MousePosition.y - lastMouse.y) * 0.1f;
-                default: return 0;
-            }
-        }
+        public static float GetAxisRaw(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0;
     }
 
     public enum KeyCode
@@ -123,19 +101,12 @@ namespace UnityEngine
 
     public enum EventType { MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8, Ignore = 11, Used = 12 }
 
-    /// <summary>The GUI event of the frame: built from the host's mouse and key input before OnGUI.</summary>
+    /// <summary>The GUI event of the frame: built from the host's mouse input before OnGUI.</summary>
     public class Event
     {
         public static Event current { get; set; }
         public EventType type;
-        public Vector2 mousePosition, delta;
-        public int button, clickCount;
-        public KeyCode keyCode;
-        public char character;
-        public bool shift, control, alt;
-        public bool isMouse => type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseDrag || type == EventType.MouseMove;
-        public bool isKey => type == EventType.KeyDown || type == EventType.KeyUp;
-        public void Use() { type = EventType.Used; }
+        public Vector2 delta;
     }
 
     public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
@@ -156,7 +127,6 @@ namespace UnityEngine
         public static bool autorotateToPortrait { get; set; }
         public static bool autorotateToPortraitUpsideDown { get; set; }
         public static int sleepTimeout { get; set; }
-        public static Resolution[] resolutions => new[] { new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
         public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; fullScreen = fullscreen; }
     }
 
@@ -202,28 +172,10 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Plain key/value settings kept in memory (the game's saves go through files).</summary>
-    public static class PlayerPrefs
-    {
-        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
-        public static void SetInt(string key, int value) => values[key] = value;
-        public static void SetFloat(string key, float value) => values[key] = value;
-        public static void SetString(string key, string value) => values[key] = value;
-        public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-        public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) => values.Remove(key);
-        public static void DeleteAll() => values.Clear();
-        public static void Save() { }
-    }
-
     public enum CursorMode { Auto, ForceSoftware }
     public static class Cursor
     {
-        /// <summary>The texture last set (a host can show it).</summary>
-        public static Texture2D current { get; private set; }
-        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { current = texture; }
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
     }
 
     public static class QualitySettings
@@ -236,11 +188,7 @@ namespace UnityEngine
 
     public struct LayerMask
     {
-        int m_Mask;
         static readonly string[] layerNames = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-        public int value { get => m_Mask; set => m_Mask = value; }
-        public static implicit operator int(LayerMask mask) => mask.m_Mask;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
         public static int NameToLayer(string layerName) { int i = Array.IndexOf(layerNames, layerName); return i >= 0 && layerName != "" ? i : -1; }
     }
 }

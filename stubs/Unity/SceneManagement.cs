@@ -9,10 +9,7 @@ namespace UnityEngine.SceneManagement
 
     public struct Scene
     {
-        internal string m_Name;
         internal int m_Handle;
-        public string name => m_Name;
-        public int handle => m_Handle;
         public static bool operator ==(Scene a, Scene b) => a.m_Handle == b.m_Handle;
         public static bool operator !=(Scene a, Scene b) => a.m_Handle != b.m_Handle;
         public override bool Equals(object o) => o is Scene s && s == this;
@@ -21,10 +18,9 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        static Scene active = new Scene { m_Name = "Boot", m_Handle = 1 };
+        static Scene active = new Scene { m_Handle = 1 };
         static string pending;
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static Scene GetActiveScene() => active;
 
         /// <summary>Loads at the end of the current frame, as Unity does on the next one.</summary>
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
@@ -38,7 +34,7 @@ namespace UnityEngine.SceneManagement
             Scene old = active;
             foreach (GameObject go in Engine.roots.ToArray())
                 if (!go.m_DontDestroy) Engine.DestroyNow(go);
-            active = new Scene { m_Name = name, m_Handle = old.m_Handle + 1 };
+            active = new Scene { m_Handle = old.m_Handle + 1 };
             PrefabLoader.BuildScene(name);
             sceneLoaded?.Invoke(active, LoadSceneMode.Single);
         }

@@ -81,14 +81,10 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-
         [SerializeField] Sprite m_Sprite;
-        [SerializeField] Type m_Type;
         [SerializeField] float m_FillAmount = 1f;
 
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
-        public Type type { get => m_Type; set => m_Type = value; }
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
 
         /// <summary>Sizes the rect to the sprite's pixel size.</summary>
@@ -103,17 +99,12 @@ namespace UnityEngine.UI
 
     public struct Navigation
     {
-        public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
-
-        public Mode mode { get; set; }
-
-        public static Navigation defaultNavigation => new Navigation { mode = Mode.Automatic };
     }
 
     public class Selectable : UIBehaviour
     {
         [SerializeField] bool m_Interactable = true;
-        [SerializeField] Navigation m_Navigation = Navigation.defaultNavigation;
+        [SerializeField] Navigation m_Navigation;
 
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
         public Navigation navigation { get => m_Navigation; set => m_Navigation = value; }
@@ -271,48 +262,23 @@ namespace UnityEngine.UI
 
         public bool AnyTogglesOn() => Toggles.Exists(t => t.isOn);
 
-        public IEnumerable<Toggle> ActiveToggles() => Toggles.FindAll(t => t.isOn);
-
-        public Toggle GetFirstActiveToggle() => Toggles.Find(t => t.isOn);
-
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            bool old = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (var t in Toggles)
-            {
-                if (sendCallback)
-                    t.isOn = false;
-                else
-                    t.SetIsOnWithoutNotify(false);
-            }
-            m_AllowSwitchOff = old;
-        }
     }
 
     public class Slider : Selectable
     {
         public class SliderEvent : UnityEvent<float> { }
 
-        [SerializeField] float m_MinValue;
-        [SerializeField] float m_MaxValue = 1f;
-        [SerializeField] bool m_WholeNumbers;
         [SerializeField] float m_Value;
         [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
         public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value, false); } }
-        public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value, false); } }
-        public bool wholeNumbers { get => m_WholeNumbers; set { m_WholeNumbers = value; Set(m_Value, false); } }
         public float value { get => m_Value; set => Set(value, true); }
 
         public void SetValueWithoutNotify(float input) => Set(input, false);
 
         void Set(float input, bool sendCallback)
         {
-            float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-            if (m_WholeNumbers)
-                v = Mathf.Round(v);
+            float v = Mathf.Clamp01(input);
             if (m_Value == v)
                 return;
             m_Value = v;
@@ -341,11 +307,6 @@ namespace UnityEngine.UI
 
         public float horizontalNormalizedPosition
         {
-            get
-            {
-                float h = Hidden().x;
-                return h <= 0f || m_Content == null ? 0f : Mathf.Clamp01(-m_Content.anchoredPosition.x / h);
-            }
             set
             {
                 if (m_Content != null)
@@ -355,25 +316,10 @@ namespace UnityEngine.UI
 
         public float verticalNormalizedPosition
         {
-            get
-            {
-                float h = Hidden().y;
-                return h <= 0f || m_Content == null ? 1f : Mathf.Clamp01(1f - m_Content.anchoredPosition.y / h);
-            }
             set
             {
                 if (m_Content != null)
                     m_Content.anchoredPosition = new Vector2(m_Content.anchoredPosition.x, (1f - Mathf.Clamp01(value)) * Hidden().y);
-            }
-        }
-
-        public Vector2 normalizedPosition
-        {
-            get => new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition);
-            set
-            {
-                horizontalNormalizedPosition = value.x;
-                verticalNormalizedPosition = value.y;
             }
         }
     }
@@ -416,14 +362,7 @@ namespace UnityEngine.UI
                     blocked |= group.enabled && !group.blocksRaycasts;
                 if (blocked)
                     continue;
-                resultAppendList.Add(new RaycastResult
-                {
-                    gameObject = g.gameObject,
-                    module = this,
-                    depth = i,
-                    index = resultAppendList.Count,
-                    screenPosition = eventData.position
-                });
+                resultAppendList.Add(new RaycastResult());
             }
         }
     }
