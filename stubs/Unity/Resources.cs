@@ -1,13 +1,13 @@
 // Stand-in for UnityEngine.Resources and the prefab/scene assets: text files, placeholder prefab files (*.prefab.txt), prefabs synthesized from a class, blank art.
 //
 // Prefab/scene placeholder format (also stubs/Unity/PREFABS.md). One item a line; nesting by indentation; '#' starts a comment line, ' # ' a trailing one.
-//   NAME [inactive] [rect] [pos=x,y,z] [rot=x,y,z] [scale=x,y,z] [layer=N] [tag=T]   a node ("quoted name" for spaces)
-//   NAME <= Prefab/Path [options]                                                    a node copied from another prefab
+//   NAME [inactive] [rect] [pos=x,y,z] [scale=x,y,z] [tag=T]   a node ("quoted name" for spaces)
+//   NAME <= Prefab/Path [options]                              a node copied from another prefab
 //   + TypeName                                       a component on the node above (full or simple name; reused if the node has one)
-//       field = value                                a field/property of that component (dotted path into nested values)
+//       field = value                                a field/property of that component
 //       field += @node/path Method [arg]             a persistent call on a UnityEvent field
 //       tile X Y NAME  /  fill X1 Y1 X2 Y2 NAME       Tilemap cells (fill: inclusive rectangle)
-// Values: null, true/false, numbers, "text" or bare text, enum names (A|B), vectors/colours as x,y[,z[,w]] or #RRGGBB[AA],
+// Values: null, true/false, numbers, bare text, enum names, vectors as x,y[,z], colours as #RRGGBB[AA],
 //   @path (node/component in the same file; '@' alone = the prefab's root; in a scene the first part names a top node),
 //   res:Path (a Resources asset), tile:NAME (a placeholder tile), [v1, v2, ...] for arrays and lists.
 // A prefab file has one top node (its root); a scene file's top nodes become the scene's roots.
@@ -278,7 +278,7 @@ namespace UnityEngine
                     GameObject top = tops.FirstOrDefault(t => t.name == p[0]);
                     go = top == null ? null : p.Length == 1 ? top : top.transform.Find(p[1])?.gameObject;
                 }
-                else if (tops.Count > 0) go = path.Length == 0 || path == "." ? tops[0] : tops[0].transform.Find(path)?.gameObject;
+                else if (tops.Count > 0) go = path.Length == 0 ? tops[0] : tops[0].transform.Find(path)?.gameObject;
                 if (go == null) Warn(line, "no node at @" + path);
                 return go;
             }
@@ -311,7 +311,7 @@ namespace UnityEngine
                 if (hash >= 0) body = body.Substring(0, hash).TrimEnd();
                 if (body.Length == 0 || body.StartsWith("#")) continue;
                 int indent = 0;
-                foreach (char ch in raw) { if (ch == ' ') indent++; else if (ch == '\t') indent += 4; else break; }
+                foreach (char ch in raw) { if (ch == ' ') indent++; else break; }
                 while (stack.Count > 0 && stack.Peek().indent >= indent) stack.Pop();
                 Frame up = stack.Count > 0 ? stack.Peek() : null;
                 try
@@ -364,12 +364,9 @@ namespace UnityEngine
                 switch (opt)
                 {
                     case "inactive": go.m_ActiveSelf = false; break;
-                    case "active": go.m_ActiveSelf = true; break;
                     case "rect": if (!(go.m_Transform is RectTransform)) Engine.MakeRect(go); break;
                     case "pos": go.m_Transform.m_LocalPosition = (Vector3)ParseValue(ctx, val, typeof(Vector3), 0); break;
-                    case "rot": go.m_Transform.m_LocalRotation = Quaternion.Euler((Vector3)ParseValue(ctx, val, typeof(Vector3), 0)); break;
                     case "scale": go.m_Transform.m_LocalScale = (Vector3)ParseValue(ctx, val, typeof(Vector3), 0); break;
-                    case "layer": go.layer = int.TryParse(val, out int l) ? l : LayerMask.NameToLayer(val); break;
                     case "tag": go.tag = val; break;
                     default: throw new FormatException("unknown node option " + t);
                 }
@@ -409,7 +406,7 @@ namespace UnityEngine
                 int n = tok[0] == "tile" ? 2 : 4;
                 if (tok.Count != n + 2) throw new FormatException("expected " + tok[0] + (n == 2 ? " X Y NAME" : " X1 Y1 X2 Y2 NAME"));
                 int[] v = tok.Skip(1).Take(n).Select(x => int.Parse(x, CultureInfo.InvariantCulture)).ToArray();
-                TileBase tile = tok[n + 1] == "null" ? null : TileBase.Named(tok[n + 1]);
+                TileBase tile = TileBase.Named(tok[n + 1]);
                 if (n == 2) tm.SetTile(new Vector3Int(v[0], v[1], 0), tile);
                 else
                     for (int x = Math.Min(v[0], v[2]); x <= Math.Max(v[0], v[2]); x++)
@@ -427,7 +424,7 @@ namespace UnityEngine
             }
             if (eq <= 0) throw new FormatException("expected field = value");
             string field = body.Substring(0, eq).Trim(), value = body.Substring(eq + 1).Trim();
-            ctx.deferred.Add(() => Guard(ctx, ln, () => SetMember(ctx, comp, field, value, ln)));
+            ctx.deferred.Add(() => Guard(ctx, ln, () => { MemberInfo m = Member(comp.GetType(), field); Set(m, comp, ParseValue(ctx, value, MemberType(m), ln)); }));
         }
 
         static void Guard(Ctx ctx, int ln, Action a)
@@ -452,29 +449,11 @@ namespace UnityEngine
         static object Get(MemberInfo m, object o) => m is FieldInfo f ? f.GetValue(o) : ((PropertyInfo)m).GetValue(o);
         static void Set(MemberInfo m, object o, object v) { if (m is FieldInfo f) f.SetValue(o, v); else ((PropertyInfo)m).SetValue(o, v); }
 
-        /// <summary>Sets a dotted member path; nested plain values are created as needed and written back (structs too).</summary>
-        static void SetMember(Ctx ctx, object target, string path, string value, int ln)
-        {
-            string[] parts = path.Split('.');
-            MemberInfo m = Member(target.GetType(), parts[0]);
-            if (parts.Length == 1) { Set(m, target, ParseValue(ctx, value, MemberType(m), ln)); return; }
-            object inner = Get(m, target) ?? Activator.CreateInstance(MemberType(m), true);
-            SetMember(ctx, inner, string.Join(".", parts.Skip(1)), value, ln);
-            Set(m, target, inner);
-        }
-
         static void AddCall(Ctx ctx, Component comp, string member, List<string> call, int ln)
         {
-            object target = comp;
-            string[] parts = member.Split('.');
-            MemberInfo m = null;
-            for (int i = 0; i < parts.Length; i++)
-            {
-                m = Member(target.GetType(), parts[i]);
-                if (i < parts.Length - 1) target = Get(m, target);
-            }
-            object ev = Get(m, target);
-            if (ev == null) { ev = Activator.CreateInstance(MemberType(m), true); Set(m, target, ev); }
+            MemberInfo m = Member(comp.GetType(), member);
+            object ev = Get(m, comp);
+            if (ev == null) { ev = Activator.CreateInstance(MemberType(m), true); Set(m, comp, ev); }
             GameObject node = ctx.Resolve(call[0], ln);
             if (node == null) return;
             string method = call[1];
@@ -484,45 +463,25 @@ namespace UnityEngine
             {
                 string tn = method.Substring(0, dot);
                 method = method.Substring(dot + 1);
-                obj = tn == "GameObject" ? node : node.m_Components.FirstOrDefault(c => c.GetType().Name == tn || c.GetType().FullName == tn);
+                obj = node.m_Components.FirstOrDefault(c => c.GetType().Name == tn);
             }
-            else
-            {
-                obj = node.m_Components.FirstOrDefault(c => !(c is Transform) && c.GetType().GetMethods().Any(x => x.Name == method));
-                if (obj == null && typeof(GameObject).GetMethod(method) != null) obj = node;
-            }
+            else obj = node.m_Components.FirstOrDefault(c => !(c is Transform) && c.GetType().GetMethods().Any(x => x.Name == method));
             if (obj == null) throw new FormatException("no component with " + call[1] + " at " + call[0]);
             MethodInfo add = ev.GetType().GetMethod("AddPersistentListener") ?? throw new FormatException(ev.GetType().Name + " takes no persistent calls");
             object arg = call.Count > 2 ? string.Join(" ", call.Skip(2)) : null;
             if (arg is string a && a.StartsWith("@")) // an Object argument (the inspector's Object mode): that node's component of the parameter's type
             {
                 Type pt = obj.GetType().GetMethods().First(x => x.Name == method && x.GetParameters().Length == 1).GetParameters()[0].ParameterType;
-                arg = pt == typeof(GameObject) ? ctx.Resolve(a, ln) : ctx.Resolve(a, ln)?.GetComponent(pt);
+                arg = ctx.Resolve(a, ln)?.GetComponent(pt);
             }
             add.Invoke(ev, new object[] { obj, method, arg });
         }
 
-        /// <summary>Splits on commas outside brackets and quotes.</summary>
-        static List<string> SplitList(string s)
-        {
-            var list = new List<string>();
-            int depth = 0, start = 0;
-            bool q = false;
-            for (int i = 0; i < s.Length; i++)
-            {
-                char ch = s[i];
-                if (ch == '"') q = !q;
-                else if (!q && (ch == '(' || ch == '[')) depth++;
-                else if (!q && (ch == ')' || ch == ']')) depth--;
-                else if (!q && depth == 0 && ch == ',') { list.Add(s.Substring(start, i - start).Trim()); start = i + 1; }
-            }
-            string last = s.Substring(start).Trim();
-            if (last.Length > 0 || list.Count > 0) list.Add(last);
-            return list;
-        }
+        /// <summary>Splits on commas.</summary>
+        static List<string> SplitList(string s) => s.Trim().Length == 0 ? new List<string>() : s.Split(',').Select(x => x.Trim()).ToList();
 
         static float[] Numbers(string s) =>
-            s.Trim('(', ')', ' ').Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+            s.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
 
         static object ParseValue(Ctx ctx, string raw, Type type, int ln)
         {
@@ -541,7 +500,7 @@ namespace UnityEngine
             if (raw.StartsWith("@"))
             {
                 GameObject go = ctx.Resolve(raw, ln);
-                if (go == null || type == typeof(GameObject) || type == typeof(Object) || type == typeof(object)) return go;
+                if (go == null || type == typeof(GameObject)) return go;
                 if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
                 Component c = go.GetComponent(type);
                 if (c == null) ctx.Warn(ln, raw + " has no " + type.Name);
@@ -549,39 +508,23 @@ namespace UnityEngine
             }
             if (raw.StartsWith("res:")) return Load(raw.Substring(4), type, true);
             if (raw.StartsWith("tile:")) return TileBase.Named(raw.Substring(5));
-            if (type == typeof(string)) return raw.Length >= 2 && raw[0] == '"' && raw[raw.Length - 1] == '"' ? raw.Substring(1, raw.Length - 2) : raw;
-            if (type == typeof(bool)) return raw == "1" || raw.Equals("true", StringComparison.OrdinalIgnoreCase);
-            if (type.IsEnum)
+            if (type == typeof(string)) return raw;
+            if (type == typeof(bool)) return raw.Equals("true", StringComparison.OrdinalIgnoreCase);
+            if (type.IsEnum) return Enum.Parse(type, raw, true);
+            if (type.IsPrimitive) return Convert.ChangeType(raw, type, CultureInfo.InvariantCulture);
+            if (type == typeof(Color) && raw.StartsWith("#"))
             {
-                long v = 0;
-                foreach (string p in raw.Split('|')) v |= Convert.ToInt64(Enum.Parse(type, p.Trim(), true));
-                return Enum.ToObject(type, v);
+                string h = raw.Substring(1);
+                Func<int, float> b = i => i + 2 <= h.Length ? Convert.ToInt32(h.Substring(i, 2), 16) / 255f : 1f;
+                return new Color(b(0), b(2), b(4), b(6));
             }
-            if (type.IsPrimitive || type == typeof(decimal)) return Convert.ChangeType(raw, type, CultureInfo.InvariantCulture);
-            if (type == typeof(Color) || type == typeof(Color32))
-            {
-                Color col;
-                if (raw.StartsWith("#"))
-                {
-                    string h = raw.Substring(1);
-                    Func<int, float> b = i => i + 2 <= h.Length ? Convert.ToInt32(h.Substring(i, 2), 16) / 255f : 1f;
-                    col = new Color(b(0), b(2), b(4), b(6));
-                }
-                else { float[] n = Numbers(raw); col = new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1f); }
-                return type == typeof(Color) ? col : (object)(Color32)col;
-            }
-            if (type == typeof(Vector2) || type == typeof(Vector3) || type == typeof(Vector2Int) || type == typeof(Vector3Int) || type == typeof(Quaternion) || type == typeof(Rect))
+            if (type == typeof(Vector2) || type == typeof(Vector3))
             {
                 float[] n = Numbers(raw);
                 float g(int i) => i < n.Length ? n[i] : 0;
                 if (type == typeof(Vector2)) return new Vector2(g(0), g(1));
-                if (type == typeof(Vector3)) return new Vector3(g(0), g(1), g(2));
-                if (type == typeof(Vector2Int)) return new Vector2Int((int)g(0), (int)g(1));
-                if (type == typeof(Vector3Int)) return new Vector3Int((int)g(0), (int)g(1), (int)g(2));
-                if (type == typeof(Rect)) return new Rect(g(0), g(1), g(2), g(3));
-                return Quaternion.Euler(g(0), g(1), g(2));
+                return new Vector3(g(0), g(1), g(2));
             }
-            if (typeof(Object).IsAssignableFrom(type)) return Load(raw, type, true);
             throw new FormatException("can't read '" + raw + "' as " + type.Name);
         }
         #endregion
