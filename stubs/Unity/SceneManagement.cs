@@ -7,18 +7,11 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single, Additive }
 
-    public struct Scene
-    {
-        internal int m_Handle;
-        public static bool operator ==(Scene a, Scene b) => a.m_Handle == b.m_Handle;
-        public static bool operator !=(Scene a, Scene b) => a.m_Handle != b.m_Handle;
-        public override bool Equals(object o) => o is Scene s && s == this;
-        public override int GetHashCode() => m_Handle;
-    }
+    /// <summary>The scene handed to sceneLoaded; the game reads nothing of it.</summary>
+    public struct Scene { }
 
     public static class SceneManager
     {
-        static Scene active = new Scene { m_Handle = 1 };
         static string pending;
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
@@ -31,12 +24,10 @@ namespace UnityEngine.SceneManagement
             if (pending == null) return;
             string name = pending;
             pending = null;
-            Scene old = active;
             foreach (GameObject go in Engine.roots.ToArray())
                 if (!go.m_DontDestroy) Engine.DestroyNow(go);
-            active = new Scene { m_Handle = old.m_Handle + 1 };
             PrefabLoader.BuildScene(name);
-            sceneLoaded?.Invoke(active, LoadSceneMode.Single);
+            sceneLoaded?.Invoke(new Scene(), LoadSceneMode.Single);
         }
     }
 }
