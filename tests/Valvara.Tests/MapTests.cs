@@ -38,7 +38,7 @@ namespace Valvara.Tests
         [Fact]
         public void SelectShowsAThingAnAnimalAndABuilding()
         {
-            string[] s = Shows("tap 13.5 8.5", "show", "drag 13.5 8.5 14.5 8.5", "wait 0.2", "tap 14.5 8.5", "show", "key W 0.5", "tap 10.9 11.5", "show", "key A 1", "tap 1.5 8.5", "show");
+            string[] s = Shows("tap 13.5 8.5", "show", "drag 13.5 8.5 14.5 8.5", "tap 14.5 8.5", "show", "key W 0.5", "tap 10.9 11.5", "show", "key A 1", "tap 1.5 8.5", "show");
             Has(s[0], Info("Cat Ball"));
             Has(s[1], Info("Kitten"), "animalPowerLabel/text text=\"5/5\"");
             Has(s[2], Info("Village Tree"));
