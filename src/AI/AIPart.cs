@@ -387,6 +387,22 @@ namespace Valvara.AI
             Singleton<AudioManager>.Instance.StopSelectableLoopingSounds(actor);
             (actor as Animal).animalHUDLabel.gameObject.SetActive(false);
         }
+
+        public override void Serialize(XmlElement rootNode)
+        {
+            base.Serialize(rootNode);
+            Scribe.SerializeVector3(rootNode, "pos", ref pos);
+            if (Scribe.mode == LoadSaveMode.Save)
+            {
+                Scribe.SerializeThing(rootNode, "building", ref building);
+            }
+        }
+
+        public override void CrossReference()
+        {
+            Scribe.SerializeThing(rootNode, "building", ref building);
+            base.CrossReference();
+        }
     }
 
     public class AIPart_RemoveJob : AIPart
