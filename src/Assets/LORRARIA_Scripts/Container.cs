@@ -51,8 +51,8 @@ public class Container
     {
         try
         {
-            list[0].beContainer = null;
-            list.RemoveAt(0);
+            list[index].beContainer = null;
+            list.RemoveAt(index);
         }
         catch
         {
