@@ -238,7 +238,7 @@ namespace Valvara
         {
             for (int i = 0; i < list.Count; i++)
             {
-                if (list[i] != thing && states[i] == SlotState.Deliver)
+                if (list[i] == thing && states[i] == SlotState.Deliver)
                 {
                     return true;
                 }
