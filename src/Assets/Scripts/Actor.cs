@@ -474,8 +474,14 @@ namespace Valvara
             model.transform.position = pos;
             areaModel = model.transform.Find("Area").gameObject;
             areaModel.SetActive(false);
-            if (buttonModel != null)
+            if (model.transform.Find("Bubble") != null)
             {
+                bubbleModel = model.transform.Find("Bubble").gameObject;
+                bubbleModel.SetActive(false);
+            }
+            if (model.transform.Find("Button") != null)
+            {
+                buttonModel = model.transform.Find("Button").gameObject;
                 buttonModel.SetActive(false);
             }
             if (model.transform.Find("Click") != null)
