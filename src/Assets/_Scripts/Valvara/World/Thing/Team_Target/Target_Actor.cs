@@ -50,7 +50,11 @@ namespace Valvara
                                  }
                              }
                          }
-                         this.pos = nodes.OrderBy(x => Vector3.Distance(playerPos, x.position)).FirstOrDefault().position;
+                         var near = nodes.OrderBy(x => Vector3.Distance(playerPos, x.position)).FirstOrDefault();
+                         if (near != null)
+                         {
+                             this.pos = near.position;
+                         }
 
                          break;
                      case TargetType.Around:
@@ -102,10 +106,14 @@ namespace Valvara
                              }
                          }
 
-                         this.pos=nodes2.OrderBy(x =>
+                         var near2=nodes2.OrderBy(x =>
                          {
                              return Vector3.Distance(playerPos, x.position);
-                         }).FirstOrDefault().position;
+                         }).FirstOrDefault();
+                         if (near2 != null)
+                         {
+                             this.pos = near2.position;
+                         }
                          break;
                      default:
                          pos = actor.model.transform.position;
@@ -135,7 +143,7 @@ namespace Valvara
         public override void CrossReference()
         {
             base.CrossReference();
-            Scribe.SerializeThing(rootNode, "landingPadId", ref actor);
+            Scribe.SerializeThing(rootNode, "actor", ref actor);
         }
     }
 }
