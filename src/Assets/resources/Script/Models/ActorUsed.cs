@@ -181,6 +181,11 @@ namespace Valvara
                     {
                         var use = DefDatabase<ActorConfig>.GetNamed(actor.GetConfig<ActorConfig>().useProduction.id);
                         var node = actor.mapManager.astarPath.FindNearNodeArea(actor.GetPos, use.size);
+                        if (node == null)
+                        {
+                            BubbleManager.CurrentInstance.Creat(use, actor.GetPos);
+                            continue;
+                        }
                         var creatactor = ActorManager.CurrentInstance.CreatActor(use, actor.GetPos, actor.mapManager);
                         creatactor.SetTarget(node.position, true);
                         //动物出生进行特效
@@ -273,6 +278,7 @@ namespace Valvara
                 else
                 {
                     dataHUD.value = actor.lastIDCount.count;
+                    actor.lastIDCount = null;
                 }
             }
 
@@ -315,6 +321,11 @@ namespace Valvara
                 for (int i = 0; i < value; i++)
                 {
                     var node = actor.mapManager.astarPath.FindNearNodeArea(actor.GetPos, actors.size);
+                    if (node == null)
+                    {
+                        BubbleManager.CurrentInstance.Creat(actors, actor.GetPos);
+                        continue;
+                    }
 
                     var creatactor = ActorManager.CurrentInstance.CreatActor(actors, actor.GetPos, actor.mapManager);
                     creatactor.SetTarget(node.position, true);
@@ -361,6 +372,11 @@ namespace Valvara
                 }
                 else
                 {
+                    if (actor.lastIDCount == null)
+                    {
+                        actor.lastIDCount = new IDCount();
+                    }
+
                     if (actor.GetConfig<ActorConfig>().useProduction != null)
                     {
                         actor.lastIDCount.id = actor.GetConfig<ActorConfig>().useProduction.id;
