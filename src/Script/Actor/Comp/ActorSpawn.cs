@@ -348,6 +348,11 @@ namespace Valvara
                 {                  
                     var config = Manager.DefDatabase<ActorConfig>.GetNamed(item);
                     var result = actor.mapManager.astarPath.FindNearNodeArea(this.actor.model.transform.position, config.size);
+                    if (result == null)
+                    {
+                        Manager.TransientSingleton<Manager.BubbleManager>.CurrentInstance.Creat(config, actor.model.transform.position);
+                        continue;
+                    }
                     var newActor = Manager.TransientSingleton<Manager.ActorManager>.CurrentInstance.CreatActor(config, actor.model.transform.position, actor.mapManager);
                     newActor.SetTarget(result.position, true);
                     newActor.Occupy(result.position);
