@@ -87,7 +87,7 @@ namespace Valvara
                 case UnlockType.BuildingLv:
                     {
                         StaticBuilding basement = TransientSingleton<BuildingManager>.CurrentInstance.Find("basement");
-                        if (basement.level < lv)
+                        if (basement == null || basement.level < lv)
                         {
                             Singleton<UIManager>.Instance.GetPanel<PointDialogBoxPanel>().Show(unlockType, lv);
                             return;
