@@ -50,7 +50,11 @@ namespace Valvara
         {
             if (target.destory)
             {
-                InvokeLater();
+                if (!destory)
+                {
+                    Object.Destroy(model);
+                    InvokeLater();
+                }
                 return;
             }
 
