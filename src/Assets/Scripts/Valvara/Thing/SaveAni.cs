@@ -20,9 +20,8 @@ namespace Valvara
                 if (time > 0)
                 {
                     this.time -= Time.deltaTime;
-                    time %= 1;
 
-                    int angle = (int)(time * 12) * 30;
+                    int angle = (int)(time % 1 * 12) * 30;
 
                     rotate.transform.localRotation = Quaternion.Euler(0, 0, angle);
                 }
