@@ -122,7 +122,7 @@ namespace Valvara
 
             if (beContainer != null && beContainer.GetStorage != null)
             {
-                if (inHovel)
+                if (inIdleInHovel)
                 {
                     model.transform.position = beContainer.GetStorage.model.transform.position + (Vector3) Random.insideUnitCircle
                                                * 0.2f;
@@ -149,7 +149,7 @@ namespace Valvara
             model.SetActive(true);
             if (beContainer != null && beContainer.GetStorage != null)
             {
-                if (inIdleInHovel)
+                if (inHovel)
                 {
                     model.transform.position = beContainer.GetStorage.model.transform.position + (Vector3) Random.insideUnitCircle
                                                * 0.2f;
