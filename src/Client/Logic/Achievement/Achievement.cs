@@ -52,6 +52,7 @@ namespace Valvara
             {
                 if (!SteamManager.Instance.work)
                 {
+                    complete = false;
                     return;
                 }
                 Singleton<ServerInterfaceManager>.Instance.unlockAchievement(GetConfig<AchievementConfig>().id);
@@ -70,6 +71,7 @@ namespace Valvara
             {
                 if (!SteamManager.Instance.work)
                 {
+                    complete = false;
                     return;
                 }
                 Singleton<ServerInterfaceManager>.Instance.unlockAchievement(GetConfig<AchievementConfig>().id);
