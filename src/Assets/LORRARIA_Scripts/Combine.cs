@@ -52,7 +52,7 @@ namespace Valvara
 
             foreach (var actor in actorList)
             {
-                actor.SetTarget(node.position, false);
+                actor.SetTarget(this.node.position, false);
             }
         }
 
