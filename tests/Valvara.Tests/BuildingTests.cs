@@ -45,11 +45,13 @@ namespace Valvara.Tests
         [Fact]
         public void LandOpensOnlyWithEnoughPoints()
         {
-            string[] shows = Shows(Village, ["tap 20.5 8.5", "tap 19.5 6.5", "show", "click PointDialogBoxPanel/Root/Close"], Cats,
+            string[] shows = Shows(Village, ["tap 20.5 8.5", "tap 19.5 6.5", "show", "click PointDialogBoxPanel/Root/Close"],
+                ["click GamePanel/Root/downGroup/ClickBag", "tap 106.5 3", "show", "click PointDialogBoxPanel/Root/Close", "click GamePanel/Root/cityButton"], Cats,
                 ["tap 19.5 6.5", "tap 20.5 8.5", "show"]);
             Has(shows[0], "PointDialogBoxPanel(Clone)/Root/label text=\"0/1\"");
             Assert.DoesNotContain("infoPanel/nameLabel", shows[0]);
-            Has(shows[1], "infoPanel/nameLabel text=\"Statue\"");
+            Has(shows[1], "PointDialogBoxPanel(Clone)/Root/slider"); // the basement's land asks for level 2; no basement stands yet
+            Has(shows[2], "infoPanel/nameLabel text=\"Statue\"");
         }
 
         [Fact]
