@@ -121,6 +121,17 @@ namespace Valvara.Tests
         }
 
         [Fact]
+        public void ASunWhoseTargetIsUsedUpOnTheWayLeavesNothingFlying()
+        {
+            // a sun far from the shadowed rock flies; one beside it lights the rock, which is used up before the first arrives
+            const string Probe = "click /SunValue_1 Where";
+            string o = Play.Game([.. Village, .. Gm("sun_1001", 1), .. Gm("sun_1003", 1), "tap 11.5 6.5", "tap 12.5 6.5", "drag 12.5 6.5 2.5 8.5", "wait 1",
+                "tap 11.5 6.5", "tap 11.5 6.5", "tap 2.5 8.5", "tap 2.5 8.5", "wait 1.5", Probe, "tap 1.5 8.5", "tap 1.5 8.5", "wait 5", "show", Probe]).Out;
+            Has(o, "error: no public method Where() on /SunValue_1", "stoneLabel text=\"105\"", "error: no object at /SunValue_1");
+            Assert.DoesNotContain("rock_1001", Shows(new Session(o, ""))[^1]);
+        }
+
+        [Fact]
         public void WeatherDropsFlyingThingsThatAClickPlaces()
         {
             // zoomed in, things drop near the top left of the view: taps sweep there, allowing for the drift
