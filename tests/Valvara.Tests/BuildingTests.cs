@@ -50,7 +50,7 @@ namespace Valvara.Tests
                 ["tap 19.5 6.5", "tap 20.5 8.5", "show"]);
             Has(shows[0], "PointDialogBoxPanel(Clone)/Root/label text=\"0/1\"");
             Assert.DoesNotContain("infoPanel/nameLabel", shows[0]);
-            Has(shows[1], "PointDialogBoxPanel(Clone)/Root/slider"); // the basement's land asks for level 2; no basement stands yet
+            Has(shows[1], "PointDialogBoxPanel(Clone)/Root/label text=\"0/2\""); // the basement's land asks for level 2; no basement stands yet
             Has(shows[2], "infoPanel/nameLabel text=\"Statue\"");
         }
 

@@ -20,7 +20,8 @@ namespace Valvara.UI
                     value = AnimalManager.CurrentInstance.Point;
                     break;
                 case UnlockType.BuildingLv:
-                    value = BuildingManager.CurrentInstance.Find("basement").level;
+                    var basement = BuildingManager.CurrentInstance.Find("basement");
+                    value = basement == null ? 0 : basement.level;
                     break;
             }
 
