@@ -219,7 +219,7 @@ public class DirectionManager : TransientSingleton<DirectionManager>
 
     public void Next(ActorConfig actorConfig, string useType)
     {
-        if(index >= list.Count || string.IsNullOrEmpty(list[index].model) || !list[index].model.Equals(actorConfig.id) || !list[index].useType.Equals(useType))
+        if(index >= list.Count || string.IsNullOrEmpty(list[index].model) || !list[index].model.Equals(actorConfig.id) || string.IsNullOrEmpty(list[index].useType) || !list[index].useType.Equals(useType))
         {
             return;
         }
