@@ -139,6 +139,7 @@ namespace Valvara.Manager
 							{
 								mAcceleration.x-=drag.x*0.01f;
 								mAcceleration.y+=drag.y*0.01f;
+								drag=Vector2.zero;
 							}
 						}
 						
