@@ -50,6 +50,7 @@ namespace Valvara.Manager
             {
                 weatherConfig = DefDatabase<WeatherConfig>.GetNamed("weather_1001", true);
                 tickEvent.Reset(weatherConfig.time);
+                TransientSingleton<GameCameraManager>.CurrentInstance.ChangeWeather(weatherConfig);
                 return;
             }
             int rand = Random.Range(0, 100);
@@ -60,6 +61,7 @@ namespace Valvara.Manager
                 {
                     weatherConfig = def;
                     tickEvent.Reset(def.time);
+                    TransientSingleton<GameCameraManager>.CurrentInstance.ChangeWeather(def);
 
                     return;
                 }
