@@ -321,7 +321,7 @@ namespace Valvara.Manager
         {
             get
             {
-                for (int i = panels.Count - 1; i > 0; i--)
+                for (int i = panels.Count - 1; i >= 0; i--)
                 {
                     if (panels[i].IsShowing && panels[i].ignoreCamera)
                     {
@@ -336,7 +336,7 @@ namespace Valvara.Manager
         bool CanSystem()
         {
             if(TransientSingleton<GlobalMapManager>.CurrentInstance.IsBagMap) return false;
-            for (int i = panels.Count - 1; i > 0; i--)
+            for (int i = panels.Count - 1; i >= 0; i--)
             {
                 if (!panels[i].ignoreEsc && panels[i].IsShowing && !(panels[i] is DirectionPanel) &&
                     !panels[i].esc && panels[i].layer > UILayer.Stay)
@@ -353,7 +353,7 @@ namespace Valvara.Manager
         {
             
 
-            for (int i = panels.Count - 1; i > 0; i--)
+            for (int i = panels.Count - 1; i >= 0; i--)
             {
                 if (panels[i].IsShowing && panels[i].esc &&  panels[i].layer > UILayer.Stay)
                 {
@@ -450,7 +450,7 @@ namespace Valvara.Manager
             }
 
             PointerEventData ped = new PointerEventData(EventSystem.current);
-            ped.position = Input.mousePosition;
+            ped.position = position;
             List<RaycastResult> result = new List<RaycastResult>();
             uiRaycaster.Raycast(ped, result);
             Debug.Log(result.Count);
