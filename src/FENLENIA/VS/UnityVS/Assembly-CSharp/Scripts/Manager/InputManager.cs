@@ -308,7 +308,7 @@ namespace Valvara.Manager
                                                 _actor.StopJiya();
                                                 _actor.StopPingPang();
                                             }
-                                            foreach (var _actor in ActorManager.CurrentInstance.Actors.Where(x => !x.bag))
+                                            foreach (var _actor in ActorManager.CurrentInstance.Actors.Where(x => x.bag))
                                             {
                                                 _actor.model.transform.Find("Model").GetComponent<Animator>().SetBool("Idle", true);
                                             }
