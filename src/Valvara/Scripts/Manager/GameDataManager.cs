@@ -67,7 +67,7 @@ namespace Valvara.Manager
 		{
 			get
 			{
-				var temp=foodMax;
+				var temp=woodMax;
 				var actors=TransientSingleton<ActorManager>.CurrentInstance.Actors.Where(x => !x.NeedSun && (x.GetConfig<ActorConfig>().add_limit != null) && (x.GetConfig<ActorConfig>().add_limit.id.Equals("wood")==true))
     			    .Select(x => x.GetConfig<ActorConfig>().add_limit.count).Sum();
 				temp+=actors;
@@ -80,7 +80,7 @@ namespace Valvara.Manager
 		{
 			get
 			{
-				var temp=foodMax;
+				var temp=stoneMax;
 		var actors=TransientSingleton<ActorManager>.CurrentInstance.Actors.Where(x => !x.NeedSun && (x.GetConfig<ActorConfig>().add_limit != null) && (x.GetConfig<ActorConfig>().add_limit.id.Equals("stone")==true))
     			    .Select(x => x.GetConfig<ActorConfig>().add_limit.count).Sum();
 				temp+=actors;		
