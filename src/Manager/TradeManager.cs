@@ -143,7 +143,7 @@ namespace Valvara.Manager
 		}
 
 		public bool LevelUp(){
-			if ( exp >= DefDatabase<TradeFriendConfig>.AllDefs [lv - 1].exp&&lv<DefDatabase<TradeFriendConfig>.AllDefs.Count-1) {
+			if ( exp >= DefDatabase<TradeFriendConfig>.AllDefs [lv - 1].exp&&lv<DefDatabase<TradeFriendConfig>.AllDefs.Count) {
 				exp = 0;
 				foreach (var item in DefDatabase<TradeFriendConfig>.AllDefs[lv-1].reward) {
 					switch (item.id) {
