@@ -405,7 +405,7 @@ namespace Valvara.Manager
 
 		public void LockZoom()
 		{
-			mAcceleration.y=0;
+			mAcceleration.z=0;
 			if (mCurrentHeight<DefaultHeight)
 			{
 				mTargetHeight = DefaultHeight;
