@@ -136,7 +136,7 @@ namespace Valvara.Tests
         [Fact]
         public void BackToTitleQuitAndEscape()
         {
-            Session s = Play.Game("key Escape", "show", "key Escape", "show", Menu, "click SettingGamePanel/Root/BackMenu", "show",
+            Session s = Play.Game("wait 1", "key Escape", "show", "key Escape", "show", Menu, "click SettingGamePanel/Root/BackMenu", "show",
                 "click GameStateTitlePanel/Root/Quit", "show");
             string[] shows = s.Out.Split("ok\n");
             Assert.Contains("SettingGamePanel(Clone)/Root/Save", s.Out.Split("ok\n").First(x => x.Contains("GamePanel")));
