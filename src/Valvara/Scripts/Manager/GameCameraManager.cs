@@ -139,6 +139,7 @@ namespace Valvara.Manager
 							{
 								mAcceleration.x-=drag.x*0.01f;
 								mAcceleration.y+=drag.y*0.01f;
+								drag=Vector2.zero;
 							}
 						}
 						
@@ -404,7 +405,7 @@ namespace Valvara.Manager
 
 		public void LockZoom()
 		{
-			mAcceleration.y=0;
+			mAcceleration.z=0;
 			if (mCurrentHeight<DefaultHeight)
 			{
 				mTargetHeight = DefaultHeight;
