@@ -22,8 +22,11 @@ namespace Valvara.Tests
         [Fact]
         public void TowerFindsMapsForFoodUntilItIsFull()
         {
-            string[] s = Shows(Play.Run(Play.NewData(), Built("13.1", Tower, Cat, "show", Go, "show", "wait 7", Pan, Pan2, "tap 24.5 4", "show",
-                "click ExploringlyPanel/Root/Close", Tower, Go, "wait 7", Tower, Go, "show")));
+            // start pressed before an animal is picked: nothing happens
+            Session x = Play.Run(Play.NewData(), Built("13.1", Tower, Go, Cat, "show", Go, "show", "wait 7", Pan, Pan2, "tap 24.5 4", "show",
+                "click ExploringlyPanel/Root/Close", Tower, Go, "wait 7", Tower, Go, "show"));
+            string[] s = Shows(x);
+            Assert.DoesNotContain("error", x.Out);
             Assert.Contains("OverLookTowerPanel(Clone)/Root/costLabel text=\"5\"", s[0]);
             Assert.Contains("maps/map1/icon sprite=map_2", s[0]);
             Assert.Equal(Value(s[0], "foodLabel") - 5, Value(s[1], "foodLabel"));

@@ -156,6 +156,10 @@ namespace Valvara.UI
                 UIManager.Instance.GetPanel<GameMessagePanel>().Show(StringList.Get("Map Full"));
                 return;
             }
+            if (this.animal == null)
+            {
+                return;
+            }
             if (this.animal.GetConfig<AnimalConfig>().tower_food > GameDataManager.CurrentInstance.food)
             {
                 UIManager.Instance.GetPanel<GameMessagePanel>().Show(StringList.Get("No Food"));
