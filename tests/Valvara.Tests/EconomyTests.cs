@@ -77,9 +77,9 @@ namespace Valvara.Tests
         [Fact]
         public void ShelvesSwapSelectGiveBackAndUnlockARow()
         {
-            // a cat (from a GM bubble), then the dog ball stored; the dog dragged from slot 1 to the screen spot of slot 0
+            // a cat (from a GM bubble), then the dog ball stored; the dog selected in slot 1, then dragged to the screen spot of slot 0 (Get takes it from there)
             string[] s = Village([.. Add("cat_1001", 1), "tap 11.5 6.5", "tap 11.5 6.5", Info + "Bag", "tap 4.5 9.5", Info + "Bag",
-                "tap 8.7 11.5", Info + "Panel", Row + "[0]/Unlock/Slot1 MouseDown", "tap 8.3 9.35", Row + "[0]/Unlock/Slot0", "show",
+                "tap 8.7 11.5", Info + "Panel", Row + "[0]/Unlock/Slot1", Row + "[0]/Unlock/Slot1 MouseDown", "tap 8.3 9.35", "show",
                 "click ShelvesPanel/Root/infoPanel/Get", "show", Row + "[2]/Lock/Buy", "show", Yes, "show"]);
             Has(s[0], "infoPanel/nameLabel text=\"Dog Ball\"", "Slot0/anchor/Item", "Slot1/anchor/Item");
             Assert.True(!s[1].Contains("Slot0/anchor/Item") && s[1].Contains("Slot1/anchor/Item") && Count(s[1], "dog_1001") == Count(s[0], "dog_1001") + 1);

@@ -150,6 +150,15 @@ namespace Valvara.UI
                 }
                 //覆盖托盘
                 Manager.TransientSingleton<ShelvesManager>.CurrentInstance.Set(index, this.dragActorConfig);
+                //选中的物品跟随移动
+                if (this.clickIndex == this.dragIndex)
+                {
+                    this.clickIndex = index;
+                }
+                else if (this.clickIndex == index)
+                {
+                    this.clickIndex = this.dragIndex;
+                }
 
                 this.dragActorConfig = null;
                 this.Refresh();
