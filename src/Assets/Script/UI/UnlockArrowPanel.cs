@@ -77,7 +77,7 @@ namespace Valvara.UI
 
             pos = up * pos.magnitude;
 
-            if ((Mathf.Abs(pos.x) < (Screen.width / 2) - 32) && (Mathf.Abs(pos.y) < (Screen.height / 2) - 32))
+            if ((Mathf.Abs(pos.x) < (Screen.width / 2) * 1080 / Screen.height - 32) && (Mathf.Abs(pos.y) < (Screen.height / 2) * 1080 / Screen.height - 32))
             {
                 buildingArrow.gameObject.SetActive(false);
                 return;
