@@ -45,7 +45,10 @@ namespace Valvara.UI
 
             circle.SetActive(false);
             box.SetActive(false);
+            boxOnlyShow.SetActive(false);
             buttonFrame.SetActive(false);
+            curStyle = null;
+            targetFarme = null;
             Debug.Log(dir.style);
             if (string.IsNullOrEmpty(dir.style))
             {
@@ -135,9 +138,12 @@ namespace Valvara.UI
                     {
                         targetFarme = tmp.GetComponent<DirectionLabel>().Frame;
                         backGround.SetActive(false);
-                        var rect = curStyle.transform.Find("Area").GetComponent<RectTransform>();
-                        rect.anchoredPosition = UIManager.Instance.GetUIPos(targetFarme.transform.position);
-                        rect.sizeDelta = targetFarme.GetComponent<RectTransform>().sizeDelta;
+                        if (curStyle != null)
+                        {
+                            var rect = curStyle.transform.Find("Area").GetComponent<RectTransform>();
+                            rect.anchoredPosition = UIManager.Instance.GetUIPos(targetFarme.transform.position);
+                            rect.sizeDelta = targetFarme.GetComponent<RectTransform>().sizeDelta;
+                        }
                     }
                 }
                 if (!string.IsNullOrEmpty(dir.model))
@@ -162,7 +168,7 @@ namespace Valvara.UI
 
         public override void UpdateFrame(float timeStep)
         {
-            if (curStyle != null && curStyle.activeInHierarchy && !string.IsNullOrEmpty(dir.panel))
+            if (curStyle != null && curStyle.activeInHierarchy && !string.IsNullOrEmpty(dir.panel) && targetFarme != null)
             {
                 var rect = curStyle.transform.Find("Area").GetComponent<RectTransform>();
                 rect.anchoredPosition = UIManager.Instance.GetUIPos(targetFarme.transform.position);
