@@ -30,6 +30,9 @@ namespace Valvara.UI
         public override void Close()
         {
             base.Close();
+            Action action = callBack;
+            callBack = null;
+            action?.Invoke();
         }
     }
 }
