@@ -86,6 +86,16 @@ namespace Valvara.Tests
         }
 
         [Fact]
+        public void MergeListFallsBackToAllWhenItsTabsTypeIsGone()
+        {
+            const string Tree = "click GamePanel/Root/downGroup/ClickTree", Delete = "click GamePanel/Root/infoPanel/Delete";
+            // the cat tab picked, then the three cat balls deleted: only dogs are left to list
+            string[] s = Shows(Tree, "click AnimalCombinePanel/Root/types/typeGrid/AnimalTypeLabel2[0]", "click AnimalCombinePanel/Root/Close",
+                "tap 13.5 8.5", Delete, "tap 14.5 8.5", Delete, "tap 15.5 8.5", Delete, Tree, "show");
+            Has(s[0], "types/All toggle=on", "AnimalTypeLabel2(Clone)[0] toggle=off", "AnimalTypeLabel2(Clone)[0]/iconLabel sprite=type_dog");
+        }
+
+        [Fact]
         public void HarvestTakesTheReadyProduceOneAClick()
         {
             string[] s = Shows("tap 7.5 8.5", "tap 7.5 8.5", "tap 7.5 8.5", "wait 0.3", "show", "wait 5", "tap 7.5 8.5", "wait 0.3", "show");

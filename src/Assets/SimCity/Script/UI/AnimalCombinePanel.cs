@@ -66,6 +66,11 @@ namespace Valvara.UI
             }
             allTypeHave.SetActive(allHave);
 
+            if (!group.ContainsKey(type) && type != "All")
+            {
+                type = "All";
+                allTypeLabel.isOn = true;
+            }
             SelectType(type);
         }
 
