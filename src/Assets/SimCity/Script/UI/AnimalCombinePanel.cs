@@ -31,7 +31,7 @@ namespace Valvara.UI
             {
                 models.Add(new AnimalCombine(item));
             }
-            foreach (ActorConfig item in TransientSingleton<ShelvesManager>.CurrentInstance.GetList)
+            foreach (ActorConfig item in TransientSingleton<ShelvesManager>.CurrentInstance.GetList.Where(x => x.combine.StartsWith("animal")))
             {
                 models.Add(new AnimalCombine(item));
             }
