@@ -241,6 +241,7 @@ namespace UnityEngine
         internal bool m_Awoken, m_OnEnabled, m_Started;
 
         public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
+        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
     }
 
     #region Attributes

@@ -48,6 +48,12 @@ namespace Valvara.UI
 			}
 		}
 
+		public override void Show()
+		{
+			CancelInvoke("LaterClose");
+			base.Show();
+		}
+
 		public override void Close()
 		{
 			root.GetComponent<Animator>().Play("Hint_Close");
