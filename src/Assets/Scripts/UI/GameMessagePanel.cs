@@ -19,7 +19,7 @@ namespace Valvara.UI
             if (cache.Count > 2) return;
 
             Show();
-            this.callBack = callBack;
+            this.callBack += callBack;
 
             cache.Add(info);
         }
