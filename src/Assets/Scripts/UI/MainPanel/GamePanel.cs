@@ -215,6 +215,7 @@ namespace Valvara.UI
         public void GM()
         {
             var array = inputField.text.Split(" ".ToArray(), System.StringSplitOptions.RemoveEmptyEntries);
+            if (array.Length < 2) return;
             switch (array[0])
             {
                 case "AddActor":
