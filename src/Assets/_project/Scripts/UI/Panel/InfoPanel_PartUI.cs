@@ -208,6 +208,8 @@ namespace Valvara.UI
         {
             Show();
 
+            this.model = null;
+
             animalPointLabel.SetActive(false);
             animalPowerLabel.SetActive(false);
 
