@@ -299,7 +299,8 @@ namespace Valvara.UI
                 if (model.GetConfig<ActorConfig>().combine.StartsWith("animal"))
                     saveButton.gameObject.SetActive(
                    GlobalMapManager.CurrentInstance.IsMainMap &&
-                   model.GetConfig<ActorConfig>().saveItem && !((Actor)model).isLock);
+                   model.GetConfig<ActorConfig>().saveItem && !((Actor)model).isLock &&
+                   BuildingManager.CurrentInstance.Find("ballhouse") != null && BuildingManager.CurrentInstance.Find("ballhouse").level > 0);
                 else if (!((Actor)model).isLock)
                     saveButton.gameObject.SetActive(
                    GlobalMapManager.CurrentInstance.IsMainMap && model.GetConfig<ActorConfig>().saveItem && !((Actor)model).isLock &&
