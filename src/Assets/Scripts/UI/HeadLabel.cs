@@ -27,7 +27,7 @@ namespace Valvara.UI
             else
             {
                 var state = TransientSingleton <HandBookManager>.CurrentInstance.UnlockState(Singleton<TabelManager>.Instance.GetConfig(config.unlock) as ModelConfig);
-                bool unlock = state != HandBookState.Lock;
+                bool unlock = state == HandBookState.Unlock;
                 lockLabel.SetActive(!unlock);
                 GetComponent<Toggle>().interactable = unlock;
             }
