@@ -31,7 +31,7 @@ namespace Valvara.UI
             {
                 models.Add(new AnimalCombine(item));
             }
-            foreach (ActorConfig item in TransientSingleton<ShelvesManager>.CurrentInstance.GetList)
+            foreach (ActorConfig item in TransientSingleton<ShelvesManager>.CurrentInstance.GetList.Where(x => x.combine.StartsWith("animal")))
             {
                 models.Add(new AnimalCombine(item));
             }
@@ -66,6 +66,11 @@ namespace Valvara.UI
             }
             allTypeHave.SetActive(allHave);
 
+            if (!group.ContainsKey(type) && type != "All")
+            {
+                type = "All";
+                allTypeLabel.isOn = true;
+            }
             SelectType(type);
         }
 
