@@ -338,7 +338,6 @@ namespace Valvara.Manager
 
                 shopManager.Update(deltaTime);
                 buildingShopManager.Update(deltaTime);
-                buildingManager.Update(deltaTime);
                 gameDataManager.Update(deltaTime);
 
                 actorManager.Update(deltaTime);

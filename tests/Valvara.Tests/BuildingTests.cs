@@ -11,7 +11,7 @@ namespace Valvara.Tests
         /// <summary>Three cats merged: a kitten, 1 point, and the building plots come out.</summary>
         static readonly string[] Cats = ["drag 13.5 8.5 14.5 8.5", "wait 3", "click NewItemPanel/Root/Close"];
         /// <summary>The plot at x: its label starts the site; the finished site's click shows the new look, 3 s later the level-up, then its hint.</summary>
-        static string[] Build(string x) => [$"tap {x} 11.5", "wait 7", $"tap {x} 11.5", "wait 7", "click HintPanel/Root/Close", "wait 1"];
+        static string[] Build(string x) => [$"tap {x} 11.5", "wait 7", $"tap {x} 11.5", "wait 10", "click HintPanel/Root/Close", "wait 1"];
         const string Menu = "click GamePanel/Root/SettingPanel", Info = "click GamePanel/Root/infoPanel/", Up = "click BuilidngLevelUpPanel/Root/";
 
         static string[] Shows(params string[][] parts) =>
@@ -21,7 +21,7 @@ namespace Valvara.Tests
         [Fact]
         public void BuildingOpensItsInfoAndItsPanel()
         {
-            string[] shows = Shows(Village, Cats, ["tap 19.7 11.5", "tap 19.7 11.5", "show", "wait 7", "tap 19.7 11.5", "wait 7", "click HintPanel/Root/Close",
+            string[] shows = Shows(Village, Cats, ["tap 19.7 11.5", "tap 19.7 11.5", "show", "wait 7", "tap 19.7 11.5", "wait 10", "click HintPanel/Root/Close",
                 "wait 1", "click NewItemPanel/Root/Close", "tap 19.7 11.5", "show", Info + "Panel", "show", "click GamePanel/Root/cityButton", "tap 10.9 11.5",
                 Info + "Panel", "show"]);
             Has(shows[0], "textLabel text=\"Upgrading...\"");
@@ -34,12 +34,15 @@ namespace Valvara.Tests
         [Fact]
         public void PlotIsBuiltOverTimeAndLevelsUpOnItsClick()
         {
-            string[] shows = Shows(Village, Cats, ["show", "tap 4.3 11.5", "tap 4.3 11.5", "show", "wait 7", "tap 4.3 11.5", "show", "wait 4", "show"]);
+            string[] shows = Shows(Village, Cats, ["show", "tap 4.3 11.5", "tap 4.3 11.5", "show", "wait 7", "tap 4.3 11.5", "show", "wait 4", "show", "wait 3", "show",
+                "wait 3", "show"]);
             Has(shows[0], "map building itemshop_0 4.3,11.5 level=0 Normal");
             Assert.DoesNotContain("buildshop", shows[0]);
             Has(shows[1], "itemshop_0 4.3,11.5 level=0 Construction", "textLabel text=\"Upgrading...\"");
             Has(shows[2], "itemshop_0 4.3,11.5 level=0 Complete", "BuildingLevelUpCompletePanel(Clone)/Root/iconLabel sprite=itemshop_1_big");
             Has(shows[3], "itemshop_1 4.3,11.5 level=1 Normal", "buildshop_0 6.5,11.5 level=0 Normal");
+            Assert.DoesNotContain("HintPanel", shows[4]); // the hint waits 6.5 s after the level-up
+            Has(shows[5], "HintPanel(Clone)/Root/textLabel text=\"Buy items here with food.\"");
         }
 
         [Fact]

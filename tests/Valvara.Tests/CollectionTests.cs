@@ -17,7 +17,7 @@ namespace Valvara.Tests
         /// <summary>The tutorial played, the view back, three cats merged: a kitten (point 1: the building plots).</summary>
         static readonly string[] Kitten = [.. Play.Tutorial, "drag 13.5 8.5 14.5 8.5", "wait 2"];
         /// <summary>Build at a plot: start, tap while building (the mistake), finish; its hint follows.</summary>
-        static string[] Build(string x) => ["tap " + x + " 11.5", "wait 2", "tap " + x + " 11.5", "wait 1", "show", "wait 370", "tap " + x + " 11.5", "wait 8"];
+        static string[] Build(string x) => ["tap " + x + " 11.5", "wait 2", "tap " + x + " 11.5", "wait 1", "show", "wait 370", "tap " + x + " 11.5", "wait 10"];
         static string[] Gm(string id, int n = 1) => ["set GamePanel/Root/inputField AddActor " + id, .. Enumerable.Repeat("click GamePanel/Root/GM", n)];
         static string[] Shows(Session s) => s.Out.Split("ok\n").Where(x => x.Contains("map ")).ToArray();
         static void Has(string show, params string[] parts) { foreach (string p in parts) Assert.Contains(p, show); }

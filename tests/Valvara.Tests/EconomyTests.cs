@@ -16,7 +16,7 @@ namespace Valvara.Tests
         /// takes the kitten off the ground), item shop, building shop, ball house and basement built, panels closed, tree to 2, camera back.</summary>
         static readonly string[] Route = [.. Play.NewGame, "set GamePanel/Root/flyToggle off", .. Play.Tutorial, "drag 13.5 8.5 14.5 8.5",
             "wait 3", "click NewItemPanel/Root/Close", "tap 19.5 6.5",
-            .. "4.3 6.5 8.7 19.7".Split(' ').SelectMany(x => new[] { $"tap {x} 11.5", "wait 7", $"tap {x} 11.5", "wait 7" }),
+            .. "4.3 6.5 8.7 19.7".Split(' ').SelectMany(x => new[] { $"tap {x} 11.5", "wait 7", $"tap {x} 11.5", "wait 10" }),
             "click HintPanel/Root/Close", "click NewItemPanel/Root/Close", "click GamePanel/Root/downGroup/VillagePanel", "click VillagePanel/Root/Sure", "wait 4", "key S 0.3"];
 
         /// <summary>Shows of that village (100 of each resource), played with the commands.</summary>
