@@ -357,7 +357,7 @@ namespace Valvara.Manager
                 }
                 else
                 {
-                    time -= deltaTime;
+                    time += deltaTime - 0.1f;
                     animalManager.Tick01Min();
                 }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -41,6 +42,15 @@ namespace Valvara.Tests
             Assert.DoesNotContain("map animal", shows[slept]);
             Assert.Contains(shows.Skip(slept), x => x.Contains("power=5 job=JobProduction")); // rested: off to the sixth flower
             Assert.Equal(7, Count(shows[^1], "map thing berry_1001")); // six made, one from the start
+        }
+
+        [Fact]
+        public void WorkGoesOnATenthOfAGameMinuteAtATime()
+        {
+            string[] shows = Shows([.. Village, .. Flowers("11.5 6.5"), Kitten, .. Use("11.5 6.5"), "wait 3", .. Enumerable.Repeat(new[] { "wait 0.2", "show" }, 10).SelectMany(x => x)]);
+            double[] bars = shows.Select(x => Regex.Match(x, @"animal_work AnimalHUDLabel3D bar=([\d.]+)")).Where(m => m.Success).Select(m => double.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
+            Assert.True(bars.Length > 3);
+            for (int i = 1; i < bars.Length; i++) Assert.Equal(0.2, bars[i] - bars[i - 1], 3); // a tenth of the bar each 0.1 s
         }
 
         [Fact]
