@@ -69,12 +69,12 @@ namespace Valvara.Manager
 		
 		private static void LoadFile(string path, Dictionary<string, string> strings)
 		{		
-			var asset = Resources.Load(path) as TextAsset;
-			if (asset  == null)
+			var text = File.Exists(path) ? File.ReadAllText(path) : (Resources.Load(path) as TextAsset)?.text;
+			if (text  == null)
 			{
 				return;
 			}
-			var lines = asset.text.Split("\r\n".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
+			var lines = text.Split("\r\n".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
 
 			foreach (var line in lines)
 			{
