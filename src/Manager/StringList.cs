@@ -114,7 +114,7 @@ namespace Valvara.Manager
 			{
 				Init();
 			}
-			string text = TryGetValue(key, mStrings);
+			string text = TryGetValue(key, mStrings) ?? TryGetValue(key, mFallbackStrings);
 			if (text == null)
 			{
 				return key;

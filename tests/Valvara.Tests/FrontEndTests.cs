@@ -85,6 +85,17 @@ namespace Valvara.Tests
         }
 
         [Fact]
+        public void StringsFolderOnDiskIsReadAndItsMissingKeysFallBackToEnglish()
+        {
+            string data = Play.NewData();
+            Directory.CreateDirectory(Path.Combine(data, "Save", "Strings"));
+            File.WriteAllText(Path.Combine(data, "Save", "Strings", "cn_main.xml"), "High\t高高\n");
+            Session s = Play.Run(data, "click LogoPanel/Root/Logo", "click GameStateTitlePanel/Root/Settings", "set SettingPanel/Root/languageDropdown 简体中文", "show");
+            Assert.Contains("qualityLevelDropdown dropdown=3:\"高高\"", s.Out);
+            Assert.Contains("saveTimeDropdown dropdown=0:\"1 days\"", s.Out);
+        }
+
+        [Fact]
         public void VideoSettingsAreKept()
         {
             string data = Play.NewData();
