@@ -79,6 +79,10 @@ namespace Valvara.Manager
 			foreach (var line in lines)
 			{
 				var pair = line.Split("\t".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
+				if (pair.Length < 2)
+				{
+					continue;
+				}
 				if (strings.ContainsKey(pair[0]))
 				{
 					strings[pair[0]] = pair[1].Replace("\\n", "\n");
