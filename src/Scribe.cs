@@ -400,7 +400,7 @@ namespace Valvara.Manager
                         string str = rootData.GetAttribute(name);
                         if (!string.IsNullOrEmpty(str))
                         {
-                            string[] ss = str.Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                            string[] ss = str.Remove(str.Length - 1).Split("|".ToCharArray());
                             for (int i = 0; i < ss.Length; i++)
                             {
                                 value.Add((T)Convert.ChangeType(ss[i], typeof(T)));
@@ -431,7 +431,7 @@ namespace Valvara.Manager
                         string str = rootData.GetAttribute(name);
                         if (!string.IsNullOrEmpty(str))
                         {
-                            string[] ss = str.Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                            string[] ss = str.Remove(str.Length - 1).Split("|".ToCharArray());
                             value = new T[ss.Length];
                             for (int i = 0; i < ss.Length; i++)
                             {

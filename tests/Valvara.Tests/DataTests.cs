@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Valvara.Manager;
 using Valvara.Util;
@@ -50,6 +51,22 @@ namespace Valvara.Tests
             Assert.Equal(("egg", 2, 5, 3), (rc.id, rc.range.min, rc.range.max, rc.count));
             RangeFloat f = "0.5~1.25".String2RangeFloat();
             Assert.Equal((0.5f, 1.25f), (f.min, f.max));
+        }
+
+        [Fact]
+        public void SavedListsAndDictionariesKeepEmptyStrings()
+        {
+            var node = new System.Xml.XmlDocument().CreateElement("test");
+            var list = new List<string> { "a", "", "b", "" };
+            var dic = new Dictionary<string, string> { { "k1", "" }, { "k2", "v" } };
+            Scribe.mode = LoadSaveMode.Save;
+            Scribe.SerializeList(node, "list", ref list);
+            Scribe.SerializeDictionary(node, "dic", ref dic);
+            Scribe.mode = LoadSaveMode.Load;
+            Scribe.SerializeList(node, "list", ref list);
+            Scribe.SerializeDictionary(node, "dic", ref dic);
+            Assert.Equal(new[] { "a", "", "b", "" }, list);
+            Assert.Equal(("", "v"), (dic["k1"], dic["k2"]));
         }
     }
 }
