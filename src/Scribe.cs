@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 using Valvara.Util;
@@ -103,12 +104,12 @@ namespace Valvara.Manager
             switch (mode)
             {
                 case LoadSaveMode.Save:
-                    node.SetAttribute(name, value.ToString());
+                    node.SetAttribute(name, value.ToString(CultureInfo.InvariantCulture));
                     break;
                 case LoadSaveMode.Load:
                     if (node.HasAttribute(name))
                     {
-                        value = float.Parse(node.GetAttribute(name));
+                        value = float.Parse(node.GetAttribute(name), CultureInfo.InvariantCulture);
                     }
                     else
                     {
