@@ -109,6 +109,10 @@ namespace Valvara.Manager
                 {
                     var job = Activator.CreateInstance(Type.GetType("Valvara." + child.Name)) as Job;
                     jobs.Add(job);
+                    if (job is PublicJob)
+                    {
+                        publicJobs.Add(job as PublicJob);
+                    }
                     job.Serialize(child as XmlElement);
                 }
             }
