@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Numerics;
 using System.Reflection;
 using UnityEngine;
@@ -51,11 +52,11 @@ public static class DefDatabase<T> where T : Config
                     }
                     else if(fields[i].FieldType.Equals(typeof(float)))
                     {
-                        fields[i].SetValue(config, float.Parse(dic[fields[i].Name]));
+                        fields[i].SetValue(config, float.Parse(dic[fields[i].Name], CultureInfo.InvariantCulture));
                     }
                     else if(fields[i].FieldType.Equals(typeof(double)))
                     {
-                        fields[i].SetValue(config, double.Parse(dic[fields[i].Name]));
+                        fields[i].SetValue(config, double.Parse(dic[fields[i].Name], CultureInfo.InvariantCulture));
                     }
                     else if(fields[i].FieldType.IsEnum)
                     {
@@ -139,7 +140,7 @@ public static class DefDatabase<T> where T : Config
                         var rs = new float[ss.Length];
                         for(var j = 0; j < ss.Length; j++)
                         {
-                            rs[j] = float.Parse(ss[j]);
+                            rs[j] = float.Parse(ss[j], CultureInfo.InvariantCulture);
                         }
 
                         fields[i].SetValue(config, rs);
