@@ -327,6 +327,7 @@ namespace Valvara.Manager
             }
             catch (Exception ex)
             {
+                Debug.LogException(ex);
                 if (ex is System.IO.IOException || ex is UnauthorizedAccessException)
                 {
                     try
