@@ -263,7 +263,7 @@ namespace Valvara.Manager
 			{
 				foreach(String filePath in Directory.GetFiles(saveFolderPath))
 				{
-					if (filePath.Contains(".sav"))
+					if (filePath.EndsWith(".sav"))
 					{
 						System.DateTime time=File.GetLastWriteTime(filePath);
 						
