@@ -338,7 +338,6 @@ namespace Valvara.Manager
 
                 shopManager.Update(deltaTime);
                 buildingShopManager.Update(deltaTime);
-                buildingManager.Update(deltaTime);
                 gameDataManager.Update(deltaTime);
 
                 actorManager.Update(deltaTime);
@@ -358,7 +357,7 @@ namespace Valvara.Manager
                 }
                 else
                 {
-                    time -= deltaTime;
+                    time += deltaTime - 0.1f;
                     animalManager.Tick01Min();
                 }
 

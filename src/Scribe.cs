@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 using Valvara.Util;
@@ -103,12 +104,12 @@ namespace Valvara.Manager
             switch (mode)
             {
                 case LoadSaveMode.Save:
-                    node.SetAttribute(name, value.ToString());
+                    node.SetAttribute(name, value.ToString(CultureInfo.InvariantCulture));
                     break;
                 case LoadSaveMode.Load:
                     if (node.HasAttribute(name))
                     {
-                        value = float.Parse(node.GetAttribute(name));
+                        value = float.Parse(node.GetAttribute(name), CultureInfo.InvariantCulture);
                     }
                     else
                     {
@@ -400,7 +401,7 @@ namespace Valvara.Manager
                         string str = rootData.GetAttribute(name);
                         if (!string.IsNullOrEmpty(str))
                         {
-                            string[] ss = str.Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                            string[] ss = str.Remove(str.Length - 1).Split("|".ToCharArray());
                             for (int i = 0; i < ss.Length; i++)
                             {
                                 value.Add((T)Convert.ChangeType(ss[i], typeof(T)));
@@ -431,7 +432,7 @@ namespace Valvara.Manager
                         string str = rootData.GetAttribute(name);
                         if (!string.IsNullOrEmpty(str))
                         {
-                            string[] ss = str.Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                            string[] ss = str.Remove(str.Length - 1).Split("|".ToCharArray());
                             value = new T[ss.Length];
                             for (int i = 0; i < ss.Length; i++)
                             {

@@ -69,16 +69,20 @@ namespace Valvara.Manager
 		
 		private static void LoadFile(string path, Dictionary<string, string> strings)
 		{		
-			var asset = Resources.Load(path) as TextAsset;
-			if (asset  == null)
+			var text = File.Exists(path) ? File.ReadAllText(path) : (Resources.Load(path) as TextAsset)?.text;
+			if (text  == null)
 			{
 				return;
 			}
-			var lines = asset.text.Split("\r\n".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
+			var lines = text.Split("\r\n".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
 
 			foreach (var line in lines)
 			{
 				var pair = line.Split("\t".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
+				if (pair.Length < 2)
+				{
+					continue;
+				}
 				if (strings.ContainsKey(pair[0]))
 				{
 					strings[pair[0]] = pair[1].Replace("\\n", "\n");
@@ -114,7 +118,7 @@ namespace Valvara.Manager
 			{
 				Init();
 			}
-			string text = TryGetValue(key, mStrings);
+			string text = TryGetValue(key, mStrings) ?? TryGetValue(key, mFallbackStrings);
 			if (text == null)
 			{
 				return key;
