@@ -1,4 +1,3 @@
-using SuperProject;
 using Valvara;
 using Valvara.AI;
 using Valvara.Manager;

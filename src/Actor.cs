@@ -4,7 +4,6 @@ using System.Xml;
 using Valvara.UI3D;
 using System.Linq;
 using Valvara.Util;
-using Achievements;
 
 namespace Valvara
 {

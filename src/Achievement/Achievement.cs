@@ -1,5 +1,4 @@
 using System.Xml;
-using SuperProject;
 using UnityEngine;
 using Valvara.Manager;
 using Valvara.Util;

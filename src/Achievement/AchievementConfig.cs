@@ -1,4 +1,3 @@
-using SuperProject;
 using UnityEngine;
 
 namespace Valvara

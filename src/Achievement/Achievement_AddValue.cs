@@ -1,4 +1,3 @@
-using SuperProject;
 namespace Valvara
 {
     public class Achievement_AddValue : Achievement

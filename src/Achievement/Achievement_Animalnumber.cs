@@ -1,4 +1,3 @@
-using SuperProject;
 using Valvara.Manager;
 namespace Valvara
 {

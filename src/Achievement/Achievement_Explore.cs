@@ -1,4 +1,3 @@
-using SuperProject;
 using Valvara;
 using UnityEngine;
 using Valvara.Manager;

@@ -1,4 +1,3 @@
-using SuperProject;
 using System.Linq;
 using Valvara.Manager;
 

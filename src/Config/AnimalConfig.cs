@@ -1,6 +1,4 @@
-using SuperProject;
 using UnityEngine;
-using Valvara.Data;
 
 using Valvara.Util;
 

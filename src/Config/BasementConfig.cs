@@ -1,5 +1,3 @@
-using SuperProject;
-using Valvara.Data;
 
 namespace Valvara
 {

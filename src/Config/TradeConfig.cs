@@ -1,5 +1,3 @@
-using SuperProject;
-using Valvara.Data;
 using Valvara.Util;
 
 namespace Valvara

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Xml;
-using SuperProject;
 using Valvara.Manager;
 
 namespace Valvara

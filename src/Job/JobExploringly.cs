@@ -1,4 +1,3 @@
-using SuperProject;
 using UnityEngine;
 using Valvara.AI;
 using Valvara.Manager;

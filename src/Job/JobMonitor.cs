@@ -1,4 +1,3 @@
-using SuperProject;
 using System.Xml;
 using Valvara.Manager;
 

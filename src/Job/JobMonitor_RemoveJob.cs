@@ -1,4 +1,3 @@
-using SuperProject;
 using Valvara.AI;
 using Valvara.Util;
 using Valvara;

@@ -1,4 +1,3 @@
-using SuperProject;
 namespace Valvara
 {
     /// <summary>
