@@ -80,14 +80,14 @@ public static class DefDatabase<T> where T : Config
                     }
                     else if(fields[i].FieldType.Equals(typeof(IntRange[])))
                     {
-                        var ss = dic[fields[i].Name].Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-                        var rs = new IntRange[ss.Length];
-                        for(var j = 0; j < ss.Length; j++)
+                        var parts = dic[fields[i].Name].Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                        var values = new IntRange[parts.Length];
+                        for(var j = 0; j < parts.Length; j++)
                         {
-                            rs[j] = ss[j].String2IntRange();
+                            values[j] = parts[j].String2IntRange();
                         }
 
-                        fields[i].SetValue(config, rs);
+                        fields[i].SetValue(config, values);
                     }
                     else if(fields[i].FieldType.Equals(typeof(IDCount)))
                     {
@@ -99,14 +99,14 @@ public static class DefDatabase<T> where T : Config
                     }
                     else if(fields[i].FieldType.Equals(typeof(IDRange[])))
                     {
-                        var ss = dic[fields[i].Name].Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-                        var rs = new IDRange[ss.Length];
-                        for(var j = 0; j < ss.Length; j++)
+                        var parts = dic[fields[i].Name].Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                        var values = new IDRange[parts.Length];
+                        for(var j = 0; j < parts.Length; j++)
                         {
-                            rs[j] = ss[j].String2IDRange();
+                            values[j] = parts[j].String2IDRange();
                         }
 
-                        fields[i].SetValue(config, rs);
+                        fields[i].SetValue(config, values);
                     }
                     else if(fields[i].FieldType.Equals(typeof(IDRangeCount)))
                     {
@@ -114,36 +114,36 @@ public static class DefDatabase<T> where T : Config
                     }
                     else if(fields[i].FieldType.Equals(typeof(IDRangeCount[])))
                     {
-                        var ss = dic[fields[i].Name].Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-                        var rs = new IDRangeCount[ss.Length];
-                        for(var j = 0; j < ss.Length; j++)
+                        var parts = dic[fields[i].Name].Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                        var values = new IDRangeCount[parts.Length];
+                        for(var j = 0; j < parts.Length; j++)
                         {
-                            rs[j] = ss[j].String2IDRangeCount();
+                            values[j] = parts[j].String2IDRangeCount();
                         }
 
-                        fields[i].SetValue(config, rs);
+                        fields[i].SetValue(config, values);
                     }
                     else if(fields[i].FieldType.Equals(typeof(int[])))
                     {
-                        var ss = dic[fields[i].Name].Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-                        var rs = new int[ss.Length];
-                        for(var j = 0; j < ss.Length; j++)
+                        var parts = dic[fields[i].Name].Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                        var values = new int[parts.Length];
+                        for(var j = 0; j < parts.Length; j++)
                         {
-                            rs[j] = int.Parse(ss[j]);
+                            values[j] = int.Parse(parts[j]);
                         }
 
-                        fields[i].SetValue(config, rs);
+                        fields[i].SetValue(config, values);
                     }
                     else if(fields[i].FieldType.Equals(typeof(float[])))
                     {
-                        var ss = dic[fields[i].Name].Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-                        var rs = new float[ss.Length];
-                        for(var j = 0; j < ss.Length; j++)
+                        var parts = dic[fields[i].Name].Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                        var values = new float[parts.Length];
+                        for(var j = 0; j < parts.Length; j++)
                         {
-                            rs[j] = float.Parse(ss[j], CultureInfo.InvariantCulture);
+                            values[j] = float.Parse(parts[j], CultureInfo.InvariantCulture);
                         }
 
-                        fields[i].SetValue(config, rs);
+                        fields[i].SetValue(config, values);
                     }
                     else if(fields[i].FieldType.Equals(typeof(string[])))
                     {
@@ -151,14 +151,14 @@ public static class DefDatabase<T> where T : Config
                     }
                     else if(fields[i].FieldType.Equals(typeof(IDCount[])))
                     {
-                        var ss = dic[fields[i].Name].Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-                        var rs = new IDCount[ss.Length];
-                        for(var j = 0; j < ss.Length; j++)
+                        var parts = dic[fields[i].Name].Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                        var values = new IDCount[parts.Length];
+                        for(var j = 0; j < parts.Length; j++)
                         {
-                            rs[j] = ss[j].String2IDCount();
+                            values[j] = parts[j].String2IDCount();
                         }
 
-                        fields[i].SetValue(config, rs);
+                        fields[i].SetValue(config, values);
                     }
                     else if(fields[i].FieldType.Equals(typeof(Vector2Int)))
                     {
@@ -218,18 +218,17 @@ public static class DefDatabase<T> where T : Config
 
     public static T GetNamed(string defName, bool errorOnFail = true)
     {
-        T configName;
+        T config;
         if(errorOnFail)
         {
-            _ = defsByName;
-            if(!defsByName.TryGetValue(defName, out configName))
+            if(!defsByName.TryGetValue(defName, out config))
             {
                 Debug.LogWarning("找不到这个表" + typeof(T) + " named " + defName + ". There are " + defsList.Count + " defs of this type loaded.请找阿杰");
                 return default;
             }
 
-            return configName;
+            return config;
         }
-        return defsByName.TryGetValue(defName, out configName) ? configName : default;
+        return defsByName.TryGetValue(defName, out config) ? config : default;
     }
 }
