@@ -231,14 +231,14 @@ public class DirectionManager : TransientSingleton<DirectionManager>
     {
         if(index + 1 == list.Count)
         {
-            var path = TransientSingleton<GlobalMapManager>.CurrentInstance.MainMap.astarPath.Nodes;
-            var upperBound1 = path.GetUpperBound(0);
-            var upperBound2 = path.GetUpperBound(1);
-            for(var i = path.GetLowerBound(0); i <= upperBound1; i++)
+            var nodes = TransientSingleton<GlobalMapManager>.CurrentInstance.MainMap.astarPath.Nodes;
+            var upperBound1 = nodes.GetUpperBound(0);
+            var upperBound2 = nodes.GetUpperBound(1);
+            for(var i = nodes.GetLowerBound(0); i <= upperBound1; i++)
             {
-                for(var j = path.GetLowerBound(1); j <= upperBound2; j++)
+                for(var j = nodes.GetLowerBound(1); j <= upperBound2; j++)
                 {
-                    var node = path[i, j];
+                    var node = nodes[i, j];
                     if(node.nodeState == AstarClass.NodeState.DirMask)
                     {
                         node.nodeState = AstarClass.NodeState.Normal;
@@ -252,16 +252,16 @@ public class DirectionManager : TransientSingleton<DirectionManager>
                 pawn.SetRenderer();
             }
 
-            foreach(var panel1 in UIManager.Instance.panels)
+            foreach(var panel in UIManager.Instance.panels)
             {
-                if(panel1.Equals(this))
+                if(panel.Equals(this))
                 {
                     continue;
                 }
 
-                var componentsInChildren = panel1.GetComponentsInChildren<UnityEngine.UI.Selectable>();
-                var upperBound3 = componentsInChildren.Length;
-                for(var k = 0; k < upperBound3; k++)
+                var componentsInChildren = panel.GetComponentsInChildren<UnityEngine.UI.Selectable>();
+                var count = componentsInChildren.Length;
+                for(var k = 0; k < count; k++)
                 {
                     componentsInChildren[k].enabled = true;
                 }
