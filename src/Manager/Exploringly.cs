@@ -102,9 +102,9 @@ public class Exploringly
     // 探索进度
     public float TimePer => time / (float)DefDatabase<MapConfig>.GetNamed(map).time;
 
-    public bool HaveAnimal(Animal model)
+    public bool HaveAnimal(Animal animal)
     {
-        return animals.Contains(model);
+        return animals.Contains(animal);
     }
 
     public void Serialize(XmlElement rootNode)

@@ -48,9 +48,9 @@ public class ExploringlyManager : TransientSingleton<ExploringlyManager>
         }
     }
 
-    public bool HaveAnimal(Animal model)
+    public bool HaveAnimal(Animal animal)
     {
-        return maps.Any(map => map.HaveAnimal(model));
+        return maps.Any(map => map.HaveAnimal(animal));
     }
 
     public int MaxCount => TransientSingleton<BuildingManager>.CurrentInstance.Find("tower").GetConfig<StaticBuildingConfig>().limitMap;
