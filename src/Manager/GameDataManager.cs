@@ -53,13 +53,13 @@ namespace Valvara.Manager
 		{
 			get
 			{
-				var temp = foodMax;
+				var max = foodMax;
 
-				var actors=TransientSingleton<ActorManager>.CurrentInstance.Actors.Where(x => !x.NeedSun && (x.GetConfig<ActorConfig>().add_limit != null) && (x.GetConfig<ActorConfig>().add_limit.id.Equals("food")==true))
+				var added=TransientSingleton<ActorManager>.CurrentInstance.Actors.Where(x => !x.NeedSun && (x.GetConfig<ActorConfig>().add_limit != null) && (x.GetConfig<ActorConfig>().add_limit.id.Equals("food")==true))
     			    .Select(x => x.GetConfig<ActorConfig>().add_limit.count).Sum();
-				temp+=actors;
+				max+=added;
 				
-				return temp;
+				return max;
 			}
 		}
 
@@ -67,12 +67,12 @@ namespace Valvara.Manager
 		{
 			get
 			{
-				var temp=woodMax;
-				var actors=TransientSingleton<ActorManager>.CurrentInstance.Actors.Where(x => !x.NeedSun && (x.GetConfig<ActorConfig>().add_limit != null) && (x.GetConfig<ActorConfig>().add_limit.id.Equals("wood")==true))
+				var max=woodMax;
+				var added=TransientSingleton<ActorManager>.CurrentInstance.Actors.Where(x => !x.NeedSun && (x.GetConfig<ActorConfig>().add_limit != null) && (x.GetConfig<ActorConfig>().add_limit.id.Equals("wood")==true))
     			    .Select(x => x.GetConfig<ActorConfig>().add_limit.count).Sum();
-				temp+=actors;
+				max+=added;
 				
-				return temp;
+				return max;
 			}
 		}
 
@@ -80,11 +80,11 @@ namespace Valvara.Manager
 		{
 			get
 			{
-				var temp=stoneMax;
-		var actors=TransientSingleton<ActorManager>.CurrentInstance.Actors.Where(x => !x.NeedSun && (x.GetConfig<ActorConfig>().add_limit != null) && (x.GetConfig<ActorConfig>().add_limit.id.Equals("stone")==true))
+				var max=stoneMax;
+		var added=TransientSingleton<ActorManager>.CurrentInstance.Actors.Where(x => !x.NeedSun && (x.GetConfig<ActorConfig>().add_limit != null) && (x.GetConfig<ActorConfig>().add_limit.id.Equals("stone")==true))
     			    .Select(x => x.GetConfig<ActorConfig>().add_limit.count).Sum();
-				temp+=actors;		
-				return temp;
+				max+=added;		
+				return max;
 			}
 		}
 
@@ -116,7 +116,7 @@ namespace Valvara.Manager
 		{
 			get
 			{
-				return (float)food/(float)FoodMax;
+				return (float)food/FoodMax;
 			}
 		}
 
@@ -132,7 +132,7 @@ namespace Valvara.Manager
 		{
 			get
 			{
-				return (float)wood/(float)WoodMax;
+				return (float)wood/WoodMax;
 			}
 		}
 
@@ -148,7 +148,7 @@ namespace Valvara.Manager
 		{
 			get
 			{
-				return (float)stone/(float)StoneMax;
+				return (float)stone/StoneMax;
 			}
 		}
 
