@@ -149,9 +149,9 @@ namespace Valvara.Manager
                                             cacheNode = node;
                                             if (node.actor != null && !node.actor.destory)
                                             {
-                                                var _actor = actor;
+                                                var lastActor = actor;
                                                 actor = node.actor;
-                                                if (_actor != null && _actor == actor && actor.actorSpawn.ProductionIsEmpty)
+                                                if (lastActor != null && lastActor == actor && actor.actorSpawn.ProductionIsEmpty)
                                                 {
                                                     doubleClick = true;
                                                 }
@@ -266,19 +266,19 @@ namespace Valvara.Manager
                                 {
                                     if (node.nodeState == NodeState.Normal)
                                     {
-                                        List<Actor> l = new List<Actor>();
+                                        List<Actor> sameActors = new List<Actor>();
                                         if(GlobalMapManager.CurrentInstance.IsMainMap)
                                         {
-                                            l = ActorManager.CurrentInstance.Actors.Where(x => !x.beCarry && !x.isLock && !x.bag && x.config == actor.config).ToList();
+                                            sameActors = ActorManager.CurrentInstance.Actors.Where(x => !x.beCarry && !x.isLock && !x.bag && x.config == actor.config).ToList();
                                         }else if (GlobalMapManager.CurrentInstance.IsBagMap)
                                         {
-                                            l = ActorManager.CurrentInstance.Actors.Where(x => !x.beCarry && !x.isLock && x.bag && x.config == actor.config).ToList();
+                                            sameActors = ActorManager.CurrentInstance.Actors.Where(x => !x.beCarry && !x.isLock && x.bag && x.config == actor.config).ToList();
                                         }
 
-                                        for(int i = 0; i < l.Count; i++)
+                                        for(int i = 0; i < sameActors.Count; i++)
                                         {
-                                            if (l[i].actorState == ActorState.Idle)
-                                                l[i].ShowSelect();
+                                            if (sameActors[i].actorState == ActorState.Idle)
+                                                sameActors[i].ShowSelect();
                                         }
                                     }
                                     // 无效移动、合体
@@ -320,8 +320,8 @@ namespace Valvara.Manager
                                             {
                                                 for (int j = 0; j < actor.GetConfig<ActorConfig>().size.y; j++)
                                                 {
-                                                    var node1 = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.GetNode(node.x + i, node.y + j);
-                                                    actorList.AddRange(GlobalMapManager.CurrentInstance.CurMapManager.astarPath.FindActorList(node1,actor,true));
+                                                    var areaNode = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.GetNode(node.x + i, node.y + j);
+                                                    actorList.AddRange(GlobalMapManager.CurrentInstance.CurMapManager.astarPath.FindActorList(areaNode,actor,true));
                                                 }
                                             }
                                         }
@@ -331,15 +331,15 @@ namespace Valvara.Manager
                                             {
                                                 for (int j = 0; j < actor.GetConfig<ActorConfig>().size.y; j++)
                                                 {
-                                                    var node1 = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.GetNode(node.x + i, node.y + j);
-                                                    if (node1 != null && node1.actor!=null && node1.nodeState == NodeState.Normal)
+                                                    var areaNode = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.GetNode(node.x + i, node.y + j);
+                                                    if (areaNode != null && areaNode.actor!=null && areaNode.nodeState == NodeState.Normal)
                                                     {
-                                                        if(node1.actor!=actor && !node1.actor.isLock && !node1.actor.beCarry && node1.actor.config == actor.config)
+                                                        if(areaNode.actor!=actor && !areaNode.actor.isLock && !areaNode.actor.beCarry && areaNode.actor.config == actor.config)
                                                         {
                                                             actorList.AddRange(GlobalMapManager.CurrentInstance.CurMapManager.astarPath.FindActorList(node, actor, false));
                                                         }    
                                                         else
-                                                            actorList.Add(node1.actor);
+                                                            actorList.Add(areaNode.actor);
                                                     }
                                                 }
                                             }
@@ -350,40 +350,40 @@ namespace Valvara.Manager
 
                                         if (actorList.Count > 1)
                                         {
-                                            List<Actor> len = actorList.Where(x => !x.destory && !x.beCarry && !x.isLock && x.config == actor.config).ToList();
-                                            if (GlobalMapManager.CurrentInstance.IsMainMap && len.Count >= CombineManager.Instance.LinkMinCount(len.Count) && !String.IsNullOrEmpty(actorList[0].GetConfig<ActorConfig>().combine))
+                                            List<Actor> linkActors = actorList.Where(x => !x.destory && !x.beCarry && !x.isLock && x.config == actor.config).ToList();
+                                            if (GlobalMapManager.CurrentInstance.IsMainMap && linkActors.Count >= CombineManager.Instance.LinkMinCount(linkActors.Count) && !String.IsNullOrEmpty(actorList[0].GetConfig<ActorConfig>().combine))
                                             {
                                                 if (SettingManager.Instance.dragCombineToggle)
                                                 {
-                                                    for (int i = 1; i < len.Count; i++)
+                                                    for (int i = 1; i < linkActors.Count; i++)
                                                     {
-                                                        len[i].PingPang(node.position);
+                                                        linkActors[i].PingPang(node.position);
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    for (int i = 2; i < len.Count; i++)
+                                                    for (int i = 2; i < linkActors.Count; i++)
                                                     {
-                                                        len[i].PingPang(node.position);
+                                                        linkActors[i].PingPang(node.position);
                                                     }
                                                 }
                                             }
-                                            if (len.Count > 4)
+                                            if (linkActors.Count > 4)
                                             {
-                                                UIManager.Instance.GetPanel<CombineCountPanel>().Show(len.Count, node.position);
+                                                UIManager.Instance.GetPanel<CombineCountPanel>().Show(linkActors.Count, node.position);
                                             }
 
-                                            List<Actor> cache1 = new List<Actor>();
+                                            List<Actor> squeezeActors = new List<Actor>();
                                             for (int i = 0; i < actor.GetConfig<ActorConfig>().size.x; i++)
                                             {
                                                 for (int j = 0; j < actor.GetConfig<ActorConfig>().size.y; j++)
                                                 {
-                                                    var node1 = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.GetNode(node.x + i, node.y + j);
-                                                    if(node1!=null && node1.actor!=null && !node1.actor.beCarry && node1.actor != actor && node1.nodeState==NodeState.Normal)
-                                                        cache1.Add(node1.actor);
+                                                    var areaNode = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.GetNode(node.x + i, node.y + j);
+                                                    if(areaNode!=null && areaNode.actor!=null && !areaNode.actor.beCarry && areaNode.actor != actor && areaNode.nodeState==NodeState.Normal)
+                                                        squeezeActors.Add(areaNode.actor);
                                                 }
                                             }
-                                            foreach (var _actor in cache1)
+                                            foreach (var _actor in squeezeActors)
                                             {
                                                 if (!_actor.destory)
                                                 {
@@ -491,8 +491,8 @@ namespace Valvara.Manager
                                     _animal.CloseSelect();
                                 }
                                 DirectionManager.CurrentInstance.newClick = false;
-                                var node1 = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.GetNode(hit.point);
-                                var nodes = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.FindNearNodes(node1,1);
+                                var dropNode = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.GetNode(hit.point);
+                                var nodes = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.FindNearNodes(dropNode,1);
                                 if (nodes.Count == 0)
                                 {
                                     UIManager.Instance.GetPanel<GameMessagePanel>().Show(StringList.Get("NoArea"));
@@ -502,30 +502,30 @@ namespace Valvara.Manager
                                 // 设置初始位置
                                 actor.SetIdle();
                                 actor.SetTarget(nodes[0].position, true);
-                            GameObject o = ResourceUtil.Instantiate<GameObject>("Prefab/Particle/light");
-                                o.transform.SetParent(actor.model.transform);
-                                o.transform.localPosition = Vector3.zero;
+                            GameObject lightEffect = ResourceUtil.Instantiate<GameObject>("Prefab/Particle/light");
+                                lightEffect.transform.SetParent(actor.model.transform);
+                                lightEffect.transform.localPosition = Vector3.zero;
                                 actor = null;
                                 return;
                         }
                         else
                         {
-                            Node nodecache = null;
+                            Node placeNode = null;
                             if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, 100))
                             {
-                                nodecache = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.GetNode(hit.point);
+                                placeNode = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.GetNode(hit.point);
                                 // 无法放置
-                                if (nodecache == null || !CanPlaceModel(nodecache, actor.GetConfig<ActorConfig>().size))
+                                if (placeNode == null || !CanPlaceModel(placeNode, actor.GetConfig<ActorConfig>().size))
                                 {
-                                    nodecache = cacheNode;
+                                    placeNode = cacheNode;
                                 }
                                 // 可以放置
-                                if (nodecache != null)
+                                if (placeNode != null)
                                 {
                                     if (move)
                                     {
                                         actorList = actorList.Distinct().Where(x => x != null).ToList();
-                                        if (CanPlaceModel(nodecache, actor.GetConfig<ActorConfig>().size))
+                                        if (CanPlaceModel(placeNode, actor.GetConfig<ActorConfig>().size))
                                         {
                                             if (SettingManager.Instance.dragCombineToggle)
                                             {
@@ -533,8 +533,8 @@ namespace Valvara.Manager
                                                 {
                                                     for (int j = 0; j < actor.GetConfig<ActorConfig>().size.y; j++)
                                                     {
-                                                        var node1 = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.GetNode(nodecache.x + i, nodecache.y + j);
-                                                        actorList.AddRange(GlobalMapManager.CurrentInstance.CurMapManager.astarPath.FindActorList(node1, actor,true));
+                                                        var areaNode = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.GetNode(placeNode.x + i, placeNode.y + j);
+                                                        actorList.AddRange(GlobalMapManager.CurrentInstance.CurMapManager.astarPath.FindActorList(areaNode, actor,true));
                                                     }
                                                 }
                                             }
@@ -546,17 +546,17 @@ namespace Valvara.Manager
                                         }
                                         else
                                         {
-                                            nodecache = null;
+                                            placeNode = null;
                                         }
                                     }
-                                    else if (!CanMoveModel(nodecache, actor.GetConfig<ActorConfig>().size))
+                                    else if (!CanMoveModel(placeNode, actor.GetConfig<ActorConfig>().size))
                                     {
-                                        nodecache = null;
+                                        placeNode = null;
                                     }
                                 }
                             }
                             // 不可以放置
-                            if (nodecache == null)
+                            if (placeNode == null)
                             {
                                 var node = actor.mapManager.astarPath.GetNode(actor.model.transform.position);
                                 var nodeTarget = actor.mapManager.astarPath.GetNode(actor.lastPos);
@@ -581,53 +581,53 @@ namespace Valvara.Manager
                                         }
                                         else
                                         {
-                                            int linkMinC = actorList.Where(x => !x.beCarry && !x.isLock && x.config == actor.config).Count();
-                                            if (GlobalMapManager.CurrentInstance.IsMainMap && linkMinC >= CombineManager.Instance.LinkMinCount(linkMinC) && !String.IsNullOrEmpty(actorList[0].GetConfig<ActorConfig>().combine))
+                                            int linkCount = actorList.Where(x => !x.beCarry && !x.isLock && x.config == actor.config).Count();
+                                            if (GlobalMapManager.CurrentInstance.IsMainMap && linkCount >= CombineManager.Instance.LinkMinCount(linkCount) && !String.IsNullOrEmpty(actorList[0].GetConfig<ActorConfig>().combine))
                                             {
                                                 // 开始合成
-                                                CombineManager.Instance.SetCombine(actorList.Where(x => !x.beCarry && !x.isLock && x.config == actor.config).ToList(), nodecache);
+                                                CombineManager.Instance.SetCombine(actorList.Where(x => !x.beCarry && !x.isLock && x.config == actor.config).ToList(), placeNode);
                                             }
                                             else
                                             {
                                                 // 存放在原地，然后生气气泡
-                                                List<Actor> l = new List<Actor>();
+                                                List<Actor> areaActors = new List<Actor>();
                                                 for (int i = 0; i < actor.GetConfig<ActorConfig>().size.x; i++)
                                                 {
                                                     for (int j = 0; j < actor.GetConfig<ActorConfig>().size.y; j++)
                                                     {
-                                                        var node = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.GetNode(nodecache.x + i, nodecache.y + j);
+                                                        var node = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.GetNode(placeNode.x + i, placeNode.y + j);
                                                         if (node != null && node.actor != null && !node.actor.destory&&!node.actor.isLock && node.nodeState == NodeState.Normal)
                                                         {
-                                                            l.Add(node.actor);
+                                                            areaActors.Add(node.actor);
                                                         }
                                                     }
                                                 }
-                                                l.Insert(0, actor);
-                                                l = l.Distinct().Where(x => x != null).ToList();
-                                                for (int i = 0; i < l.Count; i++)
+                                                areaActors.Insert(0, actor);
+                                                areaActors = areaActors.Distinct().Where(x => x != null).ToList();
+                                                for (int i = 0; i < areaActors.Count; i++)
                                                 {
-                                                    l[i].ClearOccupy(l[i].lastPos);
+                                                    areaActors[i].ClearOccupy(areaActors[i].lastPos);
                                                 }
                                                 cacheActorList.Clear();
                                                 cacheNodeList.Clear();
                                                 if (!GlobalMapManager.CurrentInstance.IsMainMap)
                                                 {
-                                                    l = l.OrderByDescending(x => x.GetConfig<ActorConfig>().size.x * x.GetConfig<ActorConfig>().size.y).ToList();
+                                                    areaActors = areaActors.OrderByDescending(x => x.GetConfig<ActorConfig>().size.x * x.GetConfig<ActorConfig>().size.y).ToList();
                                                 }
-                                                for (int i = 0; i < l.Count; i++)
+                                                for (int i = 0; i < areaActors.Count; i++)
                                                 {
-                                                    var node = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.FindNearNodeArea(nodecache, l[i].GetConfig<ActorConfig>().size);
+                                                    var node = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.FindNearNodeArea(placeNode, areaActors[i].GetConfig<ActorConfig>().size);
                                                     if (node == null)
                                                     {
-                                                        BubbleManager.CurrentInstance.Creat(l[i].config, nodecache.position + UnityEngine.Random.insideUnitCircle * 0.1f);
-                                                        l[i].OnlyDestory();
+                                                        BubbleManager.CurrentInstance.Creat(areaActors[i].config, placeNode.position + UnityEngine.Random.insideUnitCircle * 0.1f);
+                                                        areaActors[i].OnlyDestory();
                                                     }
                                                     else
                                                     {
-                                                        l[i].PlayAni("Actor_Idle");
-                                                        l[i].SetTarget(node.position, true);
-                                                        l[i].Occupy(node.position);
-                                                        cacheActorList.Add(l[i]);
+                                                        areaActors[i].PlayAni("Actor_Idle");
+                                                        areaActors[i].SetTarget(node.position, true);
+                                                        areaActors[i].Occupy(node.position);
+                                                        cacheActorList.Add(areaActors[i]);
                                                         cacheNodeList.Add(node);
                                                     }
                                                 }
@@ -642,7 +642,7 @@ namespace Valvara.Manager
                                     }
                                     else
                                     {
-                                        actor.SetTarget(nodecache.position, true);
+                                        actor.SetTarget(placeNode.position, true);
                                     }
                                 }
 
@@ -654,12 +654,12 @@ namespace Valvara.Manager
                             }
                         }
                     }
-                    Node node2 = null;
+                    Node hitNode = null;
                     if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, 100))
                     {
-                        node2 = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.GetNode(hit.point);
+                        hitNode = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.GetNode(hit.point);
                     }
-                    if (node2 != null && node2.nodeState == NodeState.Normal)
+                    if (hitNode != null && hitNode.nodeState == NodeState.Normal)
                     {
                         if (drag || move || actor.destory)
                         {
@@ -692,12 +692,12 @@ namespace Valvara.Manager
                 }
                 if (animal != null)
                 {
-                    Node node2 = null;
+                    Node hitNode = null;
                     if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, 100))
                     {
-                        node2 = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.GetNode(hit.point);
+                        hitNode = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.GetNode(hit.point);
                     }
-                    if (node2 != null && node2.nodeState == NodeState.Normal)
+                    if (hitNode != null && hitNode.nodeState == NodeState.Normal)
                     {
                         if (drag || move || animal.destory)
                         {
@@ -729,12 +729,12 @@ namespace Valvara.Manager
                             actor = null;
                         }
                     }
-                    Node node2 = null;
+                    Node hitNode = null;
                     if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, 100))
                     {
-                        node2 = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.GetNode(hit.point);
+                        hitNode = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.GetNode(hit.point);
                     }
-                    if (node2 != null && node2.nodeState != NodeState.Normal)
+                    if (hitNode != null && hitNode.nodeState != NodeState.Normal)
                     {
                         if (GlobalMapManager.CurrentInstance.IsMainMap)
                         {
@@ -782,10 +782,10 @@ namespace Valvara.Manager
             {
                 for (int j = 0; j < actor.GetConfig<ActorConfig>().size.y; j++)
                 {
-                    var node1 = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.GetNode(node.x + i, node.y + j);
-                    if (node1 != null)
+                    var areaNode = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.GetNode(node.x + i, node.y + j);
+                    if (areaNode != null)
                     {
-                        if (node1.actor != null && !node1.actor.Equals(actor) || node1.nodeState != NodeState.Normal)
+                        if (areaNode.actor != null && !areaNode.actor.Equals(actor) || areaNode.nodeState != NodeState.Normal)
                         {
                             return false;
                         }
@@ -801,10 +801,10 @@ namespace Valvara.Manager
             {
                 for (int j = 0; j < actor.GetConfig<ActorConfig>().size.y; j++)
                 {
-                    var node1 = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.GetNode(node.x + i, node.y + j);
-                    if (node1 != null)
+                    var areaNode = GlobalMapManager.CurrentInstance.CurMapManager.astarPath.GetNode(node.x + i, node.y + j);
+                    if (areaNode != null)
                     {
-                        if (node1.nodeState != NodeState.Normal)
+                        if (areaNode.nodeState != NodeState.Normal)
                         {
                             return false;
                         }
