@@ -240,8 +240,7 @@ namespace Valvara.Manager
             {
                 if (TransientSingleton<GlobalMapManager>.CurrentInstance.MainMap != null)
                 {
-                    var list = TransientSingleton<GlobalMapManager>.CurrentInstance.MainMap.terrain.GetComponentsInChildren<GlobalText>();
-                    foreach (var item in list)
+                    foreach (var item in TransientSingleton<GlobalMapManager>.CurrentInstance.MainMap.terrain.GetComponentsInChildren<GlobalText>())
                     {
                         item.Refresh();
                     }
