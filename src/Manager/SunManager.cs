@@ -13,34 +13,32 @@ namespace Valvara.Manager
 
 		public void CreatSun(Vector3 pos,int value){
 			int total = value;
-			List<SunLabel> temp = new List<SunLabel> ();
+			List<SunLabel> newSuns = new List<SunLabel> ();
 			if (value > 1 && suns.Count < 100) {
-				int num = Mathf.Min(value,4);
-				int a = value / (num);
-				for (int i = 0; i < num-1; i++) {
-					SunLabel item = new SunLabel (a);
-					value -= a;
-					temp.Add (item);
+				int count = Mathf.Min(value,4);
+				int share = value / (count);
+				for (int i = 0; i < count-1; i++) {
+					SunLabel item = new SunLabel (share);
+					value -= share;
+					newSuns.Add (item);
 				}
-				SunLabel item2 = new SunLabel (value);
-				temp.Add (item2);
+				newSuns.Add (new SunLabel (value));
 			} else {
-				SunLabel item2 = new SunLabel (value);
-				temp.Add (item2);
+				newSuns.Add (new SunLabel (value));
 			}
 
-			List<Actor> actors = TransientSingleton<GlobalMapManager>.CurrentInstance.MainMap.astarPath.FindLockActorList (pos, temp.Count);
+			List<Actor> actors = TransientSingleton<GlobalMapManager>.CurrentInstance.MainMap.astarPath.FindLockActorList (pos, newSuns.Count);
 			if (actors.Count == 0) {
 				PropHUDLabel label = Singleton<UIManager>.Instance.GetPanel<HUDPanel>().GetHUDLabel<PropHUDLabel>();
 				label.Show (pos);
 				label.value = total;
 			} else {
-				suns.AddRange (temp);
-				while (temp.Count > 0) {
+				suns.AddRange (newSuns);
+				while (newSuns.Count > 0) {
 					for (int i = 0; i < actors.Count; i++) {
-						temp[0].SetTarget(pos+(Vector3)Random.insideUnitCircle*0.1f, actors[i].GetPos,actors[i]);
-						temp.RemoveAt(0);
-						if (temp.Count == 0) break;
+						newSuns[0].SetTarget(pos+(Vector3)Random.insideUnitCircle*0.1f, actors[i].GetPos,actors[i]);
+						newSuns.RemoveAt(0);
+						if (newSuns.Count == 0) break;
 					}
 				}
 			}
