@@ -51,17 +51,17 @@ namespace Valvara.Manager
 			}
 			else
 			{
-				string build="";
-				int a=UnityEngine.Random.Range(0,100);
+				string mapId="";
+				int roll=UnityEngine.Random.Range(0,100);
 				for(int i=0;i<animal.map.Length;i++){
-					string[] map=animal.map[i].Split(":".ToCharArray(),System.StringSplitOptions.RemoveEmptyEntries);
-					if(a<int.Parse(map[1])){
-						build=map[0];
+					string[] entry=animal.map[i].Split(":".ToCharArray(),System.StringSplitOptions.RemoveEmptyEntries);
+					if(roll<int.Parse(entry[1])){
+						mapId=entry[0];
 						break;
 					}
-					a-=int.Parse(map[1]);
+					roll-=int.Parse(entry[1]);
 				}
-				ExploringlyManager.CurrentInstance.AddMap(build);
+				ExploringlyManager.CurrentInstance.AddMap(mapId);
 				animal=null;
 			}
 		}
