@@ -45,17 +45,17 @@ namespace Valvara.Manager
         public T GetPanel<T>() where T : UIPanel
         {
             UIPanel panel;
-            string mName = typeof(T).Name;
-            panelDic.TryGetValue(mName, out panel);
+            string panelName = typeof(T).Name;
+            panelDic.TryGetValue(panelName, out panel);
             if (panel == null)
             {
                 panel = Object
-                    .Instantiate(ResourceUtil.Load<GameObject>("UI/" + mName), canvas.transform)
+                    .Instantiate(ResourceUtil.Load<GameObject>("UI/" + panelName), canvas.transform)
                     .GetComponent<UIPanel>();
                 RefreshFontAsset(panel);
                 if (!(panel is BlackPanel))
                 {
-                    panelDic.Add(mName, panel);
+                    panelDic.Add(panelName, panel);
                     panels.Add(panel);
                 }
             }
@@ -65,8 +65,7 @@ namespace Valvara.Manager
 
         public void RefreshFontAsset(UIPanel panel)
         {
-            string str = Singleton<SettingManager>.Instance.GetLanguageStr();
-            switch (str)
+            switch (Singleton<SettingManager>.Instance.GetLanguageStr())
             {
                 case "cn":
                 {
@@ -109,19 +108,19 @@ namespace Valvara.Manager
         TMP_FontAsset tMP_FontAsset_CN_MB;
         TMP_FontAsset tMP_FontAsset_EN_MB;
 
-        public UIPanel GetPanel(string mName)
+        public UIPanel GetPanel(string panelName)
         {
             UIPanel panel;
-            panelDic.TryGetValue(mName, out panel);
+            panelDic.TryGetValue(panelName, out panel);
             if (panel == null)
             {
                 panel = Object
-                    .Instantiate(ResourceUtil.Load<GameObject>("UI/" + mName), canvas.transform)
+                    .Instantiate(ResourceUtil.Load<GameObject>("UI/" + panelName), canvas.transform)
                     .GetComponent<UIPanel>();
                 RefreshFontAsset(panel);
                 if (!(panel is BlackPanel))
                 {
-                    panelDic.Add(mName, panel);
+                    panelDic.Add(panelName, panel);
                     panels.Add(panel);
                 }
             }
@@ -214,34 +213,33 @@ namespace Valvara.Manager
 
             for (int i = 0; i < grid.childCount; i++)
             {
-                GameObject o = grid.GetChild(i).gameObject;
-                if (!o.activeSelf)
+                GameObject child = grid.GetChild(i).gameObject;
+                if (!child.activeSelf)
                 {
-                    UILabel p = o.GetComponent<UILabel>();
+                    UILabel p = child.GetComponent<UILabel>();
                     if (p != null && p is T labelObj)
                     {
-                        o.SetActive(true);
+                        child.SetActive(true);
                         
-                        return labelObj as T;
+                        return labelObj;
                     }
                 }
             }
 
-            UILabel pl = Object
+            return Object
                 .Instantiate(ResourceUtil.Load<T>(Path.Combine("UI/Label", label)), grid)
-                .GetComponent<UILabel>();
-            return pl as T;
+                .GetComponent<UILabel>() as T;
         }
 
         public GameObject GetFirstLabel(Transform grid)
         {
             for (int i = 0; i < grid.childCount; i++)
             {
-                GameObject o = grid.GetChild(i).gameObject;
-                if (!o.activeSelf)
+                GameObject child = grid.GetChild(i).gameObject;
+                if (!child.activeSelf)
                 {
-                    o.SetActive(true);
-                    return o;
+                    child.SetActive(true);
+                    return child;
                 }
             }
 
