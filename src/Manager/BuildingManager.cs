@@ -49,9 +49,6 @@ namespace Valvara.Manager
             CreatBuilding(keyValuePairs["tree"].First(x => x.level == 1));
         }
 
-        /// <summary>
-        /// GameStateGame每帧调用两次：建筑的提示计时因此走两倍快
-        /// </summary>
         public void Update(float deltaTime)
         {
             //点数够了就揭开下一块建筑区域
