@@ -82,38 +82,38 @@ namespace Valvara.Manager
 		
 		public String GetPrestsavePath(string prefix)
 		{
-			string path1;
-			string path2;
-			System.DateTime time2;
-			path1 = GetPresetsavePath(prefix, 1);
-			if (!File.Exists(path1))
+			string oldestPath;
+			string path;
+			System.DateTime oldestTime;
+			oldestPath = GetPresetsavePath(prefix, 1);
+			if (!File.Exists(oldestPath))
 			{
-				return path1;
+				return oldestPath;
 			}
 			else
 			{
-				time2=File.GetLastWriteTime(path1);
+				oldestTime=File.GetLastWriteTime(oldestPath);
 				
 				for (int i=2; i<=3; i++)
 				{
-					path2 = GetPresetsavePath(prefix, i);
+					path = GetPresetsavePath(prefix, i);
 					
-					if (!File.Exists(path2))
+					if (!File.Exists(path))
 					{
-						return path2;
+						return path;
 					}
 					
-					var time=File.GetLastWriteTime(path2);
+					var time=File.GetLastWriteTime(path);
 					
 					
-					if (time<time2)
+					if (time<oldestTime)
 					{
-						time2 = time;
-						path1 = path2;
+						oldestTime = time;
+						oldestPath = path;
 					}
 				}
 				
-				return path1;
+				return oldestPath;
 			}
 		}
 		
@@ -135,7 +135,7 @@ namespace Valvara.Manager
 				Scribe.SerializeInt(rootElement, "headIndex", ref TransientSingleton<GameDataManager>.CurrentInstance.headIndex, 0);
 				var systemTime=SystemTime();
 				Scribe.SerializeString(rootElement, "systemTime", ref systemTime);
-				var systemTime2=SystemTime2();
+				var systemTime2=SystemClockTime();
 				Scribe.SerializeString(rootElement, "systemTime2", ref systemTime2);
 				int TreeLV=TransientSingleton<BuildingManager>.CurrentInstance.TreeLV;
 				Scribe.SerializeInt(rootElement, "level", ref TreeLV, 0);
@@ -182,7 +182,7 @@ namespace Valvara.Manager
 			return string.Format("{0}-{1:D2}-{2:D4}", StringList.Get("month" + month), day, year);
 		}
 
-		private string SystemTime2 ()
+		private string SystemClockTime ()
 		{
 			int Hour = System.DateTime.Now.Hour;
 			int Minute = System.DateTime.Now.Minute;
