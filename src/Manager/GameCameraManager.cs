@@ -56,9 +56,9 @@ namespace Valvara.Manager
 
 		private GameObject CreateMainCamera()
 		{
-			string Index= QualitySettings.names[QualitySettings.GetQualityLevel()];
+			string qualityName= QualitySettings.names[QualitySettings.GetQualityLevel()];
 			
-			GameObject mainCamera = ResourceUtil.Instantiate<GameObject>("Prefab/Camera/PrefabCamera"+Index);
+			GameObject mainCamera = ResourceUtil.Instantiate<GameObject>("Prefab/Camera/PrefabCamera"+qualityName);
 			
 			mainCamera.transform.position = new Vector3(0, 10, -5);
 			return mainCamera;
@@ -128,7 +128,7 @@ namespace Valvara.Manager
 			if (GameState!=null && !mLocked)
 			{
 			
-			var InputManager=Singleton<KeyBindingManager>.Instance;
+			var keyBindingManager=Singleton<KeyBindingManager>.Instance;
 
 						
 					if (Input.touchCount!=1 || Input.GetTouch(0).phase!=TouchPhase.Moved)
@@ -143,9 +143,9 @@ namespace Valvara.Manager
 							}
 						}
 						
-						mAcceleration.x+=InputManager.GetCompositeAxis(ActionType.CameraMoveLeft, ActionType.CameraMoveRight)*accelerationSpeed;
+						mAcceleration.x+=keyBindingManager.GetCompositeAxis(ActionType.CameraMoveLeft, ActionType.CameraMoveRight)*accelerationSpeed;
 						
-						mAcceleration.y += InputManager.GetCompositeAxis(ActionType.CameraMoveBack, ActionType.CameraMoveForward)*accelerationSpeed;
+						mAcceleration.y += keyBindingManager.GetCompositeAxis(ActionType.CameraMoveBack, ActionType.CameraMoveForward)*accelerationSpeed;
 					
 						if(mAcceleration.magnitude>0.5f)
 						{
@@ -276,9 +276,9 @@ namespace Valvara.Manager
 					//缩放
 					if (Mathf.Abs(mAcceleration.z)>0.01f)
 					{
-						float mac=Mathf.Clamp(60*timeStep,0.01f,100)*5;
-						float _mCurrentHeight=Mathf.Clamp(mMainCamera.GetComponent<Camera>().orthographicSize+mAcceleration.z*mac,2,5);
-						mMainCamera.GetComponent<Camera>().orthographicSize=_mCurrentHeight;
+						float zoomStep=Mathf.Clamp(60*timeStep,0.01f,100)*5;
+						float orthographicSize=Mathf.Clamp(mMainCamera.GetComponent<Camera>().orthographicSize+mAcceleration.z*zoomStep,2,5);
+						mMainCamera.GetComponent<Camera>().orthographicSize=orthographicSize;
 					}
 					
 					Transform trans=mMainCamera.transform;
@@ -369,8 +369,7 @@ namespace Valvara.Manager
 				targetNormalizedPosition.z=targetPosition.z;
 				
 				targetNormalizedPosition-=forward*MaxHeight;
-				SimpleTransform targetTransform1=new SimpleTransform(targetNormalizedPosition, mMainCamera.transform.rotation);
-				Transition(targetTransform1, 1.0f);
+				Transition(new SimpleTransform(targetNormalizedPosition, mMainCamera.transform.rotation), 1.0f);
 			}
 		}
 
@@ -440,12 +439,12 @@ namespace Valvara.Manager
 		
 		public float GetHeightRatio()
 		{
-			return Mathf.Clamp01(((mMainCamera.transform.position.y-8.0f)/22.0f));
+			return Mathf.Clamp01(((mMainCamera.transform.position.y-MinHeight)/22.0f));
 		}
 		
 		public void Scale(float scale)
 		{
-			mTargetHeight=8.0f+scale*22;
+			mTargetHeight=MinHeight+scale*22;
 		}
 		
 		public void SetHight(float scale)
