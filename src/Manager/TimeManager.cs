@@ -112,17 +112,16 @@ namespace Valvara.Manager
 			int minute = min % 60;
 			int hour = min / 60 % 60;
 
-			return string.Format ("{0:00}:{1:00}", hour, minute);;
+			return string.Format ("{0:00}:{1:00}", hour, minute);
 		}
 
 		public static string Date2String2(int min){
 			int minute = min % 60;
 			int hour = min / 60 % 60;
 			int day = min / 3600 % 60;
-			return string.Format ("{0:00}:{1:00}:{2:00}", day, hour, minute);;
+			return string.Format ("{0:00}:{1:00}:{2:00}", day, hour, minute);
 		}
 		public string ToDateString(){
-			string dateStr = "";
 			int minute = gameTime / 60 % 60;
 			int hour = gameTime / 3600 % 60;
 			return string.Format ("{0:00}H {1:00}M", hour, minute);
