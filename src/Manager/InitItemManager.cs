@@ -20,8 +20,7 @@ namespace Valvara.Manager
                 var itemnode = doc.CreateElement(item.GetType().Name);
 
                 node.AppendChild(itemnode);
-                var initItem = new InitItem(item);
-                initItem.Serialize(itemnode);
+                new InitItem(item).Serialize(itemnode);
 
 
             }
