@@ -104,8 +104,7 @@ namespace Valvara.Manager
             Scribe.SerializeInt(rootNode, "id", ref id);
             if(Scribe.mode== LoadSaveMode.Load)
             {
-                var list = rootNode.ChildNodes;
-                foreach (XmlNode child in list)
+                foreach (XmlNode child in rootNode.ChildNodes)
                 {
                     var job = Activator.CreateInstance(Type.GetType("Valvara." + child.Name)) as Job;
                     jobs.Add(job);
