@@ -30,13 +30,13 @@ namespace Valvara.Manager
 			int total = config.reward.Sum (x => x.count);
 			rewards = new IDCount[4];
 			for (int i = 0; i < 4; i++) {
-				int j = UnityEngine.Random.Range (0, total);
+				int rand = UnityEngine.Random.Range (0, total);
 				foreach (var item in config.reward) {
-					if (j < item.count) {
+					if (rand < item.count) {
 						rewards [i] = new IDCount (item.id, item.range.Value);
 						break;
 					}
-					j -= item.count;
+					rand -= item.count;
 				}	
 			}
 			this.completes = new bool[4];
@@ -69,7 +69,7 @@ namespace Valvara.Manager
 			state = TardePortState.Unlock;
 			foreach (var item in rewards) {
 				for (int i = 0; i < item.count; i++) {
-					BubbleManager.CurrentInstance.Creat((Config)DefDatabase<ActorConfig>.GetNamed (item.id));
+					BubbleManager.CurrentInstance.Creat(DefDatabase<ActorConfig>.GetNamed (item.id));
 				}
 			}
 			TardePortManager.CurrentInstance.AddExp (config.friend);
@@ -194,8 +194,7 @@ namespace Valvara.Manager
 				}
 			} else {
 				foreach (TardePort tport in tardePorts) {
-					XmlElement xmlPort = Singleton<FileManager>.Instance.GetNode (port, "ChildPort");
-					tport.Serialize (xmlPort);
+					tport.Serialize (Singleton<FileManager>.Instance.GetNode (port, "ChildPort"));
 				}
 			}
 		}
