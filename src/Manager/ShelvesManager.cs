@@ -54,13 +54,13 @@ namespace Valvara.Manager
             }
         }
 
-        public void Add(ActorConfig actor)
+        public void Add(ActorConfig actorConfig)
         {
             for (int i = 0; i < actorArray.Length; i++)
             {
                 if (actorArray[i] == null)
                 {
-                    actorArray[i] = actor;
+                    actorArray[i] = actorConfig;
                     return;
                 }
             }
