@@ -111,7 +111,7 @@ namespace Valvara.Manager
             {
                 InitItem item = new InitItem();
                 item.Serialize(n as XmlElement);
-                AstarClass.Node node = map.astarPath.GetNode((Vector2)item.pos);
+                AstarClass.Node node = map.astarPath.GetNode(item.pos);
                 if (node != null && node.actor == null && (node.nodeState == AstarClass.NodeState.Lock || node.nodeState == AstarClass.NodeState.Mask))
                 {
                     CreatActor(DefDatabase<ActorConfig>.GetNamed(item.id), node, map, item.sun);
