@@ -506,11 +506,11 @@ namespace Valvara.Manager
                         value = new List<T>();
                         List<int> ids = new List<int>();
                         SerializeList<int>(rootNode, name, ref ids);
-                        foreach (int i in ids)
+                        foreach (int id in ids)
                         {
-                            if (i > -1)
+                            if (id > -1)
                             {
-                                value.Add(TransientSingleton<IdManager>.CurrentInstance.Find(i) as T);
+                                value.Add(TransientSingleton<IdManager>.CurrentInstance.Find(id) as T);
                             }
                             else
                             {
@@ -681,27 +681,27 @@ namespace Valvara.Manager
             {
                 case LoadSaveMode.Save:
                     {
-                        List<T1> list1 = new List<T1>();
-                        List<T2> list2 = new List<T2>();
+                        List<T1> keys = new List<T1>();
+                        List<T2> values = new List<T2>();
                         foreach (var kv in value)
                         {
-                            list1.Add(kv.Key);
-                            list2.Add(kv.Value);
+                            keys.Add(kv.Key);
+                            values.Add(kv.Value);
                         }
-                        SerializeList(rootNode, name + "_key", ref list1);
-                        SerializeList(rootNode, name + "_value", ref list2);
+                        SerializeList(rootNode, name + "_key", ref keys);
+                        SerializeList(rootNode, name + "_value", ref values);
                     }
                     break;
                 case LoadSaveMode.Load:
                     {
-                        List<T1> list1 = new List<T1>();
-                        List<T2> list2 = new List<T2>();
-                        SerializeList(rootNode, name + "_key", ref list1);
-                        SerializeList(rootNode, name + "_value", ref list2);
+                        List<T1> keys = new List<T1>();
+                        List<T2> values = new List<T2>();
+                        SerializeList(rootNode, name + "_key", ref keys);
+                        SerializeList(rootNode, name + "_value", ref values);
                         value = new List<KeyValuePair<T1, T2>>();
-                        for (int i = 0; i < list1.Count; i++)
+                        for (int i = 0; i < keys.Count; i++)
                         {
-                            value.Add(new KeyValuePair<T1, T2>(list1[i], list2[i]));
+                            value.Add(new KeyValuePair<T1, T2>(keys[i], values[i]));
                         }
                     }
                     break;
@@ -716,27 +716,27 @@ namespace Valvara.Manager
             {
                 case LoadSaveMode.Save:
                     {
-                        List<T1> list1 = new List<T1>();
-                        List<T2> list2 = new List<T2>();
+                        List<T1> keys = new List<T1>();
+                        List<T2> values = new List<T2>();
                         foreach (var kv in value)
                         {
-                            list1.Add(kv.Key);
-                            list2.Add(kv.Value);
+                            keys.Add(kv.Key);
+                            values.Add(kv.Value);
                         }
-                        SerializeList(rootNode, name + "_key", ref list1);
-                        SerializeList(rootNode, name + "_value", ref list2);
+                        SerializeList(rootNode, name + "_key", ref keys);
+                        SerializeList(rootNode, name + "_value", ref values);
                     }
                     break;
                 case LoadSaveMode.Load:
                     {
-                        List<T1> list1 = new List<T1>();
-                        List<T2> list2 = new List<T2>();
-                        SerializeList(rootNode, name + "_key", ref list1);
-                        SerializeList(rootNode, name + "_value", ref list2);
+                        List<T1> keys = new List<T1>();
+                        List<T2> values = new List<T2>();
+                        SerializeList(rootNode, name + "_key", ref keys);
+                        SerializeList(rootNode, name + "_value", ref values);
                         value = new Dictionary<T1, T2>();
-                        for (int i = 0; i < list1.Count; i++)
+                        for (int i = 0; i < keys.Count; i++)
                         {
-                            value.Add(list1[i], list2[i]);
+                            value.Add(keys[i], values[i]);
                         }
                     }
                     break;
@@ -751,27 +751,27 @@ namespace Valvara.Manager
             {
                 case LoadSaveMode.Save:
                     {
-                        List<T1> list1 = new List<T1>();
-                        List<T2> list2 = new List<T2>();
+                        List<T1> keys = new List<T1>();
+                        List<T2> values = new List<T2>();
                         foreach (var kv in value)
                         {
-                            list1.Add(kv.Key);
-                            list2.Add(kv.Value);
+                            keys.Add(kv.Key);
+                            values.Add(kv.Value);
                         }
-                        SerializeConfigList(rootNode, name + "_key", ref list1);
-                        SerializeList(rootNode, name + "_value", ref list2);
+                        SerializeConfigList(rootNode, name + "_key", ref keys);
+                        SerializeList(rootNode, name + "_value", ref values);
                     }
                     break;
                 case LoadSaveMode.Load:
                     {
-                        List<T1> list1 = new List<T1>();
-                        List<T2> list2 = new List<T2>();
-                        SerializeConfigList(rootNode, name + "_key", ref list1);
-                        SerializeList(rootNode, name + "_value", ref list2);
+                        List<T1> keys = new List<T1>();
+                        List<T2> values = new List<T2>();
+                        SerializeConfigList(rootNode, name + "_key", ref keys);
+                        SerializeList(rootNode, name + "_value", ref values);
                         value = new Dictionary<T1, T2>();
-                        for (int i = 0; i < list1.Count; i++)
+                        for (int i = 0; i < keys.Count; i++)
                         {
-                            value.Add(list1[i], list2[i]);
+                            value.Add(keys[i], values[i]);
                         }
                     }
                     break;
@@ -786,27 +786,27 @@ namespace Valvara.Manager
             {
                 case LoadSaveMode.Save:
                     {
-                        List<T1> list1 = new List<T1>();
-                        List<T2> list2 = new List<T2>();
+                        List<T1> keys = new List<T1>();
+                        List<T2> values = new List<T2>();
                         foreach (var kv in value)
                         {
-                            list1.Add(kv.Key);
-                            list2.Add(kv.Value);
+                            keys.Add(kv.Key);
+                            values.Add(kv.Value);
                         }
-                        SerializeEnumList(rootNode, name + "_key", ref list1);
-                        SerializeIdList(rootNode, name + "_value", ref list2);
+                        SerializeEnumList(rootNode, name + "_key", ref keys);
+                        SerializeIdList(rootNode, name + "_value", ref values);
                     }
                     break;
                 case LoadSaveMode.Load:
                     {
-                        List<T1> list1 = new List<T1>();
-                        List<T2> list2 = new List<T2>();
-                        SerializeEnumList(rootNode, name + "_key", ref list1);
-                        SerializeIdList(rootNode, name + "_value", ref list2);
+                        List<T1> keys = new List<T1>();
+                        List<T2> values = new List<T2>();
+                        SerializeEnumList(rootNode, name + "_key", ref keys);
+                        SerializeIdList(rootNode, name + "_value", ref values);
                         value = new Dictionary<T1, T2>();
-                        for (int i = 0; i < list1.Count; i++)
+                        for (int i = 0; i < keys.Count; i++)
                         {
-                            value.Add(list1[i], list2[i]);
+                            value.Add(keys[i], values[i]);
                         }
                     }
                     break;
