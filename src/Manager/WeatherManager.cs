@@ -39,7 +39,7 @@ namespace Valvara.Manager
                 for (int i = 0; i < weatherConfig.num.Value; i++)
                 {
                     ActorManager.CurrentInstance.CreatActor(
-                        DefDatabase<ActorConfig>.GetNamed(weatherConfig.drop, true), (Vector2)(hit.point+(Vector3)Random.insideUnitCircle), GlobalMapManager.CurrentInstance.MainMap).SetFly();
+                        DefDatabase<ActorConfig>.GetNamed(weatherConfig.drop, true), hit.point+(Vector3)Random.insideUnitCircle, GlobalMapManager.CurrentInstance.MainMap).SetFly();
                 }
             }
         }
