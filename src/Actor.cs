@@ -232,11 +232,11 @@ namespace Valvara
             ChangeMap(Manager.TransientSingleton<Manager.GlobalMapManager>.CurrentInstance.MainMap, node);
         }
 
-        public void ChangeMap(Manager.MapManager bagMap, AstarClass.Node node)
+        public void ChangeMap(Manager.MapManager map, AstarClass.Node node)
         {
             //触控清空
             Manager.Singleton<Manager.InputManager>.Instance.Clear();
-            mapManager = bagMap;//背包地图
+            mapManager = map;//背包地图
             model.transform.position = node.position;
             Occupy(node.position);
             CloseSelect();
@@ -291,8 +291,8 @@ namespace Valvara
 
         public void ShowSelect()
         {
-            Vector2Int vector2Int = GetPosInt();
-            if (mapManager.astarPath.GetNode(vector2Int).nodeState == AstarClass.NodeState.Normal)
+            Vector2Int posInt = GetPosInt();
+            if (mapManager.astarPath.GetNode(posInt).nodeState == AstarClass.NodeState.Normal)
             {
                 areaModel.SetActive(true);
                 RefreshAreaColor();
@@ -607,7 +607,7 @@ namespace Valvara
                 clickModel.GetComponent<ParticleSystem>().Play();
             }
 
-            bool usi = false;
+            bool used = false;
             string type = this.GetConfig<ActorConfig>().type;
             switch (type)
             {
@@ -621,9 +621,9 @@ namespace Valvara
                 default:
                     if (actorUsed.num > 0)
                     {
-                        if (!usi)
+                        if (!used)
                         {
-                            usi = true;
+                            used = true;
                             actorUsed.Used();
                         }
                         Manager.TransientSingleton<Manager.DirectionManager>.CurrentInstance.Next(this.GetConfig<ActorConfig>(), "Use");
@@ -636,9 +636,9 @@ namespace Valvara
             }
             if (lastIDCount != null)
             {
-                if (!usi)
+                if (!used)
                 {
-                    usi = true;
+                    used = true;
                     actorUsed.Used();
                 }
             }
@@ -714,24 +714,24 @@ namespace Valvara
             {
                 for (int j = 0; j < this.GetConfig<ActorConfig>().size.y; j++)
                 {
-                    AstarClass.Node node2 = mapManager.astarPath.GetNode(node.x + i, node.y + j);
-                    if (node2.nodeState == AstarClass.NodeState.Mask)
+                    AstarClass.Node areaNode = mapManager.astarPath.GetNode(node.x + i, node.y + j);
+                    if (areaNode.nodeState == AstarClass.NodeState.Mask)
                     {
                         if (Manager.TransientSingleton<Manager.DirectionManager>.CurrentInstance.CanWeather)
                         {
-                            node2.nodeState = AstarClass.NodeState.Normal;
+                            areaNode.nodeState = AstarClass.NodeState.Normal;
                         }
                         else
                         {
-                            node2.nodeState = AstarClass.NodeState.DirMask;
+                            areaNode.nodeState = AstarClass.NodeState.DirMask;
                         }
-                        mapManager.terrain.SetNodeTile(node2,node2.nodeState);
-                        GameObject added = ResourceUtil.Instantiate<GameObject>("Prefab/Particle/kuang");
-                        added.transform.position = node2.position;
-                        Object.Destroy(added, 5);
-                        GameObject added2 = ResourceUtil.Instantiate<GameObject>("Prefab/Particle/remixstar");
-                        added2.transform.position = node2.position;
-                        Object.Destroy(added2, 5);
+                        mapManager.terrain.SetNodeTile(areaNode,areaNode.nodeState);
+                        GameObject kuang = ResourceUtil.Instantiate<GameObject>("Prefab/Particle/kuang");
+                        kuang.transform.position = areaNode.position;
+                        Object.Destroy(kuang, 5);
+                        GameObject remixStar = ResourceUtil.Instantiate<GameObject>("Prefab/Particle/remixstar");
+                        remixStar.transform.position = areaNode.position;
+                        Object.Destroy(remixStar, 5);
                     }
                 }
             }
