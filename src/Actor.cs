@@ -674,7 +674,7 @@ namespace Valvara
 
         public void SetRenderer()
         {
-            AstarClass.Node node = mapManager.astarPath.GetNode((Vector2)model.transform.position);
+            AstarClass.Node node = mapManager.astarPath.GetNode(model.transform.position);
             if (node != null)
             {
                 switch (node.nodeState)
@@ -709,7 +709,7 @@ namespace Valvara
 
         public void UnlockNodeMask()
         {
-            AstarClass.Node node = mapManager.astarPath.GetNode((Vector2)model.transform.position);
+            AstarClass.Node node = mapManager.astarPath.GetNode(model.transform.position);
             for (int i = 0; i < this.GetConfig<ActorConfig>().size.x; i++)
             {
                 for (int j = 0; j < this.GetConfig<ActorConfig>().size.y; j++)
@@ -870,7 +870,7 @@ namespace Valvara
                     }
                     else
                     {
-                        if (NeedSun || mapManager.astarPath.GetNode((Vector2)model.transform.position).nodeState == AstarClass.NodeState.Lock)
+                        if (NeedSun || mapManager.astarPath.GetNode(model.transform.position).nodeState == AstarClass.NodeState.Lock)
                         {
                             Occupy();
                         }
