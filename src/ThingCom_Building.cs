@@ -27,7 +27,7 @@ namespace Valvara
                 {
                     transform.Find("Model").GetComponent<UnityEngine.Animator>().Play("Actor_Q");
                     Singleton<AudioManager>.Instance.Play(Singleton<MusicManager>.Instance.GetSound("uiclick"), null);
-                    Singleton<UIManager>.Instance.GetPanel<UI.GamePanel>().infoPanel.Show((Thing)TransientSingleton<BuildingManager>.CurrentInstance.Find(DefDatabase<StaticBuildingConfig>.GetNamed(gameObject.name.Replace("(Clone)", ""), true).type));
+                    Singleton<UIManager>.Instance.GetPanel<UI.GamePanel>().infoPanel.Show(TransientSingleton<BuildingManager>.CurrentInstance.Find(DefDatabase<StaticBuildingConfig>.GetNamed(gameObject.name.Replace("(Clone)", ""), true).type));
                 }
                 else
                 {
