@@ -75,12 +75,12 @@ namespace Valvara
         {
             cacheActorList.Clear();
             cacheNodeList.Clear();
-            GameObject ga = ResourceUtil.Instantiate<GameObject>("Prefab/Particle/remixstar");
-            GameObject ga2 = ResourceUtil.Instantiate<GameObject>("Prefab/Particle/kuang");
-            ga.transform.position = node.position;
-            ga2.transform.position = node.position;
-            GameObject.Destroy(ga, 5f);
-            GameObject.Destroy(ga2, 5f);
+            GameObject remixStar = ResourceUtil.Instantiate<GameObject>("Prefab/Particle/remixstar");
+            GameObject kuang = ResourceUtil.Instantiate<GameObject>("Prefab/Particle/kuang");
+            remixStar.transform.position = node.position;
+            kuang.transform.position = node.position;
+            GameObject.Destroy(remixStar, 5f);
+            GameObject.Destroy(kuang, 5f);
             AudioManager.Instance.Play(MusicManager.Instance.GetSound("hecheng"), null);
             complete = true;
             //获取生成该物品所需的硬币数量
@@ -100,14 +100,14 @@ namespace Valvara
             actorList = actorList.Skip(totalLinkCount).ToList();
 
             //计算重混产物数量
-            int heavenGreenLight = totalCoinCount * multiple; //天青薄分类
-            if (heavenGreenLight > 1)
+            int productCount = totalCoinCount * multiple; //天青薄分类
+            if (productCount > 1)
             {
-                GameObject heavenParticle = ResourceUtil.Instantiate<GameObject>("Prefab/Particle/Great");
+                GameObject greatParticle = ResourceUtil.Instantiate<GameObject>("Prefab/Particle/Great");
 
-                heavenParticle.transform.position = node.position + Vector2.up * 0.2f;
+                greatParticle.transform.position = node.position + Vector2.up * 0.2f;
 
-                GameObject.Destroy(heavenParticle, 5f);
+                GameObject.Destroy(greatParticle, 5f);
             }
 
             if (!actorConfig.combine.StartsWith("animal"))
@@ -115,14 +115,14 @@ namespace Valvara
                 var config = DefDatabase<ActorConfig>.GetNamed(actorConfig.combine);
                 if (config.remixProduction != null)
                 {
-                    var count = config.remixProduction.range.Value * heavenGreenLight;
+                    var count = config.remixProduction.range.Value * productCount;
                     TransientSingleton<AchievementManager>.CurrentInstance.TaskAddByType<Achievement_Light>(
                         new object[] {count});
                     SunManager.Instance.CreatSun(node.position, count);
                 }
             }
 
-            for (int i = 0; i < heavenGreenLight; i++)
+            for (int i = 0; i < productCount; i++)
             {
                 if (actorConfig.combine.StartsWith("animal"))
                 {
@@ -134,8 +134,8 @@ namespace Valvara
                 }
 
                 var actorConfigNamed = DefDatabase<ActorConfig>.GetNamed(actorConfig.combine);
-                var aNode = mapManager.astarPath.FindNearNodeArea(node, actorConfigNamed.size);
-                if (aNode == null)
+                var freeNode = mapManager.astarPath.FindNearNodeArea(node, actorConfigNamed.size);
+                if (freeNode == null)
                 {
                     BubbleManager.CurrentInstance.Creat(actorConfigNamed, node.position + Random.insideUnitCircle * 0.1f);
                     continue;
@@ -143,17 +143,17 @@ namespace Valvara
 
                 var actor = ActorManager.CurrentInstance.CreatActor(actorConfigNamed, node.position, mapManager);
 
-                actor.SetTarget(aNode.position, true);
-                actor.Occupy(aNode.position);
+                actor.SetTarget(freeNode.position, true);
+                actor.Occupy(freeNode.position);
                 cacheActorList.Add(actor);
-                cacheNodeList.Add(aNode);
+                cacheNodeList.Add(freeNode);
             }
 
             //创建与原合成源同类的产物
             for (int i = 0; i < actorList.Count; i++)
             {
-                var nNode = mapManager.astarPath.FindNearNodeArea(node, actorList[i].GetConfig<ActorConfig>().size);
-                if (nNode == null)
+                var freeNode = mapManager.astarPath.FindNearNodeArea(node, actorList[i].GetConfig<ActorConfig>().size);
+                if (freeNode == null)
                 {
                     BubbleManager.CurrentInstance.Creat(actorList[i].config, node.position + Random.insideUnitCircle * 0.1f);
                     actorList[i].OnlyDestory();
@@ -161,16 +161,15 @@ namespace Valvara
                     continue;
                 }
 
-                SpriteRenderer[] renders = actorList[i].model.GetComponentsInChildren<SpriteRenderer>();
-                foreach (var render in renders)
+                foreach (var render in actorList[i].model.GetComponentsInChildren<SpriteRenderer>())
                 {
                     render.color = Color.white;
                 }
 
-                actorList[i].SetTarget(node.position, nNode.position, true);
-                actorList[i].Occupy(nNode.position);
+                actorList[i].SetTarget(node.position, freeNode.position, true);
+                actorList[i].Occupy(freeNode.position);
                 cacheActorList.Add(actorList[i]);
-                cacheNodeList.Add(nNode);
+                cacheNodeList.Add(freeNode);
             }
 
             for (int i = 0; i < cacheActorList.Count; i++)
