@@ -101,16 +101,16 @@ namespace Valvara
         {
             get
             {
-                int num = 0;
+                int freeCount = 0;
                 foreach (var e in list)
                 {
                     if (e == null)
                     {
-                        num++;
+                        freeCount++;
                     }
                 }
 
-                return num;
+                return freeCount;
             }
         }
 
