@@ -70,8 +70,8 @@ namespace Valvara
 
             speed += deltaTime * 2;
             var dis = Vector3.Distance(model.transform.position, targetPos);
-            var dis_ = Mathf.Min(dis, deltaTime * speed);
-            if (dis > dis_)
+            var step = Mathf.Min(dis, deltaTime * speed);
+            if (dis > step)
             {
                 var dir = Vector3.Normalize(targetPos - model.transform.position);
                 model.transform.position += dir * deltaTime * speed;
