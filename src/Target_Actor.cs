@@ -60,10 +60,10 @@ namespace Valvara
                      case TargetType.Around:
                          pos = actor.model.transform.position;
                          var nodes2=new List<AstarClass.Node>();
-                         var node22= actor.mapManager.astarPath.GetNode(actor.GetPos);
+                         var actorNode= actor.mapManager.astarPath.GetNode(actor.GetPos);
                          var size2= actor.GetConfig<ActorConfig>().size;
                          var pos2 = Vector2Int.zero;
-                         pos2 = new Vector2Int(node22.x-1, node22.y-1);
+                         pos2 = new Vector2Int(actorNode.x-1, actorNode.y-1);
 
                          for (int i = pos2.x; i < pos2.x +size2.x+2; i++)
                          {
