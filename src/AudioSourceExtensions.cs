@@ -6,25 +6,25 @@ namespace Valvara
 
 public static class AudioSourceExtensions
 {
-        public static void Play(this AudioSource audioSource, AudioClip definition, bool loop, float overallVolume,
+        public static void Play(this AudioSource audioSource, AudioClip clip, bool loop, float overallVolume,
         int trackIndex = -1)
     {
-            if (definition == null) return;
+            if (clip == null) return;
 
             audioSource.dopplerLevel = 0;
-            audioSource.clip = definition;
-            audioSource.SetPitch(definition);
-            audioSource.SetVolume(definition, overallVolume);
+            audioSource.clip = clip;
+            audioSource.SetPitch(clip);
+            audioSource.SetVolume(clip, overallVolume);
             audioSource.loop = loop;
             
             audioSource.Play();
         }
         
-        private static void SetPitch(this AudioSource audioSource, AudioClip definition)
+        private static void SetPitch(this AudioSource audioSource, AudioClip clip)
         {
         }
         
-        private static void SetVolume(this AudioSource audioSource, AudioClip definition, float overallVolume)
+        private static void SetVolume(this AudioSource audioSource, AudioClip clip, float overallVolume)
         {
             audioSource.volume = overallVolume;
         }
