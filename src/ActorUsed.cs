@@ -90,7 +90,7 @@ namespace Valvara
 
             if (num == 0) return;
 
-            int foodSurplus = 0;
+            int surplus = 0;
             // 消耗数量
             bool costUse = false;
             // 是否消耗生命
@@ -111,7 +111,7 @@ namespace Valvara
                             return;
                         }
 
-                        foodSurplus = GameDataManager.CurrentInstance.food + range - GameDataManager.CurrentInstance.FoodMax;
+                        surplus = GameDataManager.CurrentInstance.food + range - GameDataManager.CurrentInstance.FoodMax;
 
                         Manager.AudioManager.Instance.Play(MusicManager.Instance.GetSound("foodclick"));
                         GameDataManager.CurrentInstance.AddFood(range);
@@ -124,7 +124,7 @@ namespace Valvara
                             return;
                         }
 
-                        foodSurplus =  GameDataManager.CurrentInstance.wood + range - GameDataManager.CurrentInstance.WoodMax;
+                        surplus =  GameDataManager.CurrentInstance.wood + range - GameDataManager.CurrentInstance.WoodMax;
 
                         Manager.AudioManager.Instance.Play(MusicManager.Instance.GetSound("woodclick"));
                         GameDataManager.CurrentInstance.AddWood(range);
@@ -137,7 +137,7 @@ namespace Valvara
                             return;
                         }
 
-                        foodSurplus = GameDataManager.CurrentInstance.stone + range - GameDataManager.CurrentInstance.StoneMax;
+                        surplus = GameDataManager.CurrentInstance.stone + range - GameDataManager.CurrentInstance.StoneMax;
 
                         Manager.AudioManager.Instance.Play(MusicManager.Instance.GetSound("oreclick"));
                         GameDataManager.CurrentInstance.AddStone(range);
@@ -169,7 +169,7 @@ namespace Valvara
                         {
                             if (actor.GetConfig<ActorConfig>().useProduction_num > -1)
                             {
-                                if (foodSurplus <= 0 || !string.IsNullOrEmpty(actor.GetConfig<ActorConfig>().outItem))
+                                if (surplus <= 0 || !string.IsNullOrEmpty(actor.GetConfig<ActorConfig>().outItem))
                                 {
                                     actor.Destory();
                                 }
@@ -179,14 +179,14 @@ namespace Valvara
 
                     for (int i = 0; i < range; i++)
                     {
-                        var use = DefDatabase<ActorConfig>.GetNamed(actor.GetConfig<ActorConfig>().useProduction.id);
-                        var node = actor.mapManager.astarPath.FindNearNodeArea(actor.GetPos, use.size);
+                        var useConfig = DefDatabase<ActorConfig>.GetNamed(actor.GetConfig<ActorConfig>().useProduction.id);
+                        var node = actor.mapManager.astarPath.FindNearNodeArea(actor.GetPos, useConfig.size);
                         if (node == null)
                         {
-                            BubbleManager.CurrentInstance.Creat(use, actor.GetPos);
+                            BubbleManager.CurrentInstance.Creat(useConfig, actor.GetPos);
                             continue;
                         }
-                        var creatactor = ActorManager.CurrentInstance.CreatActor(use, actor.GetPos, actor.mapManager);
+                        var creatactor = ActorManager.CurrentInstance.CreatActor(useConfig, actor.GetPos, actor.mapManager);
                         creatactor.SetTarget(node.position, true);
                         //动物出生进行特效
                         GameObject lightObj = ResourceUtil.Instantiate<GameObject>("Prefab/Particle/light");
@@ -204,15 +204,15 @@ namespace Valvara
                             Valvara.Manager.SunManager.Instance.CreatSun(actor.model.transform.position, value);
                             break;
                         default:
-                            var ccc = Manager.UIManager.Instance.GetPanel<HUDPanel>().GetHUDLabel<ResourceHUDLabel>();
-                            ccc.Show(actor.GetConfig<ActorConfig>().useProduction.id, actor.GetPos);
-                            if (foodSurplus > 0)
+                            var resourceLabel = Manager.UIManager.Instance.GetPanel<HUDPanel>().GetHUDLabel<ResourceHUDLabel>();
+                            resourceLabel.Show(actor.GetConfig<ActorConfig>().useProduction.id, actor.GetPos);
+                            if (surplus > 0)
                             {
-                                ccc.value = range - foodSurplus;
+                                resourceLabel.value = range - surplus;
                             }
                             else
                             {
-                                ccc.value = range;
+                                resourceLabel.value = range;
                             }
 
                             break;
@@ -232,7 +232,7 @@ namespace Valvara
                             return;
                         }
 
-                        foodSurplus = GameDataManager.CurrentInstance.food + actor.lastIDCount.count - GameDataManager.CurrentInstance.FoodMax;
+                        surplus = GameDataManager.CurrentInstance.food + actor.lastIDCount.count - GameDataManager.CurrentInstance.FoodMax;
 
                         Manager.AudioManager.Instance.Play(MusicManager.Instance.GetSound("foodclick"));
                         GameDataManager.CurrentInstance.AddFood(actor.lastIDCount.count);
@@ -245,7 +245,7 @@ namespace Valvara
                             return;
                         }
 
-                        foodSurplus =  GameDataManager.CurrentInstance.wood + actor.lastIDCount.count - GameDataManager.CurrentInstance.WoodMax;
+                        surplus =  GameDataManager.CurrentInstance.wood + actor.lastIDCount.count - GameDataManager.CurrentInstance.WoodMax;
 
                         Manager.AudioManager.Instance.Play(MusicManager.Instance.GetSound("woodclick"));
                         GameDataManager.CurrentInstance.AddWood(actor.lastIDCount.count);
@@ -258,7 +258,7 @@ namespace Valvara
                             return;
                         }
 
-                        foodSurplus = GameDataManager.CurrentInstance.stone + actor.lastIDCount.count - GameDataManager.CurrentInstance.StoneMax;
+                        surplus = GameDataManager.CurrentInstance.stone + actor.lastIDCount.count - GameDataManager.CurrentInstance.StoneMax;
 
                         Manager.AudioManager.Instance.Play(MusicManager.Instance.GetSound("oreclick"));
                         GameDataManager.CurrentInstance.AddStone(actor.lastIDCount.count);
@@ -271,9 +271,9 @@ namespace Valvara
                 var dataHUD=Manager.UIManager.Instance.GetPanel<HUDPanel>().GetHUDLabel<PropHUDLabel>();
                 dataHUD.Show(actor.GetPos);
 
-                if (foodSurplus > 0)
+                if (surplus > 0)
                 {
-                    dataHUD.value = actor.lastIDCount.count - foodSurplus;
+                    dataHUD.value = actor.lastIDCount.count - surplus;
                 }
                 else
                 {
@@ -284,15 +284,15 @@ namespace Valvara
 
             if (actor.GetConfig<ActorConfig>().randomQuality != null)
             {
-                var items = actor.GetConfig<ActorConfig>().randomQuality.RandomElement();
-                var value = items.range.Value;
-                int Quality = int.Parse(items.id);
+                var qualityEntry = actor.GetConfig<ActorConfig>().randomQuality.RandomElement();
+                var value = qualityEntry.range.Value;
+                int Quality = int.Parse(qualityEntry.id);
 
-                var actors = DefDatabase<ActorConfig>.AllDefs.Where(x => x.combine.StartsWith("animal_") && x.quality == Quality)
+                var animalConfig = DefDatabase<ActorConfig>.AllDefs.Where(x => x.combine.StartsWith("animal_") && x.quality == Quality)
                     .RandomElement<ActorConfig>();
 
                 var nodes = actor.mapManager.astarPath.AllNode.Where(x => x.nodeState == NodeState.Normal && x.canControl && x.actor == null);
-                if (nodes.Count() < items.range.max)
+                if (nodes.Count() < qualityEntry.range.max)
                 {
                     Manager.UIManager.Instance.GetPanel<GameMessagePanel>().Show(StringList.Get("NoArea"));
                     return;
@@ -310,7 +310,7 @@ namespace Valvara
                     {
                         if (actor.GetConfig<ActorConfig>().useProduction_num > -1)
                         {
-                            if (foodSurplus <= 0 || !string.IsNullOrEmpty(actor.GetConfig<ActorConfig>().outItem))
+                            if (surplus <= 0 || !string.IsNullOrEmpty(actor.GetConfig<ActorConfig>().outItem))
                             {
                                 actor.Destory();
                             }
@@ -320,14 +320,14 @@ namespace Valvara
 
                 for (int i = 0; i < value; i++)
                 {
-                    var node = actor.mapManager.astarPath.FindNearNodeArea(actor.GetPos, actors.size);
+                    var node = actor.mapManager.astarPath.FindNearNodeArea(actor.GetPos, animalConfig.size);
                     if (node == null)
                     {
-                        BubbleManager.CurrentInstance.Creat(actors, actor.GetPos);
+                        BubbleManager.CurrentInstance.Creat(animalConfig, actor.GetPos);
                         continue;
                     }
 
-                    var creatactor = ActorManager.CurrentInstance.CreatActor(actors, actor.GetPos, actor.mapManager);
+                    var creatactor = ActorManager.CurrentInstance.CreatActor(animalConfig, actor.GetPos, actor.mapManager);
                     creatactor.SetTarget(node.position, true);
                 }
             }
@@ -344,7 +344,7 @@ namespace Valvara
                 {
                     if (actor.GetConfig<ActorConfig>().useProduction_num > -1)
                     {
-                        if (foodSurplus <= 0 || !string.IsNullOrEmpty(actor.GetConfig<ActorConfig>().outItem))
+                        if (surplus <= 0 || !string.IsNullOrEmpty(actor.GetConfig<ActorConfig>().outItem))
                         {
                             actor.Destory();
                         }
@@ -352,21 +352,21 @@ namespace Valvara
                 }
             }
 
-            if (foodSurplus > 0)
+            if (surplus > 0)
             {
                 if (actor.destory)
                 {
-                    var actor1 = DefDatabase<ActorConfig>.GetNamed(actor.GetConfig<ActorConfig>().outItem);
-                    var node = actor.mapManager.astarPath.FindNearNodeArea(actor.GetPos, actor1.size);
+                    var outConfig = DefDatabase<ActorConfig>.GetNamed(actor.GetConfig<ActorConfig>().outItem);
+                    var node = actor.mapManager.astarPath.FindNearNodeArea(actor.GetPos, outConfig.size);
                     if (node != null)
                     {
-                        var creatactor = ActorManager.CurrentInstance.CreatActor(actor1, actor.GetPos, actor.mapManager);
+                        var creatactor = ActorManager.CurrentInstance.CreatActor(outConfig, actor.GetPos, actor.mapManager);
                         creatactor.Occupy();
                         creatactor.lastIDCount = new IDCount();
                         creatactor.lastIDCount.id = actor.GetConfig<ActorConfig>().useProduction.id;
-                        creatactor.lastIDCount.count = foodSurplus;
+                        creatactor.lastIDCount.count = surplus;
                         creatactor.model.transform.Find("OutValue/Text (TMP)").GetComponent<TMP_Text>().text =
-                            foodSurplus.ToString();
+                            surplus.ToString();
                         creatactor.actorUsed.num = 1;
                     }
                 }
@@ -382,10 +382,10 @@ namespace Valvara
                         actor.lastIDCount.id = actor.GetConfig<ActorConfig>().useProduction.id;
                     }
 
-                    actor.lastIDCount.count = foodSurplus;
+                    actor.lastIDCount.count = surplus;
 
                     actor.model.transform.Find("OutValue/Text (TMP)").GetComponent<TMP_Text>().text =
-                        foodSurplus.ToString();
+                        surplus.ToString();
                 }
 
                 num = 1;
