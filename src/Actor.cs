@@ -343,10 +343,10 @@ namespace Valvara
         {
             if (bubbleModel != null)
             {
-                if (actorUsed.num > 0)
+                if (actorUsed.usesLeft > 0)
                 {
                     bubbleModel.SetActive(true);
-                    bubbleModel.GetComponentInChildren<TMPro.TMP_Text>().text = actorUsed.num.ToString();
+                    bubbleModel.GetComponentInChildren<TMPro.TMP_Text>().text = actorUsed.usesLeft.ToString();
                     bubbleModel.GetComponent<Animator>().Play("BubbleShow",0,0);
                 }
                 if (actorProduction.count > 0)
@@ -358,7 +358,7 @@ namespace Valvara
             }
             if (buttonModel != null)
             {
-                if (actorUsed.num > 0 || this.GetConfig<ActorConfig>().boxRandom > 0)
+                if (actorUsed.usesLeft > 0 || this.GetConfig<ActorConfig>().boxRandom > 0)
                 {
                     buttonModel.SetActive(true);
                     buttonModel.GetComponent<Animator>().Play("ButtonShow", 0, 0);
@@ -546,7 +546,7 @@ namespace Valvara
                     case "Purify":
                         break;
                     default:
-                        if (actorUsed.num == 0)
+                        if (actorUsed.usesLeft == 0)
                         {
                             actorSpawn.OnClick();
                         }
@@ -619,7 +619,7 @@ namespace Valvara
                     Manager.TransientSingleton<Manager.DirectionManager>.CurrentInstance.Next(this.GetConfig<ActorConfig>(), "Use");
                     break;
                 default:
-                    if (actorUsed.num > 0)
+                    if (actorUsed.usesLeft > 0)
                     {
                         if (!usi)
                         {

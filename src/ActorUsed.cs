@@ -12,7 +12,7 @@ namespace Valvara
 {
     public class ActorUsed
     {
-        public int num;
+        public int usesLeft;
         private Actor actor;
         private TickEvent tickGrowUp;
 
@@ -21,7 +21,7 @@ namespace Valvara
         {
             get
             {
-                if (num > 0)
+                if (usesLeft > 0)
                 {
                     return 1;
                 }
@@ -38,8 +38,8 @@ namespace Valvara
 
         public void Post()
         {
-            num = actor.GetConfig<ActorConfig>().useProduction_num;
-            if (num == -1) num = 1;
+            usesLeft = actor.GetConfig<ActorConfig>().useProduction_num;
+            if (usesLeft == -1) usesLeft = 1;
 
             if (actor.GetConfig<ActorConfig>().useProduction_num ==  -1)
             {
@@ -49,12 +49,12 @@ namespace Valvara
 
         public void GrowUp()
         {
-            num++;
+            usesLeft++;
             foreach (var render in actor.model.GetComponentsInChildren<SpriteRenderer>())
             {
                 if (render.name.StartsWith("hide"))
                 {
-                    render.enabled = num > 0;
+                    render.enabled = usesLeft > 0;
                 }
             }
         }
@@ -64,7 +64,7 @@ namespace Valvara
             // 可以重复使用
             if (actor.GetConfig<ActorConfig>().useProduction_num == -1)
             {
-                if (num == 0)
+                if (usesLeft == 0)
                 {
                     tickGrowUp.Tick();
                 }
@@ -76,19 +76,19 @@ namespace Valvara
         {
             if (actor.lastIDCount != null && actor.lastIDCount.count > 0)
             {
-                num = 1;
+                usesLeft = 1;
             }
 
             // 不能重复使用
             if (actor.GetConfig<ActorConfig>().useProduction_num != -1)
             {
-                if (num < 0)
+                if (usesLeft < 0)
                 {
-                    num = 1;
+                    usesLeft = 1;
                 }
             }
 
-            if (num == 0) return;
+            if (usesLeft == 0) return;
 
             int surplus = 0;
             // 消耗数量
@@ -161,11 +161,11 @@ namespace Valvara
                     {
                         if (!costUse)
                         {
-                            num--;
+                            usesLeft--;
                             costUse = true;
                         }
 
-                        if (num <= 0)
+                        if (usesLeft <= 0)
                         {
                             if (actor.GetConfig<ActorConfig>().useProduction_num > -1)
                             {
@@ -302,11 +302,11 @@ namespace Valvara
                 {
                     if (!costUse)
                     {
-                        num--;
+                        usesLeft--;
                         costUse = true;
                     }
 
-                    if (num <= 0)
+                    if (usesLeft <= 0)
                     {
                         if (actor.GetConfig<ActorConfig>().useProduction_num > -1)
                         {
@@ -336,11 +336,11 @@ namespace Valvara
             {
                 if (!costUse)
                 {
-                    num--;
+                    usesLeft--;
                     costUse = true;
                 }
 
-                if (num <= 0)
+                if (usesLeft <= 0)
                 {
                     if (actor.GetConfig<ActorConfig>().useProduction_num > -1)
                     {
@@ -367,7 +367,7 @@ namespace Valvara
                         creatactor.lastIDCount.count = surplus;
                         creatactor.model.transform.Find("OutValue/Text (TMP)").GetComponent<TMP_Text>().text =
                             surplus.ToString();
-                        creatactor.actorUsed.num = 1;
+                        creatactor.actorUsed.usesLeft = 1;
                     }
                 }
                 else
@@ -388,7 +388,7 @@ namespace Valvara
                         surplus.ToString();
                 }
 
-                num = 1;
+                usesLeft = 1;
             }
 
             // 可以重复使用
@@ -398,7 +398,7 @@ namespace Valvara
                 {
                     if (render.name.StartsWith("hide"))
                     {
-                        render.enabled = num > 0;
+                        render.enabled = usesLeft > 0;
                     }
                 }
             }
@@ -406,7 +406,7 @@ namespace Valvara
 
         public void Serialize(XmlElement rootNode)
         {
-            Scribe.SerializeInt(rootNode, "count", ref num, 0);
+            Scribe.SerializeInt(rootNode, "count", ref usesLeft, 0);
 
             if (actor.GetConfig<ActorConfig>().useProduction_num == -1)
             {
@@ -414,7 +414,7 @@ namespace Valvara
                 {
                     if (render.name.StartsWith("hide"))
                     {
-                        render.enabled = num > 0;
+                        render.enabled = usesLeft > 0;
                     }
                 }
             }
