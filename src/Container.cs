@@ -80,9 +80,9 @@ public class Container
         list = new List<Model>();
     }
 
-    public T GetModel<T>(int id) where T : Model
+    public T GetModel<T>(int index) where T : Model
     {
-        return list[id] as T;
+        return list[index] as T;
     }
 
     public T Find<T>(System.Predicate<T> predicate = null) where T : Model
@@ -91,13 +91,13 @@ public class Container
         {
             if (thing is T)
             {
-                bool b = true;
+                bool match = true;
                 if (predicate != null)
                 {
-                    b = predicate((thing as T));
+                    match = predicate((thing as T));
                 }
 
-                if (b)
+                if (match)
                 {
                     return (thing as T);
                 }
@@ -113,13 +113,13 @@ public class Container
         {
             if (thing is T)
             {
-                bool b = true;
+                bool match = true;
                 if (predicate != null)
                 {
-                    b = predicate((thing as T));
+                    match = predicate((thing as T));
                 }
 
-                if (b)
+                if (match)
                 {
                     yield return (thing as T);
                 }
@@ -165,20 +165,20 @@ public class Container
         if (Scribe.mode == LoadSaveMode.Save)
         {
             Scribe.SerializeIdList(rootNode, "list", ref list);
-            List<bool> bools = new List<bool>();
+            List<bool> belongsHere = new List<bool>();
             for (int i = 0; i < list.Count; i++)
             {
                 if (list[i] == null)
                 {
-                    bools.Add(false);
+                    belongsHere.Add(false);
                 }
                 else
                 {
-                    bools.Add(list[i].beContainer == this);
+                    belongsHere.Add(list[i].beContainer == this);
                 }
             }
 
-            Scribe.SerializeList(rootNode, "beContainer", ref bools);
+            Scribe.SerializeList(rootNode, "beContainer", ref belongsHere);
         }
 
         Scribe.SerializeBool(rootNode, "exit", ref exit);
@@ -191,11 +191,11 @@ public class Container
     {
         Scribe.SerializeIdList(rootNode, "list", ref list);
 
-        List<bool> bools = new List<bool>();
-        Scribe.SerializeList(rootNode, "beContainer", ref bools);
-        for (int i = 0; i < bools.Count; i++)
+        List<bool> belongsHere = new List<bool>();
+        Scribe.SerializeList(rootNode, "beContainer", ref belongsHere);
+        for (int i = 0; i < belongsHere.Count; i++)
         {
-            if (bools[i])
+            if (belongsHere[i])
             {
                 list[i].beContainer = this;
             }
