@@ -41,8 +41,8 @@ namespace Valvara
 
 		public override bool isAvailable()
 		{
-			bool flag = SteamAPI.Init();
-			if (flag)
+			bool initialized = SteamAPI.Init();
+			if (initialized)
 			{
 				mAppId = SteamUtils.GetAppID();
 				Debug.Log("SteamWorks initialized, AppId: " + mAppId);
@@ -57,7 +57,7 @@ namespace Valvara
 				mUserStatsReceived = Callback<UserStatsReceived_t>.Create(onUserStatsReceived);
 				mAchievementStored = Callback<UserAchievementStored_t>.Create(onAchievementStored);
 			}
-			return flag;
+			return initialized;
 		}
 
 		private void onAchievementStored(UserAchievementStored_t callback)
