@@ -8,10 +8,10 @@ namespace Valvara
         {
             if (((StaticBuilding)actor).buildingState == BuildingState.Normal)
             {
-                UnityEngine.Animator component = actor.model.transform.Find("Model").GetChild(0).GetComponent<UnityEngine.Animator>();
-                if (component != null && (!component.GetCurrentAnimatorStateInfo(0).IsName(actor.config.id) || !(component.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f)))
+                UnityEngine.Animator animator = actor.model.transform.Find("Model").GetChild(0).GetComponent<UnityEngine.Animator>();
+                if (animator != null && (!animator.GetCurrentAnimatorStateInfo(0).IsName(actor.config.id) || !(animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f)))
                 {
-                    component.Play(actor.config.id, 0, 0f);
+                    animator.Play(actor.config.id, 0, 0f);
                 }
             }
             base.Click();
@@ -19,10 +19,10 @@ namespace Valvara
 
         public override void Close()
         {
-            UnityEngine.Animator component = actor.model.transform.Find("Model").GetChild(0).GetComponent<UnityEngine.Animator>();
-            if (component != null)
+            UnityEngine.Animator animator = actor.model.transform.Find("Model").GetChild(0).GetComponent<UnityEngine.Animator>();
+            if (animator != null)
             {
-                component.Play(actor.config.id + "_close");
+                animator.Play(actor.config.id + "_close");
             }
         }
     }
