@@ -125,16 +125,16 @@ namespace Valvara
             gameObject.SetActive(false);
             transform.parent.GetComponent<Animator>().Play("Hide");
 
-            foreach (var temp in transform.parent.GetComponentsInChildren<Transform>(true))
+            foreach (var child in transform.parent.GetComponentsInChildren<Transform>(true))
             {
-                if (temp.name.StartsWith("ui_Volcano_"))
+                if (child.name.StartsWith("ui_Volcano_"))
                 {
-                    temp.GetComponent<Animator>().Play("Volcano");
+                    child.GetComponent<Animator>().Play("Volcano");
                 }
 
-                if (temp.name.Equals("smoke"))
+                if (child.name.Equals("smoke"))
                 {
-                    temp.gameObject.SetActive(true);
+                    child.gameObject.SetActive(true);
                 }
             }
 
@@ -149,16 +149,16 @@ namespace Valvara
             gameObject.SetActive(false);
             transform.parent.GetComponent<Animator>().Play("Hide");
 
-            foreach (var temp in transform.parent.GetComponentsInChildren<Transform>(true))
+            foreach (var child in transform.parent.GetComponentsInChildren<Transform>(true))
             {
-                if (temp.name.StartsWith("ui_Volcano_"))
+                if (child.name.StartsWith("ui_Volcano_"))
                 {
-                    temp.GetComponent<Animator>().Play("Volcano");
+                    child.GetComponent<Animator>().Play("Volcano");
                 }
 
-                if (temp.name.Equals("smoke"))
+                if (child.name.Equals("smoke"))
                 {
-                    temp.gameObject.SetActive(true);
+                    child.gameObject.SetActive(true);
                 }
             }
             TransientSingleton<GlobalMapManager>.CurrentInstance.CurMapManager.UnlockBuilding();
