@@ -99,7 +99,7 @@ namespace Valvara
 				}
 				return 0f;
 			}
-			if (mAxis != 0)
+			if (mAxis != InputAxis.None)
 			{
 				return getAxis(mAxis);
 			}
