@@ -41,7 +41,7 @@ namespace Valvara
 		{
 			if (model is Animal)
 			{
-				((Animal)(object)model).actorAIManager.ClearAll();
+				((Animal)model).actorAIManager.ClearAll();
 			}
 			if (job != null)
 			{

@@ -23,24 +23,24 @@ namespace Valvara
 				CD(1);
 				return false;
 			}
-			if (!CanAuto() && !((Actor)(object)creater).actorProduction.needProduction)
+			if (!CanAuto() && !((Actor)creater).actorProduction.needProduction)
 			{
 				return false;
 			}
-			if (!((Actor)(object)creater).actorProduction.CanProduction)
-			{
-				CD(1);
-				return false;
-			}
-			if (((Actor)(object)creater).users.IsFull)
+			if (!((Actor)creater).actorProduction.CanProduction)
 			{
 				CD(1);
 				return false;
 			}
-			((Animal)(object)actor).ResetPos();
+			if (((Actor)creater).users.IsFull)
+			{
+				CD(1);
+				return false;
+			}
+			((Animal)actor).ResetPos();
 			actor.acceptJobManager.ClearJob();
-			((Actor)(object)creater).actorProduction.needProduction = false;
-			((Actor)(object)creater).users.AddAssignModel(actor);
+			((Actor)creater).actorProduction.needProduction = false;
+			((Actor)creater).users.AddAssignModel(actor);
 			actor.acceptJobManager.SetJob(this);
 			JobMonitor_Production jobMonitor_Production = new JobMonitor_Production(actor as Animal, creater);
 			AddJobMonitor(jobMonitor_Production);
@@ -60,7 +60,7 @@ namespace Valvara
 		public override void ClearModel(Model model)
 		{
 			base.ClearModel(model);
-			((Actor)(object)creater).users.RemoveModel(model);
+			((Actor)creater).users.RemoveModel(model);
 		}
 
 		private bool CanAuto()

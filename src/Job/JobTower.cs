@@ -15,7 +15,7 @@ namespace Valvara
 			{
 				actor.beContainer.RemoveModel(actor);
 				actor.beContainer = null;
-				((Animal)(object)actor).inHovel = false;
+				((Animal)actor).inHovel = false;
 			}
 			actor.acceptJobManager.SetJob(this);
 		}
