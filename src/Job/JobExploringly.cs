@@ -16,8 +16,7 @@ namespace Valvara
 
         public JobExploringly(Model actor, Hovel hovel = null) : base(actor)
         {
-            JobMonitor_Exploringly monitor_Move = new JobMonitor_Exploringly(actor as Animal, hovel);
-            AddJobMonitor(monitor_Move);
+            AddJobMonitor(new JobMonitor_Exploringly(actor as Animal, hovel));
         }
 
     }

@@ -9,8 +9,7 @@ namespace Valvara
 
 		public JobTower(Model actor, Hovel hovel) : base(actor)
 		{
-			JobMonitor_Tower item = new JobMonitor_Tower(actor as Animal, hovel);
-			AddJobMonitor(item);
+			AddJobMonitor(new JobMonitor_Tower(actor as Animal, hovel));
 			if (actor.beContainer != null)
 			{
 				actor.beContainer.RemoveModel(actor);
