@@ -250,9 +250,9 @@ namespace Valvara
                     int id = creater.GetId();
                     Scribe.SerializeInt(rootNode, "createrId", ref id, 0);
                 }
-                foreach (var item2 in jobMonitors)
+                foreach (var jobMonitor in jobMonitors)
                 {
-                    item2.Serialize(Singleton<FileManager>.Instance.GetNode(rootNode, item2.GetType().Name));
+                    jobMonitor.Serialize(Singleton<FileManager>.Instance.GetNode(rootNode, jobMonitor.GetType().Name));
                 }
                 
 
@@ -260,12 +260,12 @@ namespace Valvara
             else
             {
              
-                foreach (XmlNode item in rootNode.ChildNodes)
+                foreach (XmlNode child in rootNode.ChildNodes)
                 {
-                    System.Type monitorType = System.Type.GetType("SuperProject." + item.Name) ?? System.Type.GetType("Valvara." + item.Name);
+                    System.Type monitorType = System.Type.GetType("SuperProject." + child.Name) ?? System.Type.GetType("Valvara." + child.Name);
                     JobMonitor jobMonitor = System.Activator.CreateInstance(monitorType) as JobMonitor;
                     jobMonitors.Add(jobMonitor);
-                    jobMonitor.Serialize(item as XmlElement);
+                    jobMonitor.Serialize(child as XmlElement);
                     
                 }
                 
@@ -279,14 +279,14 @@ namespace Valvara
         {
             if(rootNode.HasAttribute("createrId"))
             {
-                int cid = 0;
-                Scribe.SerializeInt(rootNode, "createrId", ref cid, 0);
-                creater = TransientSingleton<IdManager>.CurrentInstance.Find(cid) as Model;
+                int createrId = 0;
+                Scribe.SerializeInt(rootNode, "createrId", ref createrId, 0);
+                creater = TransientSingleton<IdManager>.CurrentInstance.Find(createrId) as Model;
             }
 
-            foreach (var item2 in  jobMonitors)
+            foreach (var jobMonitor in  jobMonitors)
             {
-                item2.CrossReference();
+                jobMonitor.CrossReference();
             }
         }
 
