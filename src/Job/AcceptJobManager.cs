@@ -64,8 +64,8 @@ namespace Valvara
 			this.rootNode = rootNode;
 			if (job != null)
 			{
-				int value = job.GetId();
-				Scribe.SerializeInt(rootNode, "jobId", ref value);
+				int jobId = job.GetId();
+				Scribe.SerializeInt(rootNode, "jobId", ref jobId);
 			}
 		}
 
@@ -73,9 +73,9 @@ namespace Valvara
 		{
 			if (rootNode != null && rootNode.HasAttribute("jobId"))
 			{
-				int value = 0;
-				Scribe.SerializeInt(rootNode, "jobId", ref value);
-				job = JobManager.CurrentInstance.Find(value);
+				int jobId = 0;
+				Scribe.SerializeInt(rootNode, "jobId", ref jobId);
+				job = JobManager.CurrentInstance.Find(jobId);
 			}
 		}
 	}
