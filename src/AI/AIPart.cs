@@ -362,13 +362,13 @@ namespace Valvara.AI
                 else
                 {
                     building.actorProduction.production.model.transform.position = actor.GetPos;
-                    JobCollect job = new JobCollect(actor, building.actorProduction.production, node);
+                    JobCollect jobCollect = new JobCollect(actor, building.actorProduction.production, node);
                     JobMonitor_Collect jobMonitor_Collect = new JobMonitor_Collect(actor as Animal, building.actorProduction.production);
-                    job.AddJobMonitor(jobMonitor_Collect);
-                    AI_GetResource.CreatAI(actor as Animal, building.actorProduction.production, actor.model.transform.position, jobMonitor_Collect, job);
-                    AI_CollectResource.CreatAI(actor as Animal, building.actorProduction.production, node.position, jobMonitor_Collect, job);
-                    AI_RemoveJob.CreatAI(actor, job);
-                    actor.acceptJobManager.SetJob(job);
+                    jobCollect.AddJobMonitor(jobMonitor_Collect);
+                    AI_GetResource.CreatAI(actor as Animal, building.actorProduction.production, actor.model.transform.position, jobMonitor_Collect, jobCollect);
+                    AI_CollectResource.CreatAI(actor as Animal, building.actorProduction.production, node.position, jobMonitor_Collect, jobCollect);
+                    AI_RemoveJob.CreatAI(actor, jobCollect);
+                    actor.acceptJobManager.SetJob(jobCollect);
                     building.actorProduction.production = null;
                 }
                 if (building.actorProduction.count == 0)
