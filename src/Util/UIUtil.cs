@@ -11,20 +11,20 @@ namespace Valvara.Util
         public static void SpriteRenderer2Image(this GameObject go, bool shadow = false)
         {
             GameObject.Destroy(go.GetComponent<BoxCollider>());
-            foreach (SpriteRenderer temp in go.GetComponentsInChildren<SpriteRenderer>())
+            foreach (SpriteRenderer spriteRenderer in go.GetComponentsInChildren<SpriteRenderer>())
             {
-                if (temp.gameObject.name.Equals("Shadow") && !shadow)
+                if (spriteRenderer.gameObject.name.Equals("Shadow") && !shadow)
                 {
-                    GameObject.Destroy(temp.gameObject);
+                    GameObject.Destroy(spriteRenderer.gameObject);
                     continue;
                 }
-                if (temp.GetComponent<SpriteSkin>() != null)
+                if (spriteRenderer.GetComponent<SpriteSkin>() != null)
                 {
-                    UnityEngine.Object.Destroy(temp.GetComponent<SpriteSkin>());
+                    UnityEngine.Object.Destroy(spriteRenderer.GetComponent<SpriteSkin>());
                 }
-                GameObject.Destroy(temp);
-                temp.gameObject.layer = LayerMask.NameToLayer("UI");
-                temp.gameObject.AddComponent<Image>().sprite = temp.sprite;
+                GameObject.Destroy(spriteRenderer);
+                spriteRenderer.gameObject.layer = LayerMask.NameToLayer("UI");
+                spriteRenderer.gameObject.AddComponent<Image>().sprite = spriteRenderer.sprite;
             }
         }
     }
