@@ -9,12 +9,12 @@ namespace Valvara.Util
 
         public static T Load<T>(string path) where T : UnityEngine.Object
         {
-            T val = TryLoad<T>(path);
-            if (val == null)
+            T asset = TryLoad<T>(path);
+            if (asset == null)
             {
                 Debug.LogWarning("Resource of type " + typeof(T).Name + " not found: " + path);
             }
-            return val;
+            return asset;
         }
 
         public static T TryLoad<T>(string path) where T : UnityEngine.Object
@@ -24,12 +24,12 @@ namespace Valvara.Util
 
         public static T Instantiate<T>(string path) where T : UnityEngine.Object
         {
-            T val = TryLoad<T>(path);
-            if (val == null)
+            T asset = TryLoad<T>(path);
+            if (asset == null)
             {
                 throw new Exception("Trying to instantiate " + typeof(T).Name + " that doesn't exist: " + path);
             }
-            return UnityEngine.Object.Instantiate<T>(val);
+            return UnityEngine.Object.Instantiate<T>(asset);
         }
 
     }
