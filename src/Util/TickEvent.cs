@@ -72,7 +72,7 @@ namespace Valvara.Util
         /// </summary>
         public float Progress()
         {
-            return (float)this.tick / (float)this.life;
+            return (float)this.tick / this.life;
         }
 
         public void Serialize(XmlElement rootData)
