@@ -20,11 +20,11 @@ namespace Valvara
         {
             count = 0;
             var nodes = TransientSingleton<GlobalMapManager>.CurrentInstance.MainMap.astarPath.Nodes;
-            var max1 = nodes.GetUpperBound(0);
-            var max2 = nodes.GetUpperBound(1);
-            for (int i = nodes.GetLowerBound(0); i <= max1; i++)
+            var maxX = nodes.GetUpperBound(0);
+            var maxY = nodes.GetUpperBound(1);
+            for (int i = nodes.GetLowerBound(0); i <= maxX; i++)
             {
-                for (int j = nodes.GetLowerBound(1); j <= max2; j++)
+                for (int j = nodes.GetLowerBound(1); j <= maxY; j++)
                 {
                     if (nodes[i, j].nodeState == AstarClass.NodeState.Normal)
                     {
