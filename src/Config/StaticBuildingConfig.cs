@@ -86,8 +86,8 @@ namespace Valvara
             {
                 if (constructionModel == null)
                 {
-                    string[] strs = modelPath.Split("_".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
-                    constructionModel = ResourceUtil.TryLoad<GameObject>(strs[0]+ "_Construction");
+                    string[] pathParts = modelPath.Split("_".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
+                    constructionModel = ResourceUtil.TryLoad<GameObject>(pathParts[0]+ "_Construction");
                 }
                 if (constructionModel == null)
                 {
@@ -103,8 +103,8 @@ namespace Valvara
             {
                 if (completeModel == null)
                 {
-                    string[] strs = modelPath.Split("_".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
-                    completeModel = ResourceUtil.TryLoad<GameObject>(strs[0] + "_Complete");
+                    string[] pathParts = modelPath.Split("_".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
+                    completeModel = ResourceUtil.TryLoad<GameObject>(pathParts[0] + "_Complete");
                 }
                 if (completeModel == null)
                 {
@@ -120,8 +120,8 @@ namespace Valvara
             {
                 if (levelUpModel == null)
                 {
-                    string[] strs = modelPath.Split("_".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
-                    levelUpModel = ResourceUtil.TryLoad<GameObject>(strs[0] + "_LevelUp");
+                    string[] pathParts = modelPath.Split("_".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
+                    levelUpModel = ResourceUtil.TryLoad<GameObject>(pathParts[0] + "_LevelUp");
                 }
                 if (levelUpModel == null)
                 {
@@ -137,8 +137,8 @@ namespace Valvara
             {
                 if (levelUpCompleteModel == null)
                 {
-                    string[] strs = modelPath.Split("_".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
-                    levelUpCompleteModel = ResourceUtil.TryLoad<GameObject>(strs[0] + "_LevelUpComplete");
+                    string[] pathParts = modelPath.Split("_".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
+                    levelUpCompleteModel = ResourceUtil.TryLoad<GameObject>(pathParts[0] + "_LevelUpComplete");
                 }
                 if (levelUpCompleteModel == null)
                 {
