@@ -55,8 +55,7 @@ namespace Valvara.UI
 
             if (layer != UILayer.Black)
             {
-                int layer = Singleton<UIManager>.Instance.GetLayer(this.layer, transform);
-                transform.SetSiblingIndex(layer);
+                transform.SetSiblingIndex(Singleton<UIManager>.Instance.GetLayer(this.layer, transform));
             }
             if (!(this is BlackPanel))
             {
