@@ -46,17 +46,17 @@ namespace Valvara.UI
             {
                 typeGrid.GetChild(i).gameObject.SetActive(false);
             }
-            var json = group.Keys.ToList();
+            var types = group.Keys.ToList();
             bool allHave = false;
-            for (int i = 0; i < json.Count; i++)
+            for (int i = 0; i < types.Count; i++)
             {
                 var item = UIManager.Instance.GetLabel<AnimalTypeLabel2>(typeGrid);
                 item.GetComponent<Toggle>().group = typeGrid.GetComponentInParent<ToggleGroup>();
-                item.Show(json[i], SelectType);
+                item.Show(types[i], SelectType);
                 var maxNum = 0;
-                foreach (var model in group[json[i]])
+                foreach (var model in group[types[i]])
                 {
-                    model.num = group[json[i]].Where(x => Can(x, model)).Count();
+                    model.num = group[types[i]].Where(x => Can(x, model)).Count();
                     if (model.num > maxNum)
                         maxNum = model.num;
                 }
