@@ -34,8 +34,7 @@ namespace Valvara.UI
 
         public void Sure()
         {
-            var labels = grid.GetComponentsInChildren<AutoCollectionLabel>();
-            foreach (var item in labels)
+            foreach (var item in grid.GetComponentsInChildren<AutoCollectionLabel>())
             {
                 if (item.GetComponent<Toggle>().isOn)
                 {
