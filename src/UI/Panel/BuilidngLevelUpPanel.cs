@@ -69,8 +69,7 @@ namespace Valvara.UI
                 {
                     case "food":
                         costList[i].GetComponent<Image>().sprite = sprites[0];
-                        var text1 = costList[i].transform.Find("Text (TMP)").GetComponent<TMP_Text>();
-                        text1.text = (TransientSingleton<GameDataManager>.CurrentInstance.food >= item.count ? "<color=#00FF07>" : "<color=#FF0000>") + TransientSingleton<GameDataManager>.CurrentInstance.food + "</color>/" + item.count;
+                        costList[i].transform.Find("Text (TMP)").GetComponent<TMP_Text>().text = (TransientSingleton<GameDataManager>.CurrentInstance.food >= item.count ? "<color=#00FF07>" : "<color=#FF0000>") + TransientSingleton<GameDataManager>.CurrentInstance.food + "</color>/" + item.count;
                         if (TransientSingleton<GameDataManager>.CurrentInstance.food < item.count)
                         {
                             can = false;
@@ -78,8 +77,7 @@ namespace Valvara.UI
                         break;
                     case "wood":
                         costList[i].GetComponent<Image>().sprite = sprites[1];
-                        var text2 = costList[i].transform.Find("Text (TMP)").GetComponent<TMP_Text>();
-                        text2.text = (TransientSingleton<GameDataManager>.CurrentInstance.wood < item.count ? "<color=#FF0000>" : "<color=#00FF07>") + TransientSingleton<GameDataManager>.CurrentInstance.wood + "</color>/" + item.count;
+                        costList[i].transform.Find("Text (TMP)").GetComponent<TMP_Text>().text = (TransientSingleton<GameDataManager>.CurrentInstance.wood < item.count ? "<color=#FF0000>" : "<color=#00FF07>") + TransientSingleton<GameDataManager>.CurrentInstance.wood + "</color>/" + item.count;
                         if (TransientSingleton<GameDataManager>.CurrentInstance.wood < item.count)
                         {
                             can = false;
@@ -87,8 +85,7 @@ namespace Valvara.UI
                         break;
                     case "stone":
                         costList[i].GetComponent<Image>().sprite = sprites[2];
-                        var text3 = costList[i].transform.Find("Text (TMP)").GetComponent<TMP_Text>();
-                        text3.text = (TransientSingleton<GameDataManager>.CurrentInstance.stone < item.count ? "<color=#FF0000>" : "<color=#00FF07>") + TransientSingleton<GameDataManager>.CurrentInstance.stone + "</color>/" + item.count;
+                        costList[i].transform.Find("Text (TMP)").GetComponent<TMP_Text>().text = (TransientSingleton<GameDataManager>.CurrentInstance.stone < item.count ? "<color=#FF0000>" : "<color=#00FF07>") + TransientSingleton<GameDataManager>.CurrentInstance.stone + "</color>/" + item.count;
                         if (TransientSingleton<GameDataManager>.CurrentInstance.stone < item.count)
                         {
                             can = false;
