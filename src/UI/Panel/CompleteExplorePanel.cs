@@ -30,8 +30,8 @@ namespace Valvara.UI
 
         void AddReward(string reward)
         {
-            int index = 0;
-            if (!rewards.TryGetValue(reward, out index))
+            int count = 0;
+            if (!rewards.TryGetValue(reward, out count))
             {
                 rewards.Add(reward, 1);
             }
@@ -63,11 +63,11 @@ namespace Valvara.UI
             {
                 rewardLabels[i].Clear();
             }
-            int ii = 0;
+            int index = 0;
             foreach (var item in rewards)
             {
-                rewardLabels[ii].Show(item);
-                ii++;
+                rewardLabels[index].Show(item);
+                index++;
             }
             if (specialReward > 0)
             {
