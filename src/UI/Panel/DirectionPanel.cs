@@ -66,9 +66,9 @@ namespace Valvara.UI
                         {
                             if (!panel.Equals(this))
                             {
-                                foreach (Selectable slt in panel.GetComponentsInChildren<Selectable>())
+                                foreach (Selectable selectable in panel.GetComponentsInChildren<Selectable>())
                                 {
-                                    slt.enabled = true;
+                                    selectable.enabled = true;
                                 }
                             }
                         }
@@ -80,9 +80,9 @@ namespace Valvara.UI
                         {
                             if (!panel.Equals(this))
                             {
-                                foreach (Selectable slt in panel.GetComponentsInChildren<Selectable>())
+                                foreach (Selectable selectable in panel.GetComponentsInChildren<Selectable>())
                                 {
-                                    slt.enabled = true;
+                                    selectable.enabled = true;
                                 }
                             }
                         }
@@ -95,9 +95,9 @@ namespace Valvara.UI
                         {
                             if (!panel.Equals(this))
                             {
-                                foreach (Selectable slt in panel.GetComponentsInChildren<Selectable>())
+                                foreach (Selectable selectable in panel.GetComponentsInChildren<Selectable>())
                                 {
-                                    slt.enabled = false;
+                                    selectable.enabled = false;
                                 }
                             }
                         }
@@ -107,9 +107,9 @@ namespace Valvara.UI
                         {
                             if (!panel.Equals(this))
                             {
-                                foreach (Selectable slt in panel.GetComponentsInChildren<Selectable>())
+                                foreach (Selectable selectable in panel.GetComponentsInChildren<Selectable>())
                                 {
-                                    slt.enabled = false;
+                                    selectable.enabled = false;
                                 }
                             }
                         }
@@ -119,9 +119,9 @@ namespace Valvara.UI
                         {
                             if (!panel.Equals(this))
                             {
-                                foreach (Selectable slt in panel.GetComponentsInChildren<Selectable>())
+                                foreach (Selectable selectable in panel.GetComponentsInChildren<Selectable>())
                                 {
-                                    slt.enabled = true;
+                                    selectable.enabled = true;
                                 }
                             }
                         }
@@ -131,12 +131,12 @@ namespace Valvara.UI
 
                 if (!string.IsNullOrEmpty(dir.panel))
                 {
-                    var arr = dir.panel.Split(".".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-                    dirPanel = UIManager.Instance.GetPanel(arr[0]);
-                    var tmp = dirPanel.GetDir(arr[1]);
-                    if (tmp != null)
+                    var parts = dir.panel.Split(".".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                    dirPanel = UIManager.Instance.GetPanel(parts[0]);
+                    var dirObject = dirPanel.GetDir(parts[1]);
+                    if (dirObject != null)
                     {
-                        targetFarme = tmp.GetComponent<DirectionLabel>().Frame;
+                        targetFarme = dirObject.GetComponent<DirectionLabel>().Frame;
                         backGround.SetActive(false);
                         if (curStyle != null)
                         {
