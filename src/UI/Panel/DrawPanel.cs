@@ -52,8 +52,8 @@ namespace Valvara.UI
                 machine2[0].SetActive(false);
                 machine2[1].SetActive(false);
 
-                var r1 = DefDatabase<DrawConfig>.GetNamed("draw_1");
-                var r2 = DefDatabase<DrawConfig>.GetNamed("draw_2");
+                var singleDraw = DefDatabase<DrawConfig>.GetNamed("draw_1");
+                var tenDraw = DefDatabase<DrawConfig>.GetNamed("draw_2");
 
                 iconLabels[0].sprite = sprites[0];
                 iconLabels[1].sprite = sprites[0];
@@ -69,13 +69,13 @@ namespace Valvara.UI
                 machine2[0].SetActive(true);
                 machine2[1].SetActive(true);
 
-                var r1 = DefDatabase<DrawConfig>.GetNamed("draw_3");
-                var r2 = DefDatabase<DrawConfig>.GetNamed("draw_4");
+                var singleDraw = DefDatabase<DrawConfig>.GetNamed("draw_3");
+                var tenDraw = DefDatabase<DrawConfig>.GetNamed("draw_4");
 
                 iconLabels[0].sprite = sprites[1];
                 iconLabels[1].sprite = sprites[1];
-                labels[0].text = r1.diamond.ToString();
-                labels[1].text = r2.diamond.ToString();
+                labels[0].text = singleDraw.diamond.ToString();
+                labels[1].text = tenDraw.diamond.ToString();
             }
         }
         /// <summary>
@@ -86,7 +86,7 @@ namespace Valvara.UI
             var reward = "";
             if (toggles[0].isOn)
             {
-                var d = DefDatabase<DrawConfig>.GetNamed("draw_1");
+                var draw = DefDatabase<DrawConfig>.GetNamed("draw_1");
                 int foodCount = Formula.Draw01(GameDataManager.CurrentInstance.drawCount);
                 if (foodCount > GameDataManager.CurrentInstance.food)
                 {
@@ -94,18 +94,18 @@ namespace Valvara.UI
                     return;
                 }
                 GameDataManager.CurrentInstance.AddFood(-foodCount);
-                reward = GetRewardId(d.reward);
+                reward = GetRewardId(draw.reward);
             }
             else
             {
-                var d2 = DefDatabase<DrawConfig>.GetNamed("draw_3");
-                if (d2.diamond > GameDataManager.CurrentInstance.diamond)
+                var draw = DefDatabase<DrawConfig>.GetNamed("draw_3");
+                if (draw.diamond > GameDataManager.CurrentInstance.diamond)
                 {
                     UIManager.Instance.GetPanel<GameMessagePanel>().Show(StringList.Get("NoDiamond"));
                     return;
                 }
-                GameDataManager.CurrentInstance.AddDiamond(-d2.diamond);
-                reward = GetRewardId(d2.reward);
+                GameDataManager.CurrentInstance.AddDiamond(-draw.diamond);
+                reward = GetRewardId(draw.reward);
             }
             if (toggles[0].isOn)
                 GameDataManager.CurrentInstance.drawCount++;
@@ -118,10 +118,10 @@ namespace Valvara.UI
         /// </summary>
         public void Button10()
         {
-            var ss = new string[10];
+            var rewards = new string[10];
             if (toggles[0].isOn)
             {
-                var d = DefDatabase<DrawConfig>.GetNamed("draw_2");
+                var draw = DefDatabase<DrawConfig>.GetNamed("draw_2");
                 int foodCount = Formula.Draw10(GameDataManager.CurrentInstance.drawCount);
                 if (foodCount > GameDataManager.CurrentInstance.food)
                 {
@@ -131,28 +131,28 @@ namespace Valvara.UI
                 GameDataManager.CurrentInstance.AddFood(-foodCount);
                 for (int i = 0; i < 10; i++)
                 {
-                    ss[i] = GetRewardId(d.reward);
+                    rewards[i] = GetRewardId(draw.reward);
                 }
             }
             else
             {
-                var d2 = DefDatabase<DrawConfig>.GetNamed("draw_4");
-                if (d2.diamond > GameDataManager.CurrentInstance.diamond)
+                var draw = DefDatabase<DrawConfig>.GetNamed("draw_4");
+                if (draw.diamond > GameDataManager.CurrentInstance.diamond)
                 {
                     UIManager.Instance.GetPanel<GameMessagePanel>().Show(StringList.Get("NoDiamond"));
                     return;
                 }
-                GameDataManager.CurrentInstance.AddDiamond(-d2.diamond);
+                GameDataManager.CurrentInstance.AddDiamond(-draw.diamond);
                 for (int i = 0; i < 10; i++)
                 {
-                    ss[i] = GetRewardId(d2.reward);
+                    rewards[i] = GetRewardId(draw.reward);
                 }
             }
             if(toggles[0].isOn)
                 GameDataManager.CurrentInstance.drawCount+=10;
 
             Refresh();
-            UIManager.Instance.GetPanel<RewardPanel>().Show(ss);
+            UIManager.Instance.GetPanel<RewardPanel>().Show(rewards);
         }
 
         private string GetRewardId(IDCount[] iDCounts)
@@ -163,13 +163,13 @@ namespace Valvara.UI
                 maxCount += item.count;
             }
 
-            var num = UnityEngine.Random.Range(0, maxCount);
+            var roll = UnityEngine.Random.Range(0, maxCount);
 
             foreach (var item in iDCounts)
             {
-                if (num < item.count)
+                if (roll < item.count)
                     return item.id;
-                num -= item.count;
+                roll -= item.count;
             }
             return null;
         }
