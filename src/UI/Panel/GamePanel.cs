@@ -214,15 +214,15 @@ namespace Valvara.UI
 
         public void GM()
         {
-            var array = inputField.text.Split(" ".ToArray(), System.StringSplitOptions.RemoveEmptyEntries);
-            if (array.Length < 2) return;
-            switch (array[0])
+            var args = inputField.text.Split(" ".ToArray(), System.StringSplitOptions.RemoveEmptyEntries);
+            if (args.Length < 2) return;
+            switch (args[0])
             {
                 case "AddActor":
-                    TransientSingleton<BubbleManager>.CurrentInstance.Creat(DefDatabase<ActorConfig>.GetNamed(array[1], true));
+                    TransientSingleton<BubbleManager>.CurrentInstance.Creat(DefDatabase<ActorConfig>.GetNamed(args[1], true));
                     break;
                 case "AddFriend":
-                    TransientSingleton<TardePortManager>.CurrentInstance.AddExp(int.Parse(array[1]));
+                    TransientSingleton<TardePortManager>.CurrentInstance.AddExp(int.Parse(args[1]));
                     break;
             }
         }
