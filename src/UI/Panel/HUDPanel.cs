@@ -9,7 +9,7 @@ namespace Valvara.UI
 
         public T GetHUDLabel<T>() where T : HUDLabel
         {
-            return Singleton<Manager.UIManager>.Instance.GetLabel<T>(grid, null) as T;
+            return Singleton<Manager.UIManager>.Instance.GetLabel<T>(grid, null);
         }
 
         public override void UpdateFrame(float timeStep)
