@@ -36,7 +36,7 @@ namespace Valvara.UI
             {
                 var configs = DefDatabase<ActorConfig>.AllDefs.Where(x => !string.IsNullOrEmpty(x.handbook)&&x.handbook.Equals(((ActorConfig)config).handbook)).Cast<ModelConfig>().ToList();
                 keyValuePairs = configs.GroupBy(x => x.id.Split("_".ToCharArray(), StringSplitOptions.RemoveEmptyEntries)[0])
-                    .ToDictionary(x => x.First().id.Split("_".ToCharArray(), StringSplitOptions.RemoveEmptyEntries)[0], y => y.Cast<ModelConfig>().ToList());
+                    .ToDictionary(x => x.First().id.Split("_".ToCharArray(), StringSplitOptions.RemoveEmptyEntries)[0], y => y.ToList());
 
                 selectType = config.id.Split("_".ToCharArray(), StringSplitOptions.RemoveEmptyEntries)[0];
             }
@@ -44,7 +44,7 @@ namespace Valvara.UI
             {
                 var configs = DefDatabase<AnimalConfig>.AllDefs.Cast<ModelConfig>().ToList();
 				keyValuePairs = configs.GroupBy(x => (((AnimalConfig)x).type))
-					.ToDictionary(x => ((AnimalConfig)x.First()).type, y => y.Cast<ModelConfig>().ToList());
+					.ToDictionary(x => ((AnimalConfig)x.First()).type, y => y.ToList());
 
 				selectType = ((AnimalConfig)config).type;
 			}
@@ -157,23 +157,23 @@ namespace Valvara.UI
 			configs = keyValuePairs[selectType];
 			for (int i = 0; i < configs.Count; i++)
 			{
-                if((configs[i] is AnimalConfig foo&&foo.level==0))
+                if((configs[i] is AnimalConfig animalConfig&&animalConfig.level==0))
                 {
                     continue;
                 }
 				HandBook2Label label = UIManager.Instance.GetLabel<HandBook2Label>(grid);
 				label.Show(configs[i]);
 			}
-            if(configs[0] is ActorConfig aconfig)
+            if(configs[0] is ActorConfig actorConfig)
             {
-				titleLabel.text = StringList.Get(aconfig.handbookGroup);
+				titleLabel.text = StringList.Get(actorConfig.handbookGroup);
 			}
             else
             {
 				titleLabel.text = configs[0].Name;
 			}
             grid.localPosition = Vector3.zero;
-            Invoke("LaterNevigate", 0.1f); ;
+            Invoke("LaterNevigate", 0.1f);
         }
 
         void LaterNevigate()
@@ -210,7 +210,7 @@ namespace Valvara.UI
 
             List<ModelConfig> configs = DefDatabase<ActorConfig>.AllDefs.Where(x => !string.IsNullOrEmpty(x.handbook)).Cast<ModelConfig>().ToList();
             keyValuePairs = configs.GroupBy(x => ((ActorConfig)x).handbook)
-                .ToDictionary(x => ((ActorConfig)x.First()).handbook, y => y.Cast<ModelConfig>().ToList());
+                .ToDictionary(x => ((ActorConfig)x.First()).handbook, y => y.ToList());
 
             keyValuePairs.Add("animal", DefDatabase<AnimalConfig> .AllDefs.Cast<ModelConfig>().ToList());
 
