@@ -22,7 +22,7 @@ namespace Valvara.UI
             Show();
             HintConfig config = DefDatabase<HintConfig>.GetNamed(id, true);
             textLabel.text = StringList.Get(config.txt);
-            iconLabel.sprite= iconLabel.sprite = ResourceUtil.Load<Sprite>(config.iconPath2);
+            iconLabel.sprite = ResourceUtil.Load<Sprite>(config.iconPath2);
         }
 
 
