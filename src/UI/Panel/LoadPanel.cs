@@ -23,8 +23,8 @@ namespace Valvara.UI
         {
             time += Time.deltaTime;
             time %= 1f;
-            int z = (int)(time * 12f) * 30;
-            rotate.transform.localRotation = Quaternion.Euler(0f, 0f, -z);
+            int angle = (int)(time * 12f) * 30;
+            rotate.transform.localRotation = Quaternion.Euler(0f, 0f, -angle);
         }
 
         public override void Close()
