@@ -6,8 +6,7 @@ namespace Valvara.UI
     {
         public override void UpdateFrame(float timeStep)
         {
-            bool input = UnityEngine.Input.GetMouseButtonDown(0);
-            if (input) OnEnd();
+            if (UnityEngine.Input.GetMouseButtonDown(0)) OnEnd();
         }
 
         public void OnEnd()
