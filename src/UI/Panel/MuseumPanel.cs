@@ -12,8 +12,7 @@ namespace Valvara.UI
         {
             for (int i = 0; i < grids.Length; i++)
             {
-                DoorLabel[] doors = grids[i].GetComponentsInChildren<DoorLabel>();
-                foreach (DoorLabel door in doors)
+                foreach (DoorLabel door in grids[i].GetComponentsInChildren<DoorLabel>())
                     door.gameObject.SetActive(false);
             }
 
