@@ -83,25 +83,25 @@ namespace Valvara.UI
             {
                 case "All":
                     {
-                        var d = -1;
-                        var t = "";
-                        List<Animal> ids = new List<Animal>();
+                        var level = -1;
+                        var type = "";
+                        List<Animal> animals = new List<Animal>();
                         foreach (Animal animal in AnimalManager.CurrentInstance.animalList.OrderByDescending(x => x.GetConfig<AnimalConfig>().level).Distinct(x=>x.GetConfig<AnimalConfig>()))
                         {
-                            if (animal.GetConfig<AnimalConfig>().level != d || !animal.GetConfig<AnimalConfig>().type.Equals(t))
+                            if (animal.GetConfig<AnimalConfig>().level != level || !animal.GetConfig<AnimalConfig>().type.Equals(type))
                             {
-                                d = animal.GetConfig<AnimalConfig>().level;
-                                t = animal.GetConfig<AnimalConfig>().type;
-                                ids.Add(animal);
+                                level = animal.GetConfig<AnimalConfig>().level;
+                                type = animal.GetConfig<AnimalConfig>().type;
+                                animals.Add(animal);
                             }
                         }
 
-                        foreach (Animal id in ids)
+                        foreach (Animal animal in animals)
                         {
                             var label = UIManager.Instance.GetLabel<AnimalToggleLabel>(animalGrid);
                             label.GetComponent<Toggle>().group = animalGrid.GetComponent<ToggleGroup>();
-                            label.Show(id, SelectAnimal);
-                            label.GetComponent<Toggle>().SetIsOnWithoutNotify(this.animal != null && this.animal == id);
+                            label.Show(animal, SelectAnimal);
+                            label.GetComponent<Toggle>().SetIsOnWithoutNotify(this.animal != null && this.animal == animal);
                         }
                     }
 
@@ -130,9 +130,9 @@ namespace Valvara.UI
                 Destroy(animalAnchor.GetChild(0).gameObject);
             }
 
-            var g = Instantiate(animal.GetConfig<AnimalConfig>().Model, animalAnchor);
-            g.transform.localScale = Vector2.one * 200;
-            UIUtil.SpriteRenderer2Image(g, false);
+            var model = Instantiate(animal.GetConfig<AnimalConfig>().Model, animalAnchor);
+            model.transform.localScale = Vector2.one * 200;
+            UIUtil.SpriteRenderer2Image(model, false);
 
             for (int i = 0; i < mapIconLabels.Length; i++)
             {
