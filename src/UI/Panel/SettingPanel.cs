@@ -91,11 +91,11 @@ namespace Valvara.UI
 
 
             //帧数
-            var ints = SettingManager.Instance.FpsInts;
+            var fpsLimits = SettingManager.Instance.FpsInts;
             fpsStrs.Clear();
-            for (int i = 0; i < ints.Length; i++)
+            for (int i = 0; i < fpsLimits.Length; i++)
             {
-                fpsStrs.Add(ints[i].ToString() + "Hz");
+                fpsStrs.Add(fpsLimits[i].ToString() + "Hz");
             }
 
             fpsLimitDropdown.ClearOptions();
