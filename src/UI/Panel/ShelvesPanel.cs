@@ -78,7 +78,7 @@ namespace Valvara.UI
 
             if (Input.GetMouseButtonUp(0))//每帧判断一次鼠标是否抬起
             {
-                List<Transform> transforms = new List<Transform>();
+                List<Transform> slots = new List<Transform>();
 
                 for (int i = 0; i < this.grid.childCount; i++)
                 {
@@ -87,12 +87,11 @@ namespace Valvara.UI
                         //每行放置5个可以购买货架
                         for (int j = 0; j < 5; j++)
                         {
-                            transforms.Add(this.grid.GetChild(i).Find("Unlock").GetChild(j));
+                            slots.Add(this.grid.GetChild(i).Find("Unlock").GetChild(j));
                         }
                     }
                 }    
-                Transform transform = transforms.OrderBy(x => Vector2.Distance(x.transform.position, this.anchor.position)).FirstOrDefault();
-                MouseUp(transforms.IndexOf(transform));
+                MouseUp(slots.IndexOf(slots.OrderBy(x => Vector2.Distance(x.transform.position, this.anchor.position)).FirstOrDefault()));
             }
         }
 
