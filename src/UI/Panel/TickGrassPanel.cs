@@ -129,11 +129,11 @@ namespace Valvara.UI
 
             foreach (var item in animals.OrderBy(x=>this.animals.Select(y=>y.config).Contains(x.config)))
             {
-                 var t = Manager.Singleton<UIManager>.Instance.GetLabel<AnimalButtonLabel>(this.animalGrid);
-                t.Show(item, this.SelectAnimal);
-                var b = this.animals.Select(y => y.config).Contains(item.config);
-                t.GetComponent<Button>().interactable = !b;
-                t.selectLabel.SetActive(b);
+                 var label = Manager.Singleton<UIManager>.Instance.GetLabel<AnimalButtonLabel>(this.animalGrid);
+                label.Show(item, this.SelectAnimal);
+                var selected = this.animals.Select(y => y.config).Contains(item.config);
+                label.GetComponent<Button>().interactable = !selected;
+                label.selectLabel.SetActive(selected);
             }
         }
 
