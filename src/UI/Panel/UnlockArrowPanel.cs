@@ -20,14 +20,14 @@ namespace Valvara.UI
 
         void TileArrow()
         {
-            Transform t = TransientSingleton<GlobalMapManager>.CurrentInstance.MainMap.GetCanUnlock();
-            if (t == null)
+            Transform unlockLabel = TransientSingleton<GlobalMapManager>.CurrentInstance.MainMap.GetCanUnlock();
+            if (unlockLabel == null)
             {
                 tileArrow.gameObject.SetActive(false);
                 return;
             }
 
-            Vector2 pos = Singleton<UIManager>.Instance.WorldToUIPoint(t.position);
+            Vector2 pos = Singleton<UIManager>.Instance.WorldToUIPoint(unlockLabel.position);
 
             Vector2 up = pos.normalized;
 
