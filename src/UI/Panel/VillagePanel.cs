@@ -50,10 +50,10 @@ namespace Valvara.UI
             //建筑升级图标
             for (int i = 0; i < villageConfig.staticBuildingConfigs.Length; i++)
             {
-                BuildingUnlockLabel udl = grid.GetChild(i).GetComponent<BuildingUnlockLabel>();
+                BuildingUnlockLabel label = grid.GetChild(i).GetComponent<BuildingUnlockLabel>();
 
                 bool exist = TransientSingleton<BuildingManager>.CurrentInstance.Find(villageConfig.staticBuildingConfigs[i]) != null;
-                udl.Show(villageConfig.staticBuildingConfigs[i], exist);
+                label.Show(villageConfig.staticBuildingConfigs[i], exist);
                 if (!exist)
                 {
                     canLevelUp = false;
