@@ -27,7 +27,7 @@ namespace Valvara.UI
                 UnityEngine.Object.Destroy(this.iconAnchor.GetChild(0).gameObject);
             }
             GameObject go = UnityEngine.Object.Instantiate<GameObject>(animal.GetConfig<AnimalConfig>().Model, this.iconAnchor);
-            go.transform.localScale = (Vector3) (Vector2.one * 150f);
+            go.transform.localScale = Vector2.one * 150f;
             UIUtil.SpriteRenderer2Image(go, false);
         }
     }
