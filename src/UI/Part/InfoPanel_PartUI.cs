@@ -316,7 +316,7 @@ namespace Valvara.UI
 
             if (model is StaticBuilding)
             {
-                if (((StaticBuilding)model).GetConfig<StaticBuildingConfig>().type.Equals("basement"))
+                if (model.GetConfig<StaticBuildingConfig>().type.Equals("basement"))
                 {
                     GlobalMapManager.CurrentInstance.ChangeScene(1);
                 }
