@@ -18,9 +18,9 @@ namespace Valvara.UI
         {
             if (this.index < TransientSingleton<TardePortManager>.CurrentInstance.lv)
             {
-                bool flag = TransientSingleton<TardePortManager>.CurrentInstance.WasReward(this.index);
-                this.button.interactable = !flag;
-                if (flag)
+                bool rewarded = TransientSingleton<TardePortManager>.CurrentInstance.WasReward(this.index);
+                this.button.interactable = !rewarded;
+                if (rewarded)
                 {
                     this.buttonLabel.text = Manager.StringList.Get("Owned", new object[0]);
                 }
