@@ -20,12 +20,12 @@ namespace Valvara.UI
         public void Click()
         {
             Manager.Singleton<AudioManager>.Instance.Play(Manager.Singleton<MusicManager>.Instance.GetSound("buy"), null);
-            foreach (IDCount count in this.shop.config.shopMoney)
+            foreach (IDCount cost in this.shop.config.shopMoney)
             {
-                switch (count.id)
+                switch (cost.id)
                 {
                     case "food":
-                        if (count.count > TransientSingleton<GameDataManager>.CurrentInstance.food)
+                        if (cost.count > TransientSingleton<GameDataManager>.CurrentInstance.food)
                         {
                             Manager.Singleton<Manager.UIManager>.Instance.GetPanel<GameMessagePanel>().Show(Manager.StringList.Get("NoFood", new object[0]), null);
                             return;
@@ -33,7 +33,7 @@ namespace Valvara.UI
                         break;
 
                     case "wood":
-                        if (count.count > TransientSingleton<GameDataManager>.CurrentInstance.wood)
+                        if (cost.count > TransientSingleton<GameDataManager>.CurrentInstance.wood)
                         {
                             Manager.Singleton<Manager.UIManager>.Instance.GetPanel<GameMessagePanel>().Show(Manager.StringList.Get("NoWood", new object[0]), null);
                             return;
@@ -41,7 +41,7 @@ namespace Valvara.UI
                         break;
 
                     case "stone":
-                        if (count.count > TransientSingleton<GameDataManager>.CurrentInstance.stone)
+                        if (cost.count > TransientSingleton<GameDataManager>.CurrentInstance.stone)
                         {
                             Manager.Singleton<Manager.UIManager>.Instance.GetPanel<GameMessagePanel>().Show(Manager.StringList.Get("NoStone", new object[0]), null);
                             return;
@@ -49,7 +49,7 @@ namespace Valvara.UI
                         break;
 
                     case "diamond":
-                        if (count.count > TransientSingleton<GameDataManager>.CurrentInstance.diamond)
+                        if (cost.count > TransientSingleton<GameDataManager>.CurrentInstance.diamond)
                         {
                             Manager.Singleton<Manager.UIManager>.Instance.GetPanel<GameMessagePanel>().Show(Manager.StringList.Get("NoDiamond", new object[0]), null);
                             return;
