@@ -22,9 +22,9 @@ namespace Valvara.UI
             this.museumConfig = museumConfig;
             this.index = index;
             this.iconLabel.sprite = museumConfig.Icon;
-            foreach (string str in museumConfig.donate)
+            foreach (string id in museumConfig.donate)
             {
-                if (!TransientSingleton<MuseumManager>.CurrentInstance.Have(str))
+                if (!TransientSingleton<MuseumManager>.CurrentInstance.Have(id))
                 {
                     this.iconLabel.sprite = ResourceUtil.TryLoad<Sprite>(museumConfig.iconPath2);
                     return;
