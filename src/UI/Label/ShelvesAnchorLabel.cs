@@ -46,10 +46,10 @@ namespace Valvara.UI
 
             if (actorConfig != null)
             {
-                GameObject sr = Instantiate(actorConfig.Model, anchor);
-                sr.transform.localScale = Vector2.one * 300;
-                UIUtil.SpriteRenderer2Image(sr);
-                sr.transform.Find("Area").gameObject.SetActive(false);
+                GameObject actorModel = Instantiate(actorConfig.Model, anchor);
+                actorModel.transform.localScale = Vector2.one * 300;
+                UIUtil.SpriteRenderer2Image(actorModel);
+                actorModel.transform.Find("Area").gameObject.SetActive(false);
             }
 
             if ((transform.parent.parent.GetSiblingIndex() * 5 + transform.GetSiblingIndex()) == Singleton<UIManager>.Instance.GetPanel<ShelvesPanel>().dragIndex)
