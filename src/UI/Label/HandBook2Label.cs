@@ -120,19 +120,19 @@ namespace Valvara.UI
         {
             if (config is ActorConfig)
             {
-                GetRewardIcon(((ActorConfig)config).mapReward[0]);
-                GetRewardIcon(((ActorConfig)config).mapReward[1]);
+                GetReward(((ActorConfig)config).mapReward[0]);
+                GetReward(((ActorConfig)config).mapReward[1]);
             }
             else
             {
-                GetRewardIcon(((AnimalConfig)config).mapReward[0]);
-                GetRewardIcon(((AnimalConfig)config).mapReward[1]);
+                GetReward(((AnimalConfig)config).mapReward[0]);
+                GetReward(((AnimalConfig)config).mapReward[1]);
             }
             Singleton<UIManager>.Instance.GetPanel<HandBook2Panel>().RefreshNew();
             Singleton<AudioManager>.Instance.Play(Singleton<MusicManager>.Instance.GetSound("jiesuo"));
         }
 
-        void GetRewardIcon(IDCount iDCount)
+        void GetReward(IDCount iDCount)
         {
             newLabel.SetActive(false);
             switch (iDCount.id)
