@@ -13,10 +13,6 @@ namespace Valvara.UI
         public Image slider;
         public TMP_Text timeLabel;
 
-        protected HUDLabel()
-        {
-        }
-
         public void UpdateFrame(float timeStep)
         {
             if (this.modelObj == null)
