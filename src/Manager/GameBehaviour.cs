@@ -24,7 +24,7 @@ namespace Valvara.Manager
 			Screen.autorotateToPortrait=false;
 			Screen.autorotateToPortraitUpsideDown=false;
 			
-			Screen.sleepTimeout=-1;
+			Screen.sleepTimeout=SleepTimeout.NeverSleep;
 			
 			//游戏帧数不受液晶刷新频率限制  防止高刷
 			Application.targetFrameRate = -1;
